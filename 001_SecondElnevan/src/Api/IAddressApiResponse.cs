@@ -1,0 +1,27 @@
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using Microsoft.Extensions.Logging;
+using Second.Elnevan.Client;
+using Second.Elnevan.Model;
+using HttpMethod = Second.Elnevan.Client.HttpMethod;
+
+namespace Second.Elnevan.Api
+{
+    /// <inheritdoc cref="IApiResponse" />
+    public interface IAddressApiResponse : Client.IApiResponse, Client.IOk<ArkAddressResponse>, Client.IInternalServerError<InternalServerError>
+    {
+        /// <summary>
+        /// Returns true if the response is 200 OK.
+        /// IsOk may return false and RawContent contain a valid response from the server.
+        /// IsOk is false when Status Code is other than 200.
+        /// </summary>
+        bool IsOk { get; }
+
+        /// <summary>
+        /// Returns true if the response is 500 InternalServerError.
+        /// IsInternalServerError may return false and RawContent contain a valid response from the server.
+        /// IsInternalServerError is false when Status Code is other than 500.
+        /// </summary>
+        bool IsInternalServerError { get; }
+    }
+}

@@ -1,0 +1,22 @@
+using System.Net.Http.Headers;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+
+namespace Second.Elnevan.Api;
+
+using Client = Second.Elnevan.Client;
+
+/// <summary>
+/// A OnchainFeeRatesResponse
+/// </summary>
+public interface IOnchainFeeRatesApiResponse : Client.IApiResponse, Client.IOk<Model.OnchainFeeRatesResponse>, Client.IInternalServerError<Model.InternalServerError>
+{
+    /// <summary>
+    /// Returns true if <see cref="StatusCode"/> is 200.
+    /// </summary>
+    bool IsOk { get; }
+    /// <summary>
+    /// Returns true if <see cref="StatusCode"/> is 500.
+    /// </summary>
+    bool IsInternalServerError { get; }
+}

@@ -1,0 +1,26 @@
+using System.Net.Http.Headers;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+
+namespace Second.Elnevan.Api;
+
+using Client = Second.Elnevan.Client;
+
+/// <summary>
+/// A Send
+/// </summary>
+public interface IOnchainSendManyApiResponse : Client.IApiResponse, Client.IOk<Model.Send>, Client.IBadRequest<Model.BadRequestError>, Client.IInternalServerError<Model.InternalServerError>
+{
+    /// <summary>
+    /// Returns true if <see cref="StatusCode"/> is 200.
+    /// </summary>
+    bool IsOk { get; }
+    /// <summary>
+    /// Returns true if <see cref="StatusCode"/> is 400.
+    /// </summary>
+    bool IsBadRequest { get; }
+    /// <summary>
+    /// Returns true if <see cref="StatusCode"/> is 500.
+    /// </summary>
+    bool IsInternalServerError { get; }
+}

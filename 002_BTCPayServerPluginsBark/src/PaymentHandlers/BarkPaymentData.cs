@@ -1,0 +1,13 @@
+namespace BTCPayServer.Plugins.Bark.PaymentHandlers
+{
+    /// <summary>
+    /// Payment record read back through the handler's Serializer. AmountSat is in satoshis.
+    /// </summary>
+    public sealed class BarkPaymentData
+    {
+        public string? ArkAddress { get; set; }
+        public int MovementId { get; set; }
+        public long AmountSat { get; set; }
+        public string? VtxoId { get; set; }
+    }
+}
