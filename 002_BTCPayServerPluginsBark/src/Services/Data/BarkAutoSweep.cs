@@ -26,17 +26,18 @@ public sealed class BarkAutoSweep
 
 	/// <summary>"address" pays this literal address; "xpub" derives the next unused index of the
 	/// store's on-chain account for each sweep (see <see cref="XpubNextIndex"/>).</summary>
+	[Required]
 	[Column("destination_kind")]
 	[MaxLength(16)]
 	public string DestinationKind { get; set; } = string.Empty;
 
 	/// <summary>An on-chain address (kind=address) or an account xpub/descriptor (kind=xpub).</summary>
 	[Column("destination")]
-	public string Destination { get; set; }
+	public string? Destination { get; set; }
 
 	[Column("destination_pin")]
 	[MaxLength(128)]
-	public string DestinationPin { get; set; }
+	public string? DestinationPin { get; set; }
 
 	/// <summary>For kind=xpub: the next derivation index to use.</summary>
 	[Column("xpub_next_index")]
@@ -44,7 +45,7 @@ public sealed class BarkAutoSweep
 
 	/// <summary>The xpub derivation indexes already found used, skipped when picking the next one.</summary>
 	[Column("xpub_used_indexes")]
-	public string XpubUsedIndexes { get; set; }
+	public string? XpubUsedIndexes { get; set; }
 
 	/// <summary>The sat amount to sweep per run.</summary>
 	[Column("amount_sat")]
@@ -70,6 +71,7 @@ public sealed class BarkAutoSweep
 	/// <summary>
 	/// Starts as an empty string rather than null, unlike ObservedScheduleHash.
 	/// </summary>
+	[Required]
 	[Column("schedule_hash")]
 	[MaxLength(64)]
 	public string ScheduleHash { get; set; } = string.Empty;
@@ -77,12 +79,12 @@ public sealed class BarkAutoSweep
 	/// <summary>Hash of the schedule last observed by the runner; null when none has been recorded.</summary>
 	[Column("observed_schedule_hash")]
 	[MaxLength(64)]
-	public string ObservedScheduleHash { get; set; }
+	public string? ObservedScheduleHash { get; set; }
 
 	/// <summary>Why the sweep is paused; null when it is not.</summary>
 	[Column("pause_reason")]
 	[MaxLength(32)]
-	public string PauseReason { get; set; }
+	public string? PauseReason { get; set; }
 
 	/// <summary>Failed attempts in a row; reset by a success.</summary>
 	[Column("consecutive_failures")]
@@ -95,7 +97,7 @@ public sealed class BarkAutoSweep
 	/// <summary>The destination address of the attempt in flight.</summary>
 	[Column("pending_address")]
 	[MaxLength(128)]
-	public string PendingAddress { get; set; }
+	public string? PendingAddress { get; set; }
 
 	/// <summary>When the current in-flight sweep attempt was recorded.</summary>
 	[Column("pending_since")]
@@ -108,10 +110,10 @@ public sealed class BarkAutoSweep
 	/// <summary>The destination key of the schedule the in-flight attempt was made for.</summary>
 	[Column("pending_destination_key")]
 	[MaxLength(64)]
-	public string PendingDestinationKey { get; set; }
+	public string? PendingDestinationKey { get; set; }
 
 	[Column("pending_vtxos")]
-	public string PendingVtxos { get; set; }
+	public string? PendingVtxos { get; set; }
 
 	[Column("pending_split")]
 	public bool PendingSplit { get; set; }
@@ -124,7 +126,7 @@ public sealed class BarkAutoSweep
 
 	[MaxLength(50)]
 	[Column("confirmed_by")]
-	public string ConfirmedBy { get; set; }
+	public string? ConfirmedBy { get; set; }
 
 	[Column("updated_at")]
 	public DateTimeOffset UpdatedAt { get; set; }

@@ -20,9 +20,11 @@ public sealed class BarkAutoSweepEvent
 	[Column("created_at")]
 	public DateTimeOffset CreatedAt { get; set; }
 
+	[Required]
 	[Column("store_id")]
 	public string StoreId { get; set; } = string.Empty;
 
+	[Required]
 	[Column("kind")]
 	[MaxLength(32)]
 	public string Kind { get; set; } = string.Empty;
@@ -31,6 +33,7 @@ public sealed class BarkAutoSweepEvent
 	/// Defaults to an empty JSON object, so an event with no details still holds parseable JSON
 	/// rather than an empty string.
 	/// </summary>
+	[Required]
 	[Column("details")]
 	public string Details { get; set; } = "{}";
 
@@ -38,5 +41,5 @@ public sealed class BarkAutoSweepEvent
 	/// user who initiated the action.</summary>
 	[MaxLength(50)]
 	[Column("user_id")]
-	public string UserId { get; set; }
+	public string? UserId { get; set; }
 }

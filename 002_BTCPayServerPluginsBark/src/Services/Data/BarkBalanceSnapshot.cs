@@ -82,7 +82,7 @@ public sealed class BarkBalanceSnapshot
 	/// <summary>The fiat display currency in effect when this sample was taken, as an ISO 4217 code.</summary>
 	[Column("fiat_currency")]
 	[MaxLength(8)]
-	public string FiatCurrency { get; set; }
+	public string? FiatCurrency { get; set; }
 
 	/// <summary>BTC/<see cref="FiatCurrency"/> rate used for this sample, or null when the rate was unavailable.</summary>
 	[Column("btc_fiat_rate")]
