@@ -58,4 +58,14 @@ public enum LightningSendStateKind
     /// </summary>
     Other = 8,
 
+    /// <summary>
+    /// Enum Failed for value: failed
+    /// </summary>
+    Failed = 9,
+
+    /// <summary>
+    /// Enum Finished for value: finished
+    /// </summary>
+    Finished = 10,
+
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
+using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using Second.Elnevan.Client;
@@ -110,6 +111,24 @@ namespace Second.Elnevan.Model
         public override void Write(Utf8JsonWriter writer, PresignedExitStatus presignedExitStatus, JsonSerializerOptions jsonSerializerOptions)
         {
             writer.WriteStartObject();
+
+            if (presignedExitStatus.PresignedExitStatusOneOf != null)
+            {
+                PresignedExitStatusOneOfJsonConverter presignedExitStatusOneOfJsonConverter = (PresignedExitStatusOneOfJsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(presignedExitStatus.PresignedExitStatusOneOf.GetType()));
+                presignedExitStatusOneOfJsonConverter.WriteProperties(writer, presignedExitStatus.PresignedExitStatusOneOf, jsonSerializerOptions);
+            }
+
+            if (presignedExitStatus.PresignedExitStatusOneOf1 != null)
+            {
+                PresignedExitStatusOneOf1JsonConverter presignedExitStatusOneOf1JsonConverter = (PresignedExitStatusOneOf1JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(presignedExitStatus.PresignedExitStatusOneOf1.GetType()));
+                presignedExitStatusOneOf1JsonConverter.WriteProperties(writer, presignedExitStatus.PresignedExitStatusOneOf1, jsonSerializerOptions);
+            }
+
+            if (presignedExitStatus.PresignedExitStatusOneOf2 != null)
+            {
+                PresignedExitStatusOneOf2JsonConverter presignedExitStatusOneOf2JsonConverter = (PresignedExitStatusOneOf2JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(presignedExitStatus.PresignedExitStatusOneOf2.GetType()));
+                presignedExitStatusOneOf2JsonConverter.WriteProperties(writer, presignedExitStatus.PresignedExitStatusOneOf2, jsonSerializerOptions);
+            }
 
             WriteProperties(writer, presignedExitStatus, jsonSerializerOptions);
             writer.WriteEndObject();

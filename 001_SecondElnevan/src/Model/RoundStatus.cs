@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel.DataAnnotations;
 using System.Text;
 using System.Text.Json;
@@ -199,6 +200,42 @@ namespace Second.Elnevan.Model
         public override void Write(Utf8JsonWriter writer, RoundStatus roundStatus, JsonSerializerOptions jsonSerializerOptions)
         {
             writer.WriteStartObject();
+
+            if (roundStatus.RoundStatusOneOf != null)
+            {
+                RoundStatusOneOfJsonConverter roundStatusOneOfJsonConverter = (RoundStatusOneOfJsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(roundStatus.RoundStatusOneOf.GetType()));
+                roundStatusOneOfJsonConverter.WriteProperties(writer, roundStatus.RoundStatusOneOf, jsonSerializerOptions);
+            }
+
+            if (roundStatus.RoundStatusOneOf1 != null)
+            {
+                RoundStatusOneOf1JsonConverter roundStatusOneOf1JsonConverter = (RoundStatusOneOf1JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(roundStatus.RoundStatusOneOf1.GetType()));
+                roundStatusOneOf1JsonConverter.WriteProperties(writer, roundStatus.RoundStatusOneOf1, jsonSerializerOptions);
+            }
+
+            if (roundStatus.RoundStatusOneOf2 != null)
+            {
+                RoundStatusOneOf2JsonConverter roundStatusOneOf2JsonConverter = (RoundStatusOneOf2JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(roundStatus.RoundStatusOneOf2.GetType()));
+                roundStatusOneOf2JsonConverter.WriteProperties(writer, roundStatus.RoundStatusOneOf2, jsonSerializerOptions);
+            }
+
+            if (roundStatus.RoundStatusOneOf3 != null)
+            {
+                RoundStatusOneOf3JsonConverter roundStatusOneOf3JsonConverter = (RoundStatusOneOf3JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(roundStatus.RoundStatusOneOf3.GetType()));
+                roundStatusOneOf3JsonConverter.WriteProperties(writer, roundStatus.RoundStatusOneOf3, jsonSerializerOptions);
+            }
+
+            if (roundStatus.RoundStatusOneOf4 != null)
+            {
+                RoundStatusOneOf4JsonConverter roundStatusOneOf4JsonConverter = (RoundStatusOneOf4JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(roundStatus.RoundStatusOneOf4.GetType()));
+                roundStatusOneOf4JsonConverter.WriteProperties(writer, roundStatus.RoundStatusOneOf4, jsonSerializerOptions);
+            }
+
+            if (roundStatus.RoundStatusOneOf5 != null)
+            {
+                RoundStatusOneOf5JsonConverter roundStatusOneOf5JsonConverter = (RoundStatusOneOf5JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(roundStatus.RoundStatusOneOf5.GetType()));
+                roundStatusOneOf5JsonConverter.WriteProperties(writer, roundStatus.RoundStatusOneOf5, jsonSerializerOptions);
+            }
 
             WriteProperties(writer, roundStatus, jsonSerializerOptions);
             writer.WriteEndObject();

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using Second.Elnevan.Client;
+
+namespace Second.Elnevan.Model
+{
+    /// <summary>
+    /// NextRoundStart
+    /// </summary>
+    public class NextRoundStart : IValidatableObject
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="NextRoundStart" /> class.
+        /// </summary>
+        /// <param name="startTime">startTime</param>
+        [JsonConstructor]
+        public NextRoundStart(DateTime startTime)
+        {
+            StartTime = startTime;
+        }
+
+        /// <summary>
+        /// Gets or Sets StartTime
+        /// </summary>
+        [JsonPropertyName("start_time")]
+        public DateTime StartTime { get; set; }
+
+        /// <summary>
+        /// Returns the string presentation of the object
+        /// </summary>
+        /// <returns>String presentation of the object</returns>
+        public override string ToString()
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.Append("class NextRoundStart {\n");
+            sb.Append("  StartTime: ").Append(StartTime).Append("\n");
+            sb.Append("}\n");
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// To validate all properties of the instance
+        /// </summary>
+        /// <param name="validationContext">Validation context</param>
+        /// <returns>Validation Result</returns>
+        IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
+        {
+            yield break;
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using Second.Elnevan.Client;
+
+namespace Second.Elnevan.Model
+{
+    /// <summary>
+    /// NwcConnectionInfo
+    /// </summary>
+    public class NwcConnectionInfo : IValidatableObject
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="NwcConnectionInfo" /> class.
+        /// </summary>
+        /// <param name="clientPubkey">clientPubkey</param>
+        [JsonConstructor]
+        public NwcConnectionInfo(string clientPubkey)
+        {
+            ClientPubkey = clientPubkey;
+        }
+
+        /// <summary>
+        /// Gets or Sets ClientPubkey
+        /// </summary>
+        [JsonPropertyName("client_pubkey")]
+        public string ClientPubkey { get; set; }
+
+        /// <summary>
+        /// Returns the string presentation of the object
+        /// </summary>
+        /// <returns>String presentation of the object</returns>
+        public override string ToString()
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.Append("class NwcConnectionInfo {\n");
+            sb.Append("  ClientPubkey: ").Append(ClientPubkey).Append("\n");
+            sb.Append("}\n");
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// To validate all properties of the instance
+        /// </summary>
+        /// <param name="validationContext">Validation context</param>
+        /// <returns>Validation Result</returns>
+        IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
+        {
+            yield break;
+        }
+    }
+}

@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using Second.Elnevan.Client;
+
+namespace Second.Elnevan.Model
+{
+    /// <summary>
+    /// OffboardVtxosRequest
+    /// </summary>
+    public class OffboardVtxosRequest : IValidatableObject
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="OffboardVtxosRequest" /> class.
+        /// </summary>
+        /// <param name="vtxos">vtxos</param>
+        /// <param name="address">address (optional)</param>
+        [JsonConstructor]
+        public OffboardVtxosRequest(List<string> vtxos, Option<string?> address = default)
+        {
+            Vtxos = vtxos;
+            AddressOption = address;
+        }
+
+        /// <summary>
+        /// Gets or Sets Vtxos
+        /// </summary>
+        [JsonPropertyName("vtxos")]
+        public List<string> Vtxos { get; set; }
+
+        /// <summary>
+        /// Used to track the state of Address
+        /// </summary>
+        [JsonIgnore]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public Option<string?> AddressOption { get; private set; }
+
+        /// <summary>
+        /// Gets or Sets Address
+        /// </summary>
+        [JsonPropertyName("address")]
+        public string? Address { get { return this.AddressOption.Value; } set { this.AddressOption = new Option<string?>(value); } }
+
+        /// <summary>
+        /// Returns the string presentation of the object
+        /// </summary>
+        /// <returns>String presentation of the object</returns>
+        public override string ToString()
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.Append("class OffboardVtxosRequest {\n");
+            sb.Append("  Vtxos: ").Append(Vtxos).Append("\n");
+            sb.Append("  Address: ").Append(Address).Append("\n");
+            sb.Append("}\n");
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// To validate all properties of the instance
+        /// </summary>
+        /// <param name="validationContext">Validation context</param>
+        /// <returns>Validation Result</returns>
+        IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
+        {
+            yield break;
+        }
+    }
+}

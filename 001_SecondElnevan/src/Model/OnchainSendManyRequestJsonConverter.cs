@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using Second.Elnevan.Client;
+
+namespace Second.Elnevan.Model
+{
+    /// <summary>
+    /// A Json converter for type <see cref="OnchainSendManyRequest" />
+    /// </summary>
+    public class OnchainSendManyRequestJsonConverter : JsonConverter<OnchainSendManyRequest>
+    {
+        /// <summary>
+        /// Deserializes json to <see cref="OnchainSendManyRequest" />
+        /// </summary>
+        /// <param name="utf8JsonReader"></param>
+        /// <param name="typeToConvert"></param>
+        /// <param name="jsonSerializerOptions"></param>
+        /// <returns></returns>
+        /// <exception cref="JsonException"></exception>
+        public override OnchainSendManyRequest Read(ref Utf8JsonReader utf8JsonReader, Type typeToConvert, JsonSerializerOptions jsonSerializerOptions)
+        {
+            int currentDepth = utf8JsonReader.CurrentDepth;
+
+            if (utf8JsonReader.TokenType != JsonTokenType.StartObject && utf8JsonReader.TokenType != JsonTokenType.StartArray)
+                throw new JsonException();
+
+            JsonTokenType startingTokenType = utf8JsonReader.TokenType;
+
+            while (utf8JsonReader.Read())
+            {
+                if (startingTokenType == JsonTokenType.StartObject && utf8JsonReader.TokenType == JsonTokenType.EndObject && currentDepth == utf8JsonReader.CurrentDepth)
+                    break;
+
+                if (startingTokenType == JsonTokenType.StartArray && utf8JsonReader.TokenType == JsonTokenType.EndArray && currentDepth == utf8JsonReader.CurrentDepth)
+                    break;
+
+                if (utf8JsonReader.TokenType == JsonTokenType.PropertyName && currentDepth == utf8JsonReader.CurrentDepth - 1)
+                {
+                    string? propertyName = utf8JsonReader.GetString();
+                    utf8JsonReader.Read();
+
+                    switch (propertyName)
+                    {
+                        default:
+                            break;
+                    }
+                }
+            }
+
+            return new OnchainSendManyRequest();
+        }
+
+        /// <summary>
+        /// Serializes a <see cref="OnchainSendManyRequest" />
+        /// </summary>
+        /// <param name="writer"></param>
+        /// <param name="onchainSendManyRequest"></param>
+        /// <param name="jsonSerializerOptions"></param>
+        public override void Write(Utf8JsonWriter writer, OnchainSendManyRequest onchainSendManyRequest, JsonSerializerOptions jsonSerializerOptions)
+        {
+            writer.WriteStartObject();
+
+            WriteProperties(writer, onchainSendManyRequest, jsonSerializerOptions);
+            writer.WriteEndObject();
+        }
+
+        /// <summary>
+        /// Serializes the properties of <see cref="OnchainSendManyRequest" />
+        /// </summary>
+        /// <param name="writer"></param>
+        /// <param name="onchainSendManyRequest"></param>
+        /// <param name="jsonSerializerOptions"></param>
+        public void WriteProperties(Utf8JsonWriter writer, OnchainSendManyRequest onchainSendManyRequest, JsonSerializerOptions jsonSerializerOptions)
+        {
+        }
+    }
+}

@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using Second.Elnevan.Client;
+
+namespace Second.Elnevan.Model
+{
+    /// <summary>
+    /// A Json converter for type <see cref="PresignedExitStatusOneOf2" />
+    /// </summary>
+    public class PresignedExitStatusOneOf2JsonConverter : JsonConverter<PresignedExitStatusOneOf2>
+    {
+        /// <summary>
+        /// Deserializes json to <see cref="PresignedExitStatusOneOf2" />
+        /// </summary>
+        /// <param name="utf8JsonReader"></param>
+        /// <param name="typeToConvert"></param>
+        /// <param name="jsonSerializerOptions"></param>
+        /// <returns></returns>
+        /// <exception cref="JsonException"></exception>
+        public override PresignedExitStatusOneOf2 Read(ref Utf8JsonReader utf8JsonReader, Type typeToConvert, JsonSerializerOptions jsonSerializerOptions)
+        {
+            int currentDepth = utf8JsonReader.CurrentDepth;
+
+            if (utf8JsonReader.TokenType != JsonTokenType.StartObject && utf8JsonReader.TokenType != JsonTokenType.StartArray)
+                throw new JsonException();
+
+            JsonTokenType startingTokenType = utf8JsonReader.TokenType;
+
+            Option<PresignedExitStatusOneOf2.TypeEnum?> type = default;
+
+            while (utf8JsonReader.Read())
+            {
+                if (startingTokenType == JsonTokenType.StartObject && utf8JsonReader.TokenType == JsonTokenType.EndObject && currentDepth == utf8JsonReader.CurrentDepth)
+                    break;
+
+                if (startingTokenType == JsonTokenType.StartArray && utf8JsonReader.TokenType == JsonTokenType.EndArray && currentDepth == utf8JsonReader.CurrentDepth)
+                    break;
+
+                if (utf8JsonReader.TokenType == JsonTokenType.PropertyName && currentDepth == utf8JsonReader.CurrentDepth - 1)
+                {
+                    string? propertyName = utf8JsonReader.GetString();
+                    utf8JsonReader.Read();
+
+                    switch (propertyName)
+                    {
+                        case "type":
+                            string? typeRawValue = utf8JsonReader.GetString();
+                            if (typeRawValue != null)
+                                type = new Option<PresignedExitStatusOneOf2.TypeEnum?>(PresignedExitStatusOneOf2.TypeEnumFromStringOrDefault(typeRawValue) ?? throw new JsonException());
+                            break;
+                        default:
+                            break;
+                    }
+                }
+            }
+
+            if (!type.IsSet)
+                throw new JsonException("Property is required for class PresignedExitStatusOneOf2: type.");
+
+            if (type.IsSet && type.Value == null)
+                throw new JsonException("Property is not nullable for class PresignedExitStatusOneOf2: type.");
+
+            return new PresignedExitStatusOneOf2(type.Value!.Value!);
+        }
+
+        /// <summary>
+        /// Serializes a <see cref="PresignedExitStatusOneOf2" />
+        /// </summary>
+        /// <param name="writer"></param>
+        /// <param name="presignedExitStatusOneOf2"></param>
+        /// <param name="jsonSerializerOptions"></param>
+        public override void Write(Utf8JsonWriter writer, PresignedExitStatusOneOf2 presignedExitStatusOneOf2, JsonSerializerOptions jsonSerializerOptions)
+        {
+            writer.WriteStartObject();
+
+            WriteProperties(writer, presignedExitStatusOneOf2, jsonSerializerOptions);
+            writer.WriteEndObject();
+        }
+
+        /// <summary>
+        /// Serializes the properties of <see cref="PresignedExitStatusOneOf2" />
+        /// </summary>
+        /// <param name="writer"></param>
+        /// <param name="presignedExitStatusOneOf2"></param>
+        /// <param name="jsonSerializerOptions"></param>
+        public void WriteProperties(Utf8JsonWriter writer, PresignedExitStatusOneOf2 presignedExitStatusOneOf2, JsonSerializerOptions jsonSerializerOptions)
+        {
+            var typeRawValue = PresignedExitStatusOneOf2.TypeEnumToJsonValue(presignedExitStatusOneOf2.Type);
+            writer.WriteString("type", typeRawValue);
+        }
+    }
+}

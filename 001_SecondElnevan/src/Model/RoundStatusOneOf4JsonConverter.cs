@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using Second.Elnevan.Client;
+
+namespace Second.Elnevan.Model
+{
+    /// <summary>
+    /// A Json converter for type <see cref="RoundStatusOneOf4" />
+    /// </summary>
+    public class RoundStatusOneOf4JsonConverter : JsonConverter<RoundStatusOneOf4>
+    {
+        /// <summary>
+        /// Deserializes json to <see cref="RoundStatusOneOf4" />
+        /// </summary>
+        /// <param name="utf8JsonReader"></param>
+        /// <param name="typeToConvert"></param>
+        /// <param name="jsonSerializerOptions"></param>
+        /// <returns></returns>
+        /// <exception cref="JsonException"></exception>
+        public override RoundStatusOneOf4 Read(ref Utf8JsonReader utf8JsonReader, Type typeToConvert, JsonSerializerOptions jsonSerializerOptions)
+        {
+            int currentDepth = utf8JsonReader.CurrentDepth;
+
+            if (utf8JsonReader.TokenType != JsonTokenType.StartObject && utf8JsonReader.TokenType != JsonTokenType.StartArray)
+                throw new JsonException();
+
+            JsonTokenType startingTokenType = utf8JsonReader.TokenType;
+
+            Option<RoundStatusOneOf4.StatusEnum?> status = default;
+
+            while (utf8JsonReader.Read())
+            {
+                if (startingTokenType == JsonTokenType.StartObject && utf8JsonReader.TokenType == JsonTokenType.EndObject && currentDepth == utf8JsonReader.CurrentDepth)
+                    break;
+
+                if (startingTokenType == JsonTokenType.StartArray && utf8JsonReader.TokenType == JsonTokenType.EndArray && currentDepth == utf8JsonReader.CurrentDepth)
+                    break;
+
+                if (utf8JsonReader.TokenType == JsonTokenType.PropertyName && currentDepth == utf8JsonReader.CurrentDepth - 1)
+                {
+                    string? propertyName = utf8JsonReader.GetString();
+                    utf8JsonReader.Read();
+
+                    switch (propertyName)
+                    {
+                        case "status":
+                            string? statusRawValue = utf8JsonReader.GetString();
+                            if (statusRawValue != null)
+                                status = new Option<RoundStatusOneOf4.StatusEnum?>(RoundStatusOneOf4.StatusEnumFromStringOrDefault(statusRawValue) ?? throw new JsonException());
+                            break;
+                        default:
+                            break;
+                    }
+                }
+            }
+
+            if (!status.IsSet)
+                throw new JsonException("Property is required for class RoundStatusOneOf4: status.");
+
+            if (status.IsSet && status.Value == null)
+                throw new JsonException("Property is not nullable for class RoundStatusOneOf4: status.");
+
+            return new RoundStatusOneOf4(status.Value!.Value!);
+        }
+
+        /// <summary>
+        /// Serializes a <see cref="RoundStatusOneOf4" />
+        /// </summary>
+        /// <param name="writer"></param>
+        /// <param name="roundStatusOneOf4"></param>
+        /// <param name="jsonSerializerOptions"></param>
+        public override void Write(Utf8JsonWriter writer, RoundStatusOneOf4 roundStatusOneOf4, JsonSerializerOptions jsonSerializerOptions)
+        {
+            writer.WriteStartObject();
+
+            WriteProperties(writer, roundStatusOneOf4, jsonSerializerOptions);
+            writer.WriteEndObject();
+        }
+
+        /// <summary>
+        /// Serializes the properties of <see cref="RoundStatusOneOf4" />
+        /// </summary>
+        /// <param name="writer"></param>
+        /// <param name="roundStatusOneOf4"></param>
+        /// <param name="jsonSerializerOptions"></param>
+        public void WriteProperties(Utf8JsonWriter writer, RoundStatusOneOf4 roundStatusOneOf4, JsonSerializerOptions jsonSerializerOptions)
+        {
+            var statusRawValue = RoundStatusOneOf4.StatusEnumToJsonValue(roundStatusOneOf4.Status);
+            writer.WriteString("status", statusRawValue);
+        }
+    }
+}

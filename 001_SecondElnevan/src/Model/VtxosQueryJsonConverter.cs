@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using Second.Elnevan.Client;
+
+namespace Second.Elnevan.Model
+{
+    /// <summary>
+    /// A Json converter for type <see cref="VtxosQuery" />
+    /// </summary>
+    public class VtxosQueryJsonConverter : JsonConverter<VtxosQuery>
+    {
+        /// <summary>
+        /// Deserializes json to <see cref="VtxosQuery" />
+        /// </summary>
+        /// <param name="utf8JsonReader"></param>
+        /// <param name="typeToConvert"></param>
+        /// <param name="jsonSerializerOptions"></param>
+        /// <returns></returns>
+        /// <exception cref="JsonException"></exception>
+        public override VtxosQuery Read(ref Utf8JsonReader utf8JsonReader, Type typeToConvert, JsonSerializerOptions jsonSerializerOptions)
+        {
+            int currentDepth = utf8JsonReader.CurrentDepth;
+
+            if (utf8JsonReader.TokenType != JsonTokenType.StartObject && utf8JsonReader.TokenType != JsonTokenType.StartArray)
+                throw new JsonException();
+
+            JsonTokenType startingTokenType = utf8JsonReader.TokenType;
+
+            Option<bool?> all = default;
+
+            while (utf8JsonReader.Read())
+            {
+                if (startingTokenType == JsonTokenType.StartObject && utf8JsonReader.TokenType == JsonTokenType.EndObject && currentDepth == utf8JsonReader.CurrentDepth)
+                    break;
+
+                if (startingTokenType == JsonTokenType.StartArray && utf8JsonReader.TokenType == JsonTokenType.EndArray && currentDepth == utf8JsonReader.CurrentDepth)
+                    break;
+
+                if (utf8JsonReader.TokenType == JsonTokenType.PropertyName && currentDepth == utf8JsonReader.CurrentDepth - 1)
+                {
+                    string? propertyName = utf8JsonReader.GetString();
+                    utf8JsonReader.Read();
+
+                    switch (propertyName)
+                    {
+                        case "all":
+                            all = new Option<bool?>(utf8JsonReader.TokenType == JsonTokenType.Null ? (bool?)null : utf8JsonReader.GetBoolean());
+                            break;
+                        default:
+                            break;
+                    }
+                }
+            }
+
+            return new VtxosQuery(all);
+        }
+
+        /// <summary>
+        /// Serializes a <see cref="VtxosQuery" />
+        /// </summary>
+        /// <param name="writer"></param>
+        /// <param name="vtxosQuery"></param>
+        /// <param name="jsonSerializerOptions"></param>
+        public override void Write(Utf8JsonWriter writer, VtxosQuery vtxosQuery, JsonSerializerOptions jsonSerializerOptions)
+        {
+            writer.WriteStartObject();
+
+            WriteProperties(writer, vtxosQuery, jsonSerializerOptions);
+            writer.WriteEndObject();
+        }
+
+        /// <summary>
+        /// Serializes the properties of <see cref="VtxosQuery" />
+        /// </summary>
+        /// <param name="writer"></param>
+        /// <param name="vtxosQuery"></param>
+        /// <param name="jsonSerializerOptions"></param>
+        public void WriteProperties(Utf8JsonWriter writer, VtxosQuery vtxosQuery, JsonSerializerOptions jsonSerializerOptions)
+        {
+            if (vtxosQuery.AllOption.IsSet)
+                if (vtxosQuery.AllOption.Value != null)
+                    writer.WriteBoolean("all", vtxosQuery.AllOption.Value!.Value);
+                else
+                    writer.WriteNull("all");
+        }
+    }
+}
