@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Text;
 using System.Text.Json;
@@ -8,6 +9,51 @@ using FileParameter = Second.Elnevan.Client.FileParameter;
 using OpenAPIDateConverter = Second.Elnevan.Client.OpenAPIDateConverter;
 
 namespace Second.Elnevan.Model;
+
+/// <summary>
+/// ChainSourceConfigOneOf1
+/// </summary>
+public class ChainSourceConfigOneOf1 : IValidatableObject
+{
+    /// <summary>
+    /// Initializes a new instance of the <see cref="ChainSourceConfigOneOf1" /> class.
+    /// </summary>
+    /// <param name="esplora">esplora (required).</param>
+    [JsonConstructor]
+    public ChainSourceConfigOneOf1(ChainSourceConfigOneOf1Esplora esplora)
+    {
+        Esplora = esplora;
+    }
+
+    /// <summary>
+    /// Gets or Sets Esplora
+    /// </summary>
+    [JsonPropertyName("esplora")]
+    public ChainSourceConfigOneOf1Esplora Esplora { get; set; }
+
+    /// <summary>
+    /// Returns the string presentation of the object
+    /// </summary>
+    /// <returns>String presentation of the object</returns>
+    public override string ToString()
+    {
+        StringBuilder sb = new StringBuilder();
+        sb.Append("class ChainSourceConfigOneOf1 {\n");
+        sb.Append("  Esplora: ").Append(Esplora).Append("\n");
+        sb.Append("}\n");
+        return sb.ToString();
+    }
+
+    /// <summary>
+    /// To validate all properties of the instance
+    /// </summary>
+    /// <param name="validationContext">Validation context</param>
+    /// <returns>Validation Result</returns>
+    IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
+    {
+        yield break;
+    }
+}
 
 /// <summary>
 /// ChainSourceConfigOneOf1JsonConverter

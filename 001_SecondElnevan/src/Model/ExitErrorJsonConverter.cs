@@ -310,6 +310,216 @@ namespace Second.Elnevan.Model
         {
             writer.WriteStartObject();
 
+            if (exitError.ExitErrorOneOf != null)
+            {
+                ExitErrorOneOfJsonConverter exitErrorOneOfJsonConverter = (ExitErrorOneOfJsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf.GetType()));
+                exitErrorOneOfJsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf1 != null)
+            {
+                ExitErrorOneOf1JsonConverter exitErrorOneOf1JsonConverter = (ExitErrorOneOf1JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf1.GetType()));
+                exitErrorOneOf1JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf1, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf2 != null)
+            {
+                ExitErrorOneOf2JsonConverter exitErrorOneOf2JsonConverter = (ExitErrorOneOf2JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf2.GetType()));
+                exitErrorOneOf2JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf2, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf3 != null)
+            {
+                ExitErrorOneOf3JsonConverter exitErrorOneOf3JsonConverter = (ExitErrorOneOf3JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf3.GetType()));
+                exitErrorOneOf3JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf3, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf4 != null)
+            {
+                ExitErrorOneOf4JsonConverter exitErrorOneOf4JsonConverter = (ExitErrorOneOf4JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf4.GetType()));
+                exitErrorOneOf4JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf4, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf5 != null)
+            {
+                ExitErrorOneOf5JsonConverter exitErrorOneOf5JsonConverter = (ExitErrorOneOf5JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf5.GetType()));
+                exitErrorOneOf5JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf5, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf6 != null)
+            {
+                ExitErrorOneOf6JsonConverter exitErrorOneOf6JsonConverter = (ExitErrorOneOf6JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf6.GetType()));
+                exitErrorOneOf6JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf6, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf7 != null)
+            {
+                ExitErrorOneOf7JsonConverter exitErrorOneOf7JsonConverter = (ExitErrorOneOf7JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf7.GetType()));
+                exitErrorOneOf7JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf7, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf8 != null)
+            {
+                ExitErrorOneOf8JsonConverter exitErrorOneOf8JsonConverter = (ExitErrorOneOf8JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf8.GetType()));
+                exitErrorOneOf8JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf8, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf9 != null)
+            {
+                ExitErrorOneOf9JsonConverter exitErrorOneOf9JsonConverter = (ExitErrorOneOf9JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf9.GetType()));
+                exitErrorOneOf9JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf9, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf10 != null)
+            {
+                ExitErrorOneOf10JsonConverter exitErrorOneOf10JsonConverter = (ExitErrorOneOf10JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf10.GetType()));
+                exitErrorOneOf10JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf10, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf11 != null)
+            {
+                ExitErrorOneOf11JsonConverter exitErrorOneOf11JsonConverter = (ExitErrorOneOf11JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf11.GetType()));
+                exitErrorOneOf11JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf11, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf12 != null)
+            {
+                ExitErrorOneOf12JsonConverter exitErrorOneOf12JsonConverter = (ExitErrorOneOf12JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf12.GetType()));
+                exitErrorOneOf12JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf12, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf13 != null)
+            {
+                ExitErrorOneOf13JsonConverter exitErrorOneOf13JsonConverter = (ExitErrorOneOf13JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf13.GetType()));
+                exitErrorOneOf13JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf13, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf14 != null)
+            {
+                ExitErrorOneOf14JsonConverter exitErrorOneOf14JsonConverter = (ExitErrorOneOf14JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf14.GetType()));
+                exitErrorOneOf14JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf14, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf15 != null)
+            {
+                ExitErrorOneOf15JsonConverter exitErrorOneOf15JsonConverter = (ExitErrorOneOf15JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf15.GetType()));
+                exitErrorOneOf15JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf15, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf16 != null)
+            {
+                ExitErrorOneOf16JsonConverter exitErrorOneOf16JsonConverter = (ExitErrorOneOf16JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf16.GetType()));
+                exitErrorOneOf16JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf16, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf17 != null)
+            {
+                ExitErrorOneOf17JsonConverter exitErrorOneOf17JsonConverter = (ExitErrorOneOf17JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf17.GetType()));
+                exitErrorOneOf17JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf17, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf18 != null)
+            {
+                ExitErrorOneOf18JsonConverter exitErrorOneOf18JsonConverter = (ExitErrorOneOf18JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf18.GetType()));
+                exitErrorOneOf18JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf18, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf19 != null)
+            {
+                ExitErrorOneOf19JsonConverter exitErrorOneOf19JsonConverter = (ExitErrorOneOf19JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf19.GetType()));
+                exitErrorOneOf19JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf19, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf20 != null)
+            {
+                ExitErrorOneOf20JsonConverter exitErrorOneOf20JsonConverter = (ExitErrorOneOf20JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf20.GetType()));
+                exitErrorOneOf20JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf20, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf21 != null)
+            {
+                ExitErrorOneOf21JsonConverter exitErrorOneOf21JsonConverter = (ExitErrorOneOf21JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf21.GetType()));
+                exitErrorOneOf21JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf21, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf22 != null)
+            {
+                ExitErrorOneOf22JsonConverter exitErrorOneOf22JsonConverter = (ExitErrorOneOf22JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf22.GetType()));
+                exitErrorOneOf22JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf22, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf23 != null)
+            {
+                ExitErrorOneOf23JsonConverter exitErrorOneOf23JsonConverter = (ExitErrorOneOf23JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf23.GetType()));
+                exitErrorOneOf23JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf23, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf24 != null)
+            {
+                ExitErrorOneOf24JsonConverter exitErrorOneOf24JsonConverter = (ExitErrorOneOf24JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf24.GetType()));
+                exitErrorOneOf24JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf24, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf25 != null)
+            {
+                ExitErrorOneOf25JsonConverter exitErrorOneOf25JsonConverter = (ExitErrorOneOf25JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf25.GetType()));
+                exitErrorOneOf25JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf25, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf26 != null)
+            {
+                ExitErrorOneOf26JsonConverter exitErrorOneOf26JsonConverter = (ExitErrorOneOf26JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf26.GetType()));
+                exitErrorOneOf26JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf26, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf27 != null)
+            {
+                ExitErrorOneOf27JsonConverter exitErrorOneOf27JsonConverter = (ExitErrorOneOf27JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf27.GetType()));
+                exitErrorOneOf27JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf27, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf28 != null)
+            {
+                ExitErrorOneOf28JsonConverter exitErrorOneOf28JsonConverter = (ExitErrorOneOf28JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf28.GetType()));
+                exitErrorOneOf28JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf28, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf29 != null)
+            {
+                ExitErrorOneOf29JsonConverter exitErrorOneOf29JsonConverter = (ExitErrorOneOf29JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf29.GetType()));
+                exitErrorOneOf29JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf29, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf30 != null)
+            {
+                ExitErrorOneOf30JsonConverter exitErrorOneOf30JsonConverter = (ExitErrorOneOf30JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf30.GetType()));
+                exitErrorOneOf30JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf30, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf31 != null)
+            {
+                ExitErrorOneOf31JsonConverter exitErrorOneOf31JsonConverter = (ExitErrorOneOf31JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf31.GetType()));
+                exitErrorOneOf31JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf31, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf32 != null)
+            {
+                ExitErrorOneOf32JsonConverter exitErrorOneOf32JsonConverter = (ExitErrorOneOf32JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf32.GetType()));
+                exitErrorOneOf32JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf32, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf33 != null)
+            {
+                ExitErrorOneOf33JsonConverter exitErrorOneOf33JsonConverter = (ExitErrorOneOf33JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf33.GetType()));
+                exitErrorOneOf33JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf33, jsonSerializerOptions);
+            }
+
+            if (exitError.ExitErrorOneOf34 != null)
+            {
+                ExitErrorOneOf34JsonConverter exitErrorOneOf34JsonConverter = (ExitErrorOneOf34JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitError.ExitErrorOneOf34.GetType()));
+                exitErrorOneOf34JsonConverter.WriteProperties(writer, exitError.ExitErrorOneOf34, jsonSerializerOptions);
+            }
+
             WriteProperties(writer, exitError, jsonSerializerOptions);
 
             writer.WriteEndObject();

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Serialization;
@@ -132,6 +133,60 @@ namespace Second.Elnevan.Model
         public override void Write(Utf8JsonWriter writer, ExitState exitState, JsonSerializerOptions jsonSerializerOptions)
         {
             writer.WriteStartObject();
+
+            if (exitState.ExitStateOneOf != null)
+            {
+                ExitStateOneOfJsonConverter exitStateOneOfJsonConverter = (ExitStateOneOfJsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitState.ExitStateOneOf.GetType()));
+                exitStateOneOfJsonConverter.WriteProperties(writer, exitState.ExitStateOneOf, jsonSerializerOptions);
+            }
+
+            if (exitState.ExitStateOneOf1 != null)
+            {
+                ExitStateOneOf1JsonConverter exitStateOneOf1JsonConverter = (ExitStateOneOf1JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitState.ExitStateOneOf1.GetType()));
+                exitStateOneOf1JsonConverter.WriteProperties(writer, exitState.ExitStateOneOf1, jsonSerializerOptions);
+            }
+
+            if (exitState.ExitStateOneOf2 != null)
+            {
+                ExitStateOneOf2JsonConverter exitStateOneOf2JsonConverter = (ExitStateOneOf2JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitState.ExitStateOneOf2.GetType()));
+                exitStateOneOf2JsonConverter.WriteProperties(writer, exitState.ExitStateOneOf2, jsonSerializerOptions);
+            }
+
+            if (exitState.ExitStateOneOf3 != null)
+            {
+                ExitStateOneOf3JsonConverter exitStateOneOf3JsonConverter = (ExitStateOneOf3JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitState.ExitStateOneOf3.GetType()));
+                exitStateOneOf3JsonConverter.WriteProperties(writer, exitState.ExitStateOneOf3, jsonSerializerOptions);
+            }
+
+            if (exitState.ExitStateOneOf4 != null)
+            {
+                ExitStateOneOf4JsonConverter exitStateOneOf4JsonConverter = (ExitStateOneOf4JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitState.ExitStateOneOf4.GetType()));
+                exitStateOneOf4JsonConverter.WriteProperties(writer, exitState.ExitStateOneOf4, jsonSerializerOptions);
+            }
+
+            if (exitState.ExitStateOneOf5 != null)
+            {
+                ExitStateOneOf5JsonConverter exitStateOneOf5JsonConverter = (ExitStateOneOf5JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitState.ExitStateOneOf5.GetType()));
+                exitStateOneOf5JsonConverter.WriteProperties(writer, exitState.ExitStateOneOf5, jsonSerializerOptions);
+            }
+
+            if (exitState.ExitStateOneOf6 != null)
+            {
+                ExitStateOneOf6JsonConverter exitStateOneOf6JsonConverter = (ExitStateOneOf6JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitState.ExitStateOneOf6.GetType()));
+                exitStateOneOf6JsonConverter.WriteProperties(writer, exitState.ExitStateOneOf6, jsonSerializerOptions);
+            }
+
+            if (exitState.ExitStateOneOf7 != null)
+            {
+                ExitStateOneOf7JsonConverter exitStateOneOf7JsonConverter = (ExitStateOneOf7JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitState.ExitStateOneOf7.GetType()));
+                exitStateOneOf7JsonConverter.WriteProperties(writer, exitState.ExitStateOneOf7, jsonSerializerOptions);
+            }
+
+            if (exitState.ExitStateOneOf8 != null)
+            {
+                ExitStateOneOf8JsonConverter exitStateOneOf8JsonConverter = (ExitStateOneOf8JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(exitState.ExitStateOneOf8.GetType()));
+                exitStateOneOf8JsonConverter.WriteProperties(writer, exitState.ExitStateOneOf8, jsonSerializerOptions);
+            }
 
             WriteProperties(writer, exitState, jsonSerializerOptions);
             writer.WriteEndObject();

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.ComponentModel.DataAnnotations;
 using System.Text.Json;
 using System.Text.Json.Serialization;
@@ -126,6 +127,37 @@ public class ExitTxStatusJsonConverter : JsonConverter<ExitTxStatus>
     public override void Write(Utf8JsonWriter writer, ExitTxStatus value, JsonSerializerOptions jsonSerializerOptions)
     {
         writer.WriteStartObject();
+
+        if (value.ExitTxStatusOneOf != null)
+        {
+            ExitTxStatusOneOfJsonConverter exitTxStatusOneOfJsonConverter = (ExitTxStatusOneOfJsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(value.ExitTxStatusOneOf.GetType()));
+            exitTxStatusOneOfJsonConverter.WriteProperties(writer, value.ExitTxStatusOneOf, jsonSerializerOptions);
+        }
+
+        if (value.ExitTxStatusOneOf1 != null)
+        {
+            ExitTxStatusOneOf1JsonConverter exitTxStatusOneOf1JsonConverter = (ExitTxStatusOneOf1JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(value.ExitTxStatusOneOf1.GetType()));
+            exitTxStatusOneOf1JsonConverter.WriteProperties(writer, value.ExitTxStatusOneOf1, jsonSerializerOptions);
+        }
+
+        if (value.ExitTxStatusOneOf2 != null)
+        {
+            ExitTxStatusOneOf2JsonConverter exitTxStatusOneOf2JsonConverter = (ExitTxStatusOneOf2JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(value.ExitTxStatusOneOf2.GetType()));
+            exitTxStatusOneOf2JsonConverter.WriteProperties(writer, value.ExitTxStatusOneOf2, jsonSerializerOptions);
+        }
+
+        if (value.ExitTxStatusOneOf3 != null)
+        {
+            ExitTxStatusOneOf3JsonConverter exitTxStatusOneOf3JsonConverter = (ExitTxStatusOneOf3JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(value.ExitTxStatusOneOf3.GetType()));
+            exitTxStatusOneOf3JsonConverter.WriteProperties(writer, value.ExitTxStatusOneOf3, jsonSerializerOptions);
+        }
+
+        if (value.ExitTxStatusOneOf4 != null)
+        {
+            ExitTxStatusOneOf4JsonConverter exitTxStatusOneOf4JsonConverter = (ExitTxStatusOneOf4JsonConverter) jsonSerializerOptions.Converters.First(c => c.CanConvert(value.ExitTxStatusOneOf4.GetType()));
+            exitTxStatusOneOf4JsonConverter.WriteProperties(writer, value.ExitTxStatusOneOf4, jsonSerializerOptions);
+        }
+
         WriteProperties(writer, value, jsonSerializerOptions);
         writer.WriteEndObject();
     }

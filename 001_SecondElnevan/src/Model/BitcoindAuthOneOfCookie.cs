@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
+using System.Linq;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using Second.Elnevan.Client;
+
+namespace Second.Elnevan.Model
+{
+    /// <summary>
+    /// BitcoindAuthOneOfCookie
+    /// </summary>
+    public class BitcoindAuthOneOfCookie : IValidatableObject
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="BitcoindAuthOneOfCookie" /> class.
+        /// </summary>
+        /// <param name="cookie">cookie (required).</param>
+        [JsonConstructor]
+        public BitcoindAuthOneOfCookie(string cookie)
+        {
+            Cookie = cookie;
+        }
+
+        /// <summary>
+        /// Gets or Sets Cookie
+        /// </summary>
+        [JsonPropertyName("cookie")]
+        public string Cookie { get; set; }
+
+        /// <summary>
+        /// Returns the string presentation of the object
+        /// </summary>
+        /// <returns>String presentation of the object</returns>
+        public override string ToString()
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.Append("class BitcoindAuthOneOfCookie {\n");
+            sb.Append("  Cookie: ").Append(Cookie).Append("\n");
+            sb.Append("}\n");
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// To validate all properties of the instance
+        /// </summary>
+        /// <param name="validationContext">Validation context</param>
+        /// <returns>Validation Result</returns>
+        IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
+        {
+            yield break;
+        }
+    }
+
+    /// <summary>
+    /// A Json converter for type <see cref="BitcoindAuthOneOfCookie" />
+    /// </summary>
+    public class BitcoindAuthOneOfCookieJsonConverter : JsonConverter<BitcoindAuthOneOfCookie>
+    {
+        /// <summary>
+        /// Deserializes json to <see cref="BitcoindAuthOneOfCookie" />
+        /// </summary>
+        /// <param name="utf8JsonReader"></param>
+        /// <param name="typeToConvert"></param>
+        /// <param name="jsonSerializerOptions"></param>
+        /// <returns></returns>
+        /// <exception cref="JsonException"></exception>
+        public override BitcoindAuthOneOfCookie Read(ref Utf8JsonReader utf8JsonReader, Type typeToConvert, JsonSerializerOptions jsonSerializerOptions)
+        {
+            int currentDepth = utf8JsonReader.CurrentDepth;
+
+            if (utf8JsonReader.TokenType != JsonTokenType.StartObject && utf8JsonReader.TokenType != JsonTokenType.StartArray)
+                throw new JsonException();
+
+            JsonTokenType startingTokenType = utf8JsonReader.TokenType;
+
+            Option<string?> cookie = default;
+
+            while (utf8JsonReader.Read())
+            {
+                if (startingTokenType == JsonTokenType.StartObject && utf8JsonReader.TokenType == JsonTokenType.EndObject && currentDepth == utf8JsonReader.CurrentDepth)
+                    break;
+
+                if (startingTokenType == JsonTokenType.StartArray && utf8JsonReader.TokenType == JsonTokenType.EndArray && currentDepth == utf8JsonReader.CurrentDepth)
+                    break;
+
+                if (utf8JsonReader.TokenType == JsonTokenType.PropertyName && currentDepth == utf8JsonReader.CurrentDepth - 1)
+                {
+                    string? propertyName = utf8JsonReader.GetString();
+                    utf8JsonReader.Read();
+
+                    switch (propertyName)
+                    {
+                        case "cookie":
+                            cookie = new Option<string?>(utf8JsonReader.GetString()!);
+                            break;
+                        default:
+                            break;
+                    }
+                }
+            }
+
+            if (!cookie.IsSet)
+                throw new JsonException("Property is required for class BitcoindAuthOneOfCookie: cookie.");
+
+            if (cookie.IsSet && cookie.Value == null)
+                throw new JsonException("Property is not nullable for class BitcoindAuthOneOfCookie: cookie.");
+
+            return new BitcoindAuthOneOfCookie(cookie.Value!);
+        }
+
+        /// <summary>
+        /// Serializes a <see cref="BitcoindAuthOneOfCookie" />
+        /// </summary>
+        /// <param name="writer"></param>
+        /// <param name="bitcoindAuthOneOfCookie"></param>
+        /// <param name="jsonSerializerOptions"></param>
+        public override void Write(Utf8JsonWriter writer, BitcoindAuthOneOfCookie bitcoindAuthOneOfCookie, JsonSerializerOptions jsonSerializerOptions)
+        {
+            writer.WriteStartObject();
+
+            WriteProperties(writer, bitcoindAuthOneOfCookie, jsonSerializerOptions);
+            writer.WriteEndObject();
+        }
+
+        /// <summary>
+        /// Serializes the properties of <see cref="BitcoindAuthOneOfCookie" />
+        /// </summary>
+        /// <param name="writer"></param>
+        /// <param name="bitcoindAuthOneOfCookie"></param>
+        /// <param name="jsonSerializerOptions"></param>
+        public void WriteProperties(Utf8JsonWriter writer, BitcoindAuthOneOfCookie bitcoindAuthOneOfCookie, JsonSerializerOptions jsonSerializerOptions)
+        {
+            writer.WriteString("cookie", bitcoindAuthOneOfCookie.Cookie);
+        }
+    }
+}
