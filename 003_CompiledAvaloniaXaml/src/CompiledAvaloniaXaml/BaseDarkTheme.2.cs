@@ -66,7 +66,7 @@ namespace CompiledAvaloniaXaml {
             // is applied.
             backgroundSetter.Value = backgroundBinding;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.ISetter>)windowStyle.Setters).Add(backgroundSetter);
+            ((ICollection<Avalonia.Styling.SetterBase>)windowStyle.Setters).Add(backgroundSetter);
             
             Avalonia.Styling.Setter borderBrushSetter = new Avalonia.Styling.Setter();
             context.PushParent(borderBrushSetter);
@@ -79,7 +79,7 @@ namespace CompiledAvaloniaXaml {
             context.ProvideTargetProperty = null;
             borderBrushSetter.Value = borderBrushBinding;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.ISetter>)windowStyle.Setters).Add(borderBrushSetter);
+            ((ICollection<Avalonia.Styling.SetterBase>)windowStyle.Setters).Add(borderBrushSetter);
             
             Avalonia.Styling.Setter fontSizeSetter = new Avalonia.Styling.Setter();
             context.PushParent(fontSizeSetter);
@@ -92,7 +92,7 @@ namespace CompiledAvaloniaXaml {
             context.ProvideTargetProperty = null;
             fontSizeSetter.Value = fontSizeBinding;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.ISetter>)windowStyle.Setters).Add(fontSizeSetter);
+            ((ICollection<Avalonia.Styling.SetterBase>)windowStyle.Setters).Add(fontSizeSetter);
             
             Avalonia.Styling.Setter templateSetter = new Avalonia.Styling.Setter();
             context.PushParent(templateSetter);
@@ -107,7 +107,7 @@ namespace CompiledAvaloniaXaml {
             context.PopParent();
             templateSetter.Value = windowTemplate;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.ISetter>)windowStyle.Setters).Add(templateSetter);
+            ((ICollection<Avalonia.Styling.SetterBase>)windowStyle.Setters).Add(templateSetter);
             context.PopParent();
             styles.Add(windowStyle);
             
@@ -129,7 +129,7 @@ namespace CompiledAvaloniaXaml {
             context.PopParent();
             minimiseContentSetter.Value = minimiseContent;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.ISetter>)minimiseStyle.Setters).Add(minimiseContentSetter);
+            ((ICollection<Avalonia.Styling.SetterBase>)minimiseStyle.Setters).Add(minimiseContentSetter);
             context.PopParent();
             styles.Add(minimiseStyle);
             
@@ -147,7 +147,7 @@ namespace CompiledAvaloniaXaml {
             context.PopParent();
             restoreContentSetter.Value = restoreContent;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.ISetter>)restoreStyle.Setters).Add(restoreContentSetter);
+            ((ICollection<Avalonia.Styling.SetterBase>)restoreStyle.Setters).Add(restoreContentSetter);
             context.PopParent();
             styles.Add(restoreStyle);
             
@@ -168,7 +168,7 @@ namespace CompiledAvaloniaXaml {
             context.PopParent();
             maximisedRestoreContentSetter.Value = maximisedRestoreContent;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.ISetter>)maximisedRestoreStyle.Setters).Add(maximisedRestoreContentSetter);
+            ((ICollection<Avalonia.Styling.SetterBase>)maximisedRestoreStyle.Setters).Add(maximisedRestoreContentSetter);
             context.PopParent();
             styles.Add(maximisedRestoreStyle);
             
@@ -186,7 +186,7 @@ namespace CompiledAvaloniaXaml {
             context.PopParent();
             closeContentSetter.Value = closeContent;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.ISetter>)closeStyle.Setters).Add(closeContentSetter);
+            ((ICollection<Avalonia.Styling.SetterBase>)closeStyle.Setters).Add(closeContentSetter);
             context.PopParent();
             styles.Add(closeStyle);
             
@@ -195,7 +195,7 @@ namespace CompiledAvaloniaXaml {
             Avalonia.Styling.Style maximisedStyle = new Avalonia.Styling.Style() {
                 Selector = Avalonia.Styling.Selectors.Class(Avalonia.Styling.Selectors.OfType((Avalonia.Styling.Selector)null, typeof(AvalonStudio.Shell.Controls.MetroWindow)), ":maximised"),
             };
-            ((ICollection<Avalonia.Styling.ISetter>)maximisedStyle.Setters).Add(new Avalonia.Styling.Setter() {
+            ((ICollection<Avalonia.Styling.SetterBase>)maximisedStyle.Setters).Add(new Avalonia.Styling.Setter() {
                 Property = Avalonia.Controls.Primitives.TemplatedControl.BorderThicknessProperty,
                 Value = Avalonia.Thickness.Parse("0"),
             });
@@ -207,7 +207,7 @@ namespace CompiledAvaloniaXaml {
             Avalonia.Styling.Style borderStyle = new Avalonia.Styling.Style() {
                 Selector = Avalonia.Styling.Selectors.OfType((Avalonia.Styling.Selector)null, typeof(AvalonStudio.Shell.Controls.MetroWindow)),
             };
-            ((ICollection<Avalonia.Styling.ISetter>)borderStyle.Setters).Add(new Avalonia.Styling.Setter() {
+            ((ICollection<Avalonia.Styling.SetterBase>)borderStyle.Setters).Add(new Avalonia.Styling.Setter() {
                 Property = Avalonia.Controls.Primitives.TemplatedControl.BorderThicknessProperty,
                 Value = Avalonia.Thickness.Parse("1"),
             });
@@ -251,7 +251,7 @@ namespace CompiledAvaloniaXaml {
             Avalonia.Styling.Style buttonStyle = new Avalonia.Styling.Style();
             context.PushParent(buttonStyle);
             buttonStyle.Selector = Avalonia.Styling.Selectors.OfType((Avalonia.Styling.Selector)null, typeof(Avalonia.Controls.Button));
-            ((ICollection<Avalonia.Styling.ISetter>)buttonStyle.Setters).Add(new Avalonia.Styling.Setter() {
+            ((ICollection<Avalonia.Styling.SetterBase>)buttonStyle.Setters).Add(new Avalonia.Styling.Setter() {
                 Property = Avalonia.Controls.Primitives.TemplatedControl.BorderThicknessProperty,
                 Value = Avalonia.Thickness.Parse("0"),
             });
@@ -264,8 +264,8 @@ namespace CompiledAvaloniaXaml {
             Avalonia.Media.IBrush transparentBrush = (Avalonia.Media.IBrush)new Avalonia.Media.BrushConverter().ConvertFrom(context, global::System.Globalization.CultureInfo.InvariantCulture, "Transparent");
             buttonBackgroundSetter.Value = transparentBrush;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.ISetter>)buttonStyle.Setters).Add(buttonBackgroundSetter);
-            ((ICollection<Avalonia.Styling.ISetter>)buttonStyle.Setters).Add(new Avalonia.Styling.Setter() {
+            ((ICollection<Avalonia.Styling.SetterBase>)buttonStyle.Setters).Add(buttonBackgroundSetter);
+            ((ICollection<Avalonia.Styling.SetterBase>)buttonStyle.Setters).Add(new Avalonia.Styling.Setter() {
                 Property = Avalonia.Controls.Primitives.TemplatedControl.FontWeightProperty,
                 Value = Avalonia.Media.FontWeight.SemiBold,
             });
@@ -289,8 +289,8 @@ namespace CompiledAvaloniaXaml {
             context.ProvideTargetProperty = null;
             pointerOverBackgroundSetter.Value = pointerOverBinding;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.ISetter>)pointerOverStyle.Setters).Add(pointerOverBackgroundSetter);
-            ((ICollection<Avalonia.Styling.ISetter>)pointerOverStyle.Setters).Add(new Avalonia.Styling.Setter() {
+            ((ICollection<Avalonia.Styling.SetterBase>)pointerOverStyle.Setters).Add(pointerOverBackgroundSetter);
+            ((ICollection<Avalonia.Styling.SetterBase>)pointerOverStyle.Setters).Add(new Avalonia.Styling.Setter() {
                 Property = Avalonia.Controls.Presenters.ContentPresenter.BorderThicknessProperty,
                 Value = Avalonia.Thickness.Parse("0"),
             });
@@ -312,8 +312,8 @@ namespace CompiledAvaloniaXaml {
             context.ProvideTargetProperty = null;
             pressedBackgroundSetter.Value = pressedBinding;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.ISetter>)pressedStyle.Setters).Add(pressedBackgroundSetter);
-            ((ICollection<Avalonia.Styling.ISetter>)pressedStyle.Setters).Add(new Avalonia.Styling.Setter() {
+            ((ICollection<Avalonia.Styling.SetterBase>)pressedStyle.Setters).Add(pressedBackgroundSetter);
+            ((ICollection<Avalonia.Styling.SetterBase>)pressedStyle.Setters).Add(new Avalonia.Styling.Setter() {
                 Property = Avalonia.Controls.Presenters.ContentPresenter.BorderThicknessProperty,
                 Value = Avalonia.Thickness.Parse("0"),
             });

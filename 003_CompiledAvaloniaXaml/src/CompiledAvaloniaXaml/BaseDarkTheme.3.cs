@@ -19,7 +19,7 @@ namespace CompiledAvaloniaXaml
                 textBlock.BeginInit();
                 // A TemplateBinding resolves only when this TextBlock sits inside a control
                 // template, taking the templated control's Content as its text.
-                textBlock.Bind(TextBlock.TextProperty, new TemplateBinding(ContentControl.ContentProperty));
+                textBlock.Bind(TextBlock.TextProperty, new global::Avalonia.Data.TemplateBinding(ContentControl.ContentProperty));
                 textBlock.Cursor = Cursor.Parse("Hand");
                 textBlock.TextWrapping = TextWrapping.Wrap;
                 textBlock.EndInit();

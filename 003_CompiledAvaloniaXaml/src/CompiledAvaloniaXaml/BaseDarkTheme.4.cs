@@ -195,9 +195,9 @@ namespace CompiledAvaloniaXaml
                 // the avares URI resolves the same way on every locale.
                 controlsTheme.Source = (Uri)new AvaloniaUriTypeConverter().ConvertFrom((ITypeDescriptorContext)context, CultureInfo.InvariantCulture, "avares://AvalonStudio.Shell/Controls/MetroWindowControlsTheme.paml");
                 context.PopParent();
-                captionStyles.Add(controlsTheme);
+                captionStyles.Add(BaseDarkTheme.CreateMetroWindowControlsTheme(Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.CreateRootServiceProviderV3(null)));
                 context.PopParent();
-                captionButtonsGrid.Styles = captionStyles;
+                captionButtonsGrid.Styles.Add(captionStyles);
 
                 var captionButtons = new StackPanel();
                 captionButtons.BeginInit();
@@ -340,7 +340,7 @@ namespace CompiledAvaloniaXaml
             /// The template binding is turned into a binding here and applied with no anchor. The
             /// value comes from the control this template is applied to.
             /// </summary>
-            private static void BindToTemplate(IAvaloniaObject target, AvaloniaProperty property, TemplateBinding binding)
+            private static void BindToTemplate(AvaloniaObject target, AvaloniaProperty property, TemplateBinding binding)
             {
                 target.Bind(property, binding.ProvideValue(), null);
             }

@@ -18,7 +18,7 @@ namespace CompiledAvaloniaXaml {
 
             // The part after '#' is the family name looked up in the fonts under the Assets folder
             // of the AvalonStudio.Shell assembly.
-            resources.Add("UiFont", FontFamily.Parse("avares://AvalonStudio.Shell/Assets#Ubuntu"));
+            resources.Add("UiFont", FontFamily.Parse("avares://AvalonStudio.Shell/Assets#Ubuntu, $Default"));
             resources.Add("EditorFont", FontFamily.Parse("avares://AvalonStudio.Shell/Assets#DejaVu Sans Mono"));
 
             // Colours are #AARRGGBB; the four accent colours share one RGB and step alpha down by

@@ -16,7 +16,7 @@ namespace CompiledAvaloniaXaml
         public static Styles CreateGlobalStyles(IServiceProvider serviceProvider)
         {
             var _rv = new Styles();
-            eo(serviceProvider, _rv);
+            PopulateGlobalStyles(serviceProvider, _rv);
             return _rv;
         }
         public static void PopulateGlobalStyles(IServiceProvider serviceProvider, Styles styles)

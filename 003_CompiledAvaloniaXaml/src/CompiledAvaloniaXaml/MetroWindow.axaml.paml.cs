@@ -46,7 +46,7 @@ if (service != null)
     // property changes are batched until EndInit.
     var obj5 = new global::Avalonia.Controls.Shapes.Path();
 ((global::System.ComponentModel.ISupportInitialize)(obj5)).BeginInit();
-((global::Avalonia.Controls.Controls) obj4.Children).Add((global::Avalonia.Controls.IControl)obj5);
+((global::Avalonia.Controls.Controls) obj4.Children).Add((global::Avalonia.Controls.Control)obj5);
     var obj6 = (global::Avalonia.Controls.Shapes.Path)(obj5);
     __context.PushParent((obj6));
     (obj6).Stretch = global::Avalonia.Media.Stretch.UniformToFill;
@@ -68,7 +68,7 @@ __context.ProvideTargetProperty = null;
                 // A dynamic resource binding means the stroke follows a later change of
                 // "ThemeForegroundBrush", such as a theme switch. If the key is missing, Stroke
                 // stays unset and the glyph is not drawn.
-                global::Avalonia.AvaloniaObjectExtensions.Bind((global::Avalonia.IAvaloniaObject)(obj7), (global::Avalonia.AvaloniaProperty)property, (global::Avalonia.Data.IBinding)obj8, null);
+                global::Avalonia.AvaloniaObjectExtensions.Bind((global::Avalonia.AvaloniaObject)(obj7), (global::Avalonia.AvaloniaProperty)property, (global::Avalonia.Data.IBinding)obj8, null);
 
     __context.PopParent();
 ((global::System.ComponentModel.ISupportInitialize)(obj5)).EndInit();
@@ -107,7 +107,7 @@ if (service != null)
     var obj4 = (global::Avalonia.Controls.Panel)(obj3);
     var obj5 = new global::Avalonia.Controls.Shapes.Path();
 ((global::System.ComponentModel.ISupportInitialize)(obj5)).BeginInit();
-((global::Avalonia.Controls.Controls) obj4.Children).Add((global::Avalonia.Controls.IControl)obj5);
+((global::Avalonia.Controls.Controls) obj4.Children).Add((global::Avalonia.Controls.Control)obj5);
     var obj6 = (global::Avalonia.Controls.Shapes.Path)(obj5);
     __context.PushParent((obj6));
     (obj6).Stretch = global::Avalonia.Media.Stretch.UniformToFill;
@@ -121,7 +121,7 @@ if (service != null)
 __context.ProvideTargetProperty = property;
 var obj8 = bindingExtension.ProvideValue((global::System.IServiceProvider)__context);
 __context.ProvideTargetProperty = null;
-                global::Avalonia.AvaloniaObjectExtensions.Bind((global::Avalonia.IAvaloniaObject)(obj7), (global::Avalonia.AvaloniaProperty)property, (global::Avalonia.Data.IBinding)obj8, null);
+                global::Avalonia.AvaloniaObjectExtensions.Bind((global::Avalonia.AvaloniaObject)(obj7), (global::Avalonia.AvaloniaProperty)property, (global::Avalonia.Data.IBinding)obj8, null);
 (obj6).Data = global::Avalonia.Media.Geometry.Parse("m 0.314401 24.49792 h 3.7561387 v 3.74432 H 0.326212 Z");
     __context.PopParent();
 ((global::System.ComponentModel.ISupportInitialize)(obj5)).EndInit();
@@ -161,7 +161,7 @@ if (service != null)
     var obj4 = (global::Avalonia.Controls.Panel)(obj3);
     var obj5 = new global::Avalonia.Controls.Shapes.Path();
 ((global::System.ComponentModel.ISupportInitialize)(obj5)).BeginInit();
-((global::Avalonia.Controls.Controls) obj4.Children).Add((global::Avalonia.Controls.IControl)obj5);
+((global::Avalonia.Controls.Controls) obj4.Children).Add((global::Avalonia.Controls.Control)obj5);
     var obj6 = (global::Avalonia.Controls.Shapes.Path)(obj5);
     __context.PushParent((obj6));
     (obj6).Stretch = global::Avalonia.Media.Stretch.UniformToFill;
@@ -175,7 +175,7 @@ if (service != null)
 __context.ProvideTargetProperty = property;
 var obj8 = bindingExtension.ProvideValue((global::System.IServiceProvider)__context);
 __context.ProvideTargetProperty = null;
-                global::Avalonia.AvaloniaObjectExtensions.Bind((global::Avalonia.IAvaloniaObject)(obj7), (global::Avalonia.AvaloniaProperty)property, (global::Avalonia.Data.IBinding)obj8, null);
+                global::Avalonia.AvaloniaObjectExtensions.Bind((global::Avalonia.AvaloniaObject)(obj7), (global::Avalonia.AvaloniaProperty)property, (global::Avalonia.Data.IBinding)obj8, null);
 (obj6).Data = global::Avalonia.Media.Geometry.Parse("m 34.257253 227.69552 -2.43068 0 0 8.78359 8.76149 0 0 -2.54116 2.58536 0 0 -8.72835 -8.81674 0 -0.0651 0 0 2.49233 6.35172 0 0 6.19922 -0.11756 -0.0315");
     __context.PopParent();
 ((global::System.ComponentModel.ISupportInitialize)(obj5)).EndInit();
@@ -216,7 +216,7 @@ if (service != null)
     var obj5 = (global::Avalonia.Controls.Panel)(obj4);
     var obj6 = new global::Avalonia.Controls.Shapes.Path();
 ((global::System.ComponentModel.ISupportInitialize)(obj6)).BeginInit();
-((global::Avalonia.Controls.Controls) obj5.Children).Add((global::Avalonia.Controls.IControl)obj6);
+((global::Avalonia.Controls.Controls) obj5.Children).Add((global::Avalonia.Controls.Control)obj6);
     var obj7 = (global::Avalonia.Controls.Shapes.Path)(obj6);
     __context.PushParent((obj7));
     (obj7).Stretch = global::Avalonia.Media.Stretch.UniformToFill;
@@ -231,14 +231,14 @@ if (service != null)
 __context.ProvideTargetProperty = property;
 var obj9 = bindingExtension.ProvideValue((global::System.IServiceProvider)__context);
 __context.ProvideTargetProperty = null;
-                global::Avalonia.AvaloniaObjectExtensions.Bind((global::Avalonia.IAvaloniaObject)(obj8), (global::Avalonia.AvaloniaProperty)property, (global::Avalonia.Data.IBinding)obj9, null);
+                global::Avalonia.AvaloniaObjectExtensions.Bind((global::Avalonia.AvaloniaObject)(obj8), (global::Avalonia.AvaloniaProperty)property, (global::Avalonia.Data.IBinding)obj9, null);
 
     __context.PopParent();
 ((global::System.ComponentModel.ISupportInitialize)(obj6)).EndInit();
 var obj10 = (global::Avalonia.Controls.Panel)(obj4);
     var obj11 = new global::Avalonia.Controls.Shapes.Path();
 ((global::System.ComponentModel.ISupportInitialize)(obj11)).BeginInit();
-((global::Avalonia.Controls.Controls) obj10.Children).Add((global::Avalonia.Controls.IControl)obj11);
+((global::Avalonia.Controls.Controls) obj10.Children).Add((global::Avalonia.Controls.Control)obj11);
     var obj12 = (global::Avalonia.Controls.Shapes.Path)(obj11);
     __context.PushParent((obj12));
     (obj12).Stretch = global::Avalonia.Media.Stretch.UniformToFill;
@@ -255,7 +255,7 @@ var obj10 = (global::Avalonia.Controls.Panel)(obj4);
 __context.ProvideTargetProperty = property2;
 var obj14 = bindingExtension2.ProvideValue((global::System.IServiceProvider)__context);
 __context.ProvideTargetProperty = null;
-                global::Avalonia.AvaloniaObjectExtensions.Bind((global::Avalonia.IAvaloniaObject)(obj13), (global::Avalonia.AvaloniaProperty)property2, (global::Avalonia.Data.IBinding)obj14, null);
+                global::Avalonia.AvaloniaObjectExtensions.Bind((global::Avalonia.AvaloniaObject)(obj13), (global::Avalonia.AvaloniaProperty)property2, (global::Avalonia.Data.IBinding)obj14, null);
 
     __context.PopParent();
 ((global::System.ComponentModel.ISupportInitialize)(obj11)).EndInit();
