@@ -37,9 +37,9 @@ namespace Second.Elnevan.Api
         public FeesApiEvents Events { get; }
 
         /// <summary>
-        /// The <see cref="Second.Elnevan.Client.TokenProvider{BearerToken}"/>.
+        /// The <see cref="Second.Elnevan.TokenProvider{BearerToken}"/>.
         /// </summary>
-        public Second.Elnevan.Client.TokenProvider<Second.Elnevan.Client.BearerToken> BearerTokenProvider { get; }
+        public Second.Elnevan.TokenProvider<Second.Elnevan.Client.BearerToken> BearerTokenProvider { get; }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="FeesApi"/>.
@@ -48,8 +48,8 @@ namespace Second.Elnevan.Api
         /// <param name="httpClient"><see cref="HttpClient"/>.</param>
         /// <param name="jsonSerializerOptionsProvider"><see cref="Second.Elnevan.Client.JsonSerializerOptionsProvider"/>.</param>
         /// <param name="feesApiEvents"><see cref="FeesApiEvents"/>.</param>
-        /// <param name="bearerTokenProvider"><see cref="Second.Elnevan.Client.TokenProvider{Second.Elnevan.Client.BearerToken}"/>.</param>
-        public FeesApi(Microsoft.Extensions.Logging.ILogger<FeesApi> logger, System.Net.Http.HttpClient httpClient, Second.Elnevan.Client.JsonSerializerOptionsProvider jsonSerializerOptionsProvider, FeesApiEvents feesApiEvents, Second.Elnevan.Client.TokenProvider<Second.Elnevan.Client.BearerToken> bearerTokenProvider)
+        /// <param name="bearerTokenProvider"><see cref="Second.Elnevan.TokenProvider{Second.Elnevan.Client.BearerToken}"/>.</param>
+        public FeesApi(Microsoft.Extensions.Logging.ILogger<FeesApi> logger, System.Net.Http.HttpClient httpClient, Second.Elnevan.Client.JsonSerializerOptionsProvider jsonSerializerOptionsProvider, FeesApiEvents feesApiEvents, Second.Elnevan.TokenProvider<Second.Elnevan.Client.BearerToken> bearerTokenProvider)
         {
             // The options are read once at construction and shared by every request body and every
             // response this instance parses.

@@ -3,7 +3,6 @@ using System.Text.Json.Serialization;
 using Microsoft.Extensions.Logging;
 using Second.Elnevan.Client;
 using Second.Elnevan.Model;
-using HttpMethod = Second.Elnevan.Client.HttpMethod;
 
 namespace Second.Elnevan.Api
 {

@@ -163,7 +163,7 @@ namespace Second.Elnevan.Api
                         // The body is read into a string before the response is disposed. A
                         // response object is built for any status code, because SendAsync does not
                         // throw on error statuses.
-                        IWaitNotificationApiResponse apiResponseLocalVar = new WaitNotificationApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, await httpResponseMessageLocalVar.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false), "/api/v1/notifications/wait", requestedAtLocalVar, _jsonSerializerOptions);
+                        WaitNotificationApiResponse apiResponseLocalVar = new WaitNotificationApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, await httpResponseMessageLocalVar.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false), "/api/v1/notifications/wait", requestedAtLocalVar, _jsonSerializerOptions);
 
                         // Order: log, raise the event, then check the rate limit. The response
                         // event fires for every reply, whatever its status. If a handler throws,
@@ -284,7 +284,7 @@ namespace Second.Elnevan.Api
                     using (HttpResponseMessage httpResponseMessageLocalVar = await HttpClient.SendAsync(httpRequestMessageLocalVar, cancellationToken).ConfigureAwait(false))
                     {
 
-                        IWebsocketTicketApiResponse apiResponseLocalVar = new WebsocketTicketApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, await httpResponseMessageLocalVar.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false), "/api/v1/notifications/ws/ticket", requestedAtLocalVar, _jsonSerializerOptions);
+                        WebsocketTicketApiResponse apiResponseLocalVar = new WebsocketTicketApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, await httpResponseMessageLocalVar.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false), "/api/v1/notifications/ws/ticket", requestedAtLocalVar, _jsonSerializerOptions);
 
                         // Same order as the wait call: log, raise the event, then check for a 429.
                         AfterWebsocketTicketDefaultImplementation(apiResponseLocalVar);

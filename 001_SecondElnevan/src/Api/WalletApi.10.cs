@@ -7,7 +7,6 @@ using Microsoft.Extensions.Logging;
 using Second.Elnevan.Client;
 using Second.Elnevan.Logging;
 using Second.Elnevan.Model;
-using HttpMethod = Second.Elnevan.Client.HttpMethod;
 
 namespace Second.Elnevan.Api
 {

@@ -90,7 +90,7 @@ namespace Second.Elnevan.Api
                         string responseContent = await httpResponseMessage.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false);
                         // The route template is passed as the path, not the filled-in URI, so the
                         // completion log shows the endpoint name.
-                        ICreateWalletApiResponse apiResponseLocalVar = new CreateWalletApiResponse(Logger, httpRequestMessage, httpResponseMessage, responseContent, "/api/v1/wallet/create", requestedAtLocalVar, _jsonSerializerOptions);
+                        CreateWalletApiResponse apiResponseLocalVar = new CreateWalletApiResponse(Logger, httpRequestMessage, httpResponseMessage, responseContent, "/api/v1/wallet/create", requestedAtLocalVar, _jsonSerializerOptions);
                         // The order is logging, then event handlers, then the rate-limit check. If
                         // an event handler throws, the exception lands in the catch below. The
                         // call is then logged as a failed request, and the tokens are not
@@ -210,7 +210,7 @@ namespace Second.Elnevan.Api
                     {
                         HttpStatusCode statusCodeLocalVar = httpResponseMessage.StatusCode;
                         string responseContent = await httpResponseMessage.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false);
-                        IDebugInfoApiResponse apiResponseLocalVar = new DebugInfoApiResponse(Logger, httpRequestMessage, httpResponseMessage, responseContent, "/api/v1/wallet/debug-info", requestedAtLocalVar, _jsonSerializerOptions);
+                        DebugInfoApiResponse apiResponseLocalVar = new DebugInfoApiResponse(Logger, httpRequestMessage, httpResponseMessage, responseContent, "/api/v1/wallet/debug-info", requestedAtLocalVar, _jsonSerializerOptions);
                         AfterDebugInfoDefaultImplementation(apiResponseLocalVar);
                         Events.ExecuteOnDebugInfo(apiResponseLocalVar);
                         if (apiResponseLocalVar.StatusCode == HttpStatusCode.TooManyRequests)
@@ -327,7 +327,7 @@ namespace Second.Elnevan.Api
                         string responseContent = await httpResponseMessage.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false);
                         // The template path is stored, so the completion log never contains the
                         // VTXO id.
-                        IGetVtxoApiResponse apiResponseLocalVar = new GetVtxoApiResponse(Logger, httpRequestMessage, httpResponseMessage, responseContent, "/api/v1/wallet/vtxos/{id}", requestedAtLocalVar, _jsonSerializerOptions);
+                        GetVtxoApiResponse apiResponseLocalVar = new GetVtxoApiResponse(Logger, httpRequestMessage, httpResponseMessage, responseContent, "/api/v1/wallet/vtxos/{id}", requestedAtLocalVar, _jsonSerializerOptions);
                         AfterGetVtxoDefaultImplementation(apiResponseLocalVar, id);
                         Events.ExecuteOnGetVtxo(apiResponseLocalVar);
                         if (apiResponseLocalVar.StatusCode == HttpStatusCode.TooManyRequests)
@@ -439,7 +439,7 @@ namespace Second.Elnevan.Api
                     {
                         HttpStatusCode statusCodeLocalVar = httpResponseMessage.StatusCode;
                         string responseContent = await httpResponseMessage.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false);
-                        IGetVtxoEncodedApiResponse apiResponseLocalVar = new GetVtxoEncodedApiResponse(Logger, httpRequestMessage, httpResponseMessage, responseContent, "/api/v1/wallet/vtxos/{id}/encoded", requestedAtLocalVar, _jsonSerializerOptions);
+                        GetVtxoEncodedApiResponse apiResponseLocalVar = new GetVtxoEncodedApiResponse(Logger, httpRequestMessage, httpResponseMessage, responseContent, "/api/v1/wallet/vtxos/{id}/encoded", requestedAtLocalVar, _jsonSerializerOptions);
                         AfterGetVtxoEncodedDefaultImplementation(apiResponseLocalVar, id);
                         Events.ExecuteOnGetVtxoEncoded(apiResponseLocalVar);
                         if (apiResponseLocalVar.StatusCode == HttpStatusCode.TooManyRequests)
@@ -535,7 +535,7 @@ namespace Second.Elnevan.Api
                     {
                         HttpStatusCode statusCodeLocalVar = httpResponseMessage.StatusCode;
                         string responseContent = await httpResponseMessage.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false);
-                        IHistoryApiResponse apiResponseLocalVar = new HistoryApiResponse(Logger, httpRequestMessage, httpResponseMessage, responseContent, "/api/v1/wallet/history", requestedAtLocalVar, _jsonSerializerOptions);
+                        HistoryApiResponse apiResponseLocalVar = new HistoryApiResponse(Logger, httpRequestMessage, httpResponseMessage, responseContent, "/api/v1/wallet/history", requestedAtLocalVar, _jsonSerializerOptions);
                         AfterHistoryDefaultImplementation(apiResponseLocalVar);
                         Events.ExecuteOnHistory(apiResponseLocalVar);
                         // A 429 from the history endpoint is returned to the caller, and the
@@ -656,7 +656,7 @@ namespace Second.Elnevan.Api
                     {
                         HttpStatusCode statusCodeLocalVar = httpResponseMessage.StatusCode;
                         string responseContent = await httpResponseMessage.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false);
-                        IImportVtxoApiResponse apiResponseLocalVar = new ImportVtxoApiResponse(Logger, httpRequestMessage, httpResponseMessage, responseContent, "/api/v1/wallet/import-vtxo", requestedAtLocalVar, _jsonSerializerOptions);
+                        ImportVtxoApiResponse apiResponseLocalVar = new ImportVtxoApiResponse(Logger, httpRequestMessage, httpResponseMessage, responseContent, "/api/v1/wallet/import-vtxo", requestedAtLocalVar, _jsonSerializerOptions);
                         AfterImportVtxoDefaultImplementation(apiResponseLocalVar, importVtxoRequest);
                         Events.ExecuteOnImportVtxo(apiResponseLocalVar);
                         // The import response is returned even on 429. Only the token's rate-limit

@@ -93,7 +93,7 @@ public async System.Threading.Tasks.Task<IMnemonicApiResponse?> MnemonicAsync(Ca
                 // the message content.
                 var contentLocalVar = await httpResponseMessageLocalVar.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false);
 
-                IMnemonicApiResponse apiResponseLocalVar = new MnemonicApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, contentLocalVar, "/api/v1/wallet/mnemonic", requestedAtLocalVar, _jsonSerializerOptions);
+                MnemonicApiResponse apiResponseLocalVar = new MnemonicApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, contentLocalVar, "/api/v1/wallet/mnemonic", requestedAtLocalVar, _jsonSerializerOptions);
 
                 // The completion line is logged before the event runs. A handler that throws sends
                 // the call into the catch block, which logs the error, raises the error event and
@@ -203,7 +203,7 @@ public async System.Threading.Tasks.Task<IMovementsApiResponse?> MovementsAsync(
                 var statusCodeLocalVar = (int)httpResponseMessageLocalVar.StatusCode;
                 var contentLocalVar = await httpResponseMessageLocalVar.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false);
 
-                IMovementsApiResponse apiResponseLocalVar = new MovementsApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, contentLocalVar, "/api/v1/wallet/movements", requestedAtLocalVar, _jsonSerializerOptions);
+                MovementsApiResponse apiResponseLocalVar = new MovementsApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, contentLocalVar, "/api/v1/wallet/movements", requestedAtLocalVar, _jsonSerializerOptions);
 
                 AfterMovementsDefaultImplementation(apiResponseLocalVar);
 
@@ -300,7 +300,7 @@ public async System.Threading.Tasks.Task<INextRoundApiResponse?> NextRoundAsync(
                 var statusCodeLocalVar = (int)httpResponseMessageLocalVar.StatusCode;
                 var contentLocalVar = await httpResponseMessageLocalVar.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false);
 
-                INextRoundApiResponse apiResponseLocalVar = new NextRoundApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, contentLocalVar, "/api/v1/wallet/next-round", requestedAtLocalVar, _jsonSerializerOptions);
+                NextRoundApiResponse apiResponseLocalVar = new NextRoundApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, contentLocalVar, "/api/v1/wallet/next-round", requestedAtLocalVar, _jsonSerializerOptions);
 
                 AfterNextRoundDefaultImplementation(apiResponseLocalVar);
 
@@ -429,7 +429,7 @@ public async System.Threading.Tasks.Task<IOffboardAllApiResponse?> OffboardAllAs
 
                 // The response is given the route, not the full built path, which still carries
                 // any base path prefix.
-                IOffboardAllApiResponse apiResponseLocalVar = new OffboardAllApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, contentLocalVar, "/api/v1/wallet/offboard/all", requestedAtLocalVar, _jsonSerializerOptions);
+                OffboardAllApiResponse apiResponseLocalVar = new OffboardAllApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, contentLocalVar, "/api/v1/wallet/offboard/all", requestedAtLocalVar, _jsonSerializerOptions);
 
                 AfterOffboardAllDefaultImplementation(apiResponseLocalVar, offboardAllRequest);
 
@@ -547,7 +547,7 @@ public async System.Threading.Tasks.Task<IOffboardVtxosApiResponse?> OffboardVtx
                 var statusCodeLocalVar = (int)httpResponseMessageLocalVar.StatusCode;
                 var contentLocalVar = await httpResponseMessageLocalVar.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false);
 
-                IOffboardVtxosApiResponse apiResponseLocalVar = new OffboardVtxosApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, contentLocalVar, "/api/v1/wallet/offboard/vtxos", requestedAtLocalVar, _jsonSerializerOptions);
+                OffboardVtxosApiResponse apiResponseLocalVar = new OffboardVtxosApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, contentLocalVar, "/api/v1/wallet/offboard/vtxos", requestedAtLocalVar, _jsonSerializerOptions);
 
                 AfterOffboardVtxosDefaultImplementation(apiResponseLocalVar, offboardVtxosRequest);
 
@@ -651,7 +651,7 @@ public async System.Threading.Tasks.Task<IPeekAddressApiResponse?> PeekAddressAs
                 // The response gets the route template containing "{index}", not the built path.
                 // Anything read from the response's path therefore cannot tell one index from
                 // another.
-                IPeekAddressApiResponse apiResponseLocalVar = new PeekAddressApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, contentLocalVar, "/api/v1/wallet/addresses/index/{index}", requestedAtLocalVar, _jsonSerializerOptions);
+                PeekAddressApiResponse apiResponseLocalVar = new PeekAddressApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, contentLocalVar, "/api/v1/wallet/addresses/index/{index}", requestedAtLocalVar, _jsonSerializerOptions);
 
                 AfterPeekAddressDefaultImplementation(apiResponseLocalVar, index);
 

@@ -113,7 +113,7 @@ uriBuilderLocalVar.Path = HttpClient.BaseAddress.AbsolutePath == "/" ? "/api/v1/
                         // The body is read to a string inside the using block, before the response
                         // message is disposed. The text is handed to the response object before
                         // disposal, so the object does not depend on the live stream.
-                        IPendingRoundsApiResponse pendingRoundsApiResponseLocalVar = new PendingRoundsApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, await httpResponseMessageLocalVar.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false), "/api/v1/wallet/rounds", requestedAtLocalVar, _jsonSerializerOptions);
+                        PendingRoundsApiResponse pendingRoundsApiResponseLocalVar = new PendingRoundsApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, await httpResponseMessageLocalVar.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false), "/api/v1/wallet/rounds", requestedAtLocalVar, _jsonSerializerOptions);
 
                         // The log line runs first and then the event subscribers. If either
                         // throws, the response is never returned and the catch block reports the
@@ -241,7 +241,7 @@ uriBuilderLocalVar.Path = HttpClient.BaseAddress.AbsolutePath == "/" ? "/api/v1/
                         // check below.
                         int httpResponseCode = (int)httpResponseMessageLocalVar.StatusCode;
 
-                        IRefreshAllApiResponse refreshAllApiResponseLocalVar = new RefreshAllApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, await httpResponseMessageLocalVar.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false), "/api/v1/wallet/refresh/all", requestedAtLocalVar, _jsonSerializerOptions);
+                        RefreshAllApiResponse refreshAllApiResponseLocalVar = new RefreshAllApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, await httpResponseMessageLocalVar.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false), "/api/v1/wallet/refresh/all", requestedAtLocalVar, _jsonSerializerOptions);
 
                         // Log first, then subscribers. An exception from either turns a received
                         // response into a reported failure.
@@ -359,7 +359,7 @@ uriBuilderLocalVar.Path = HttpClient.BaseAddress.AbsolutePath == "/" ? "/api/v1/
                     {
                         int httpResponseCode = (int)httpResponseMessageLocalVar.StatusCode;
 
-                        IRefreshCounterpartyApiResponse refreshCounterpartyApiResponseLocalVar = new RefreshCounterpartyApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, await httpResponseMessageLocalVar.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false), "/api/v1/wallet/refresh/counterparty", requestedAtLocalVar, _jsonSerializerOptions);
+                        RefreshCounterpartyApiResponse refreshCounterpartyApiResponseLocalVar = new RefreshCounterpartyApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, await httpResponseMessageLocalVar.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false), "/api/v1/wallet/refresh/counterparty", requestedAtLocalVar, _jsonSerializerOptions);
 
                         // Logging and event order match the other endpoints. An exception in
                         // either goes to the catch block after the server has answered.
@@ -506,7 +506,7 @@ uriBuilderLocalVar.Path = HttpClient.BaseAddress.AbsolutePath == "/" ? "/api/v1/
                     {
                         int httpResponseCode = (int)httpResponseMessageLocalVar.StatusCode;
 
-                        IRefreshDelegatedApiResponse refreshDelegatedApiResponseLocalVar = new RefreshDelegatedApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, await httpResponseMessageLocalVar.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false), "/api/v1/wallet/refresh/delegated/vtxos", requestedAtLocalVar, _jsonSerializerOptions);
+                        RefreshDelegatedApiResponse refreshDelegatedApiResponseLocalVar = new RefreshDelegatedApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, await httpResponseMessageLocalVar.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false), "/api/v1/wallet/refresh/delegated/vtxos", requestedAtLocalVar, _jsonSerializerOptions);
 
                         // The request is passed along with the response so the hook has both. The
                         // default hook logs only timing, status and path.
@@ -652,7 +652,7 @@ uriBuilderLocalVar.Path = HttpClient.BaseAddress.AbsolutePath == "/" ? "/api/v1/
                     {
                         int httpResponseCode = (int)httpResponseMessageLocalVar.StatusCode;
 
-                        IRefreshVtxosApiResponse refreshVtxosApiResponseLocalVar = new RefreshVtxosApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, await httpResponseMessageLocalVar.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false), "/api/v1/wallet/refresh/vtxos", requestedAtLocalVar, _jsonSerializerOptions);
+                        RefreshVtxosApiResponse refreshVtxosApiResponseLocalVar = new RefreshVtxosApiResponse(Logger, httpRequestMessageLocalVar, httpResponseMessageLocalVar, await httpResponseMessageLocalVar.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false), "/api/v1/wallet/refresh/vtxos", requestedAtLocalVar, _jsonSerializerOptions);
 
                         // Log first, then subscribers. An exception from either turns a received
                         // response into a reported failure.

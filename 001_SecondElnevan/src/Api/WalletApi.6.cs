@@ -55,12 +55,12 @@ namespace Second.Elnevan.Api
                     List<TokenBase> tokenBaseLocalVars = new List<TokenBase>();
 
                     httpRequestMessageLocalVar.RequestUri = uriBuilderLocalVar.Uri;
-                    // A token is fetched for each request under the "ApiKey" name, and the
+                    // A token is fetched for each request under the default ("") header, and the
                     // caller's cancellation token is passed to the provider as well.
-                    var tokenLocalVar = await BearerTokenProvider.GetAsync("ApiKey", cancellationToken).ConfigureAwait(false);
+                    var tokenLocalVar = await BearerTokenProvider.GetAsync("", cancellationToken).ConfigureAwait(false);
 
                     tokenBaseLocalVars.Add(tokenLocalVar);
-                    tokenLocalVar.UseInHeader(httpRequestMessageLocalVar, "v1");
+                    tokenLocalVar.UseInHeader(httpRequestMessageLocalVar, "");
 
                     string contentTypeLocalVar = ClientUtils.SelectHeaderContentType(new string[] { "application/json" });
                     if (contentTypeLocalVar != null && httpRequestMessageLocalVar.Content != null)
@@ -201,10 +201,10 @@ namespace Second.Elnevan.Api
                     List<TokenBase> tokenBaseLocalVars = new List<TokenBase>();
 
                     httpRequestMessageLocalVar.RequestUri = uriBuilderLocalVar.Uri;
-                    var tokenLocalVar = await BearerTokenProvider.GetAsync("ApiKey", cancellationToken).ConfigureAwait(false);
+                    var tokenLocalVar = await BearerTokenProvider.GetAsync("", cancellationToken).ConfigureAwait(false);
 
                     tokenBaseLocalVars.Add(tokenLocalVar);
-                    tokenLocalVar.UseInHeader(httpRequestMessageLocalVar, "v1");
+                    tokenLocalVar.UseInHeader(httpRequestMessageLocalVar, "");
 
                     // This GET carries no body, so only Accept is set and no Content-Type.
                     foreach (var acceptLocalVar in ClientUtils.SelectHeaderAcceptArray(new string[] { "application/json" }))

@@ -12,7 +12,7 @@ namespace Second.Elnevan.Client;
 /// <summary>
 /// Represents a Response to an API call
 /// </summary>
-public interface IApiResponse
+public interface IApiResponse : IDisposable
 {
     /// <summary>
     /// True if the response was deserialized correctly.
