@@ -10,6 +10,7 @@ using BTCPayServer.Services;
 using BTCPayServer.Services.Invoices;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Routing;
 using NBXplorer.DerivationStrategy;
 
 namespace BTCPayServer;
@@ -130,4 +131,51 @@ public class EventAggregator
 public class DerivationSchemeSettings
 {
     public DerivationStrategyBase? AccountDerivation { get; set; }
+}
+
+// Label colours: a stable colour for a text, and a readable text colour on a background.
+public class ColorPalette
+{
+    private static readonly string[] Colors =
+    [
+        "#51b13e", "#1e7a44", "#2f9cd4", "#1f5c8a", "#8e44ad", "#c0392b",
+        "#e67e22", "#f1c40f", "#16a085", "#7f8c8d", "#d35400", "#2c3e50"
+    ];
+
+    public static ColorPalette Default { get; } = new();
+
+    public string DeterministicColor(string text)
+    {
+        var hash = System.Security.Cryptography.SHA256.HashData(Encoding.UTF8.GetBytes(text ?? ""));
+        return Colors[hash[0] % Colors.Length];
+    }
+
+    // Black on light backgrounds, white on dark ones, by relative luminance; an unreadable colour gets black.
+    public string TextColor(string backgroundColor)
+    {
+        var hex = (backgroundColor ?? "").TrimStart('#');
+        if (hex.Length == 3)
+            hex = string.Concat(hex.Select(c => $"{c}{c}"));
+        if (hex.Length != 6 || !int.TryParse(hex, System.Globalization.NumberStyles.HexNumber, null, out var rgb))
+            return "#000";
+        double Channel(int shift)
+        {
+            var c = ((rgb >> shift) & 0xff) / 255.0;
+            return c <= 0.03928 ? c / 12.92 : Math.Pow((c + 0.055) / 1.055, 2.4);
+        }
+        var luminance = 0.2126 * Channel(16) + 0.7152 * Channel(8) + 0.0722 * Channel(0);
+        return luminance > 0.179 ? "#000" : "#fff";
+    }
+}
+
+// Absolute links to the host's pages for invoices, apps and payment requests.
+public static class LinkGeneratorExtensions
+{
+    public static string? InvoiceLink(this LinkGenerator linkGenerator, string invoiceId, string scheme, HostString host, string? pathBase)
+        => linkGenerator.GetUriByAction("Checkout", "UIInvoices", new { invoiceId }, scheme, host, pathBase);
+
+    // This stand-in has no apps or payment requests, so there is no page to link to.
+    public static string? AppLink(this LinkGenerator linkGenerator, string appId, string scheme, HostString host, string? pathBase) => null;
+
+    public static string? PaymentRequestLink(this LinkGenerator linkGenerator, string paymentRequestId, string scheme, HostString host, string? pathBase) => null;
 }

@@ -26,7 +26,7 @@ using BTCPayServer.Plugins.Bark.ViewModels;
         /// browser from the status, options and quote answers. The only value the page itself
         /// carries is the text object written between the two literals.
         /// </summary>
-        public async override global::System.Threading.Tasks.Task ExecuteAsync()
+        private void WriteScript(global::System.Collections.Generic.Dictionary<string, string> text)
         {
             // The script waits for DOMContentLoaded and stops if #auto-sweep is missing. Beyond
             // that it needs both modal ids on the page and Bootstrap's global. It also needs these

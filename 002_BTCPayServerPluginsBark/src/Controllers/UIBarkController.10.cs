@@ -5,10 +5,6 @@ using Microsoft.AspNetCore.Mvc;
 
 namespace BTCPayServer.Plugins.Bark.Controllers;
 
-[Authorize(AuthenticationSchemes = AuthenticationSchemes.Cookie, Policy = Policies.CanViewStoreSettings)]
-[AutoValidateAntiforgeryToken]
-[BarkExceptionGuard]
-[Route("stores/{storeId}/plugins/bark")]
 public partial class UIBarkController : Controller
 {
     /// <summary>

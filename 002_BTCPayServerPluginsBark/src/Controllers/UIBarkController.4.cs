@@ -280,6 +280,4 @@ public partial class UIBarkController : Controller
             }
         }
     }
-
-    private sealed record SelectionRejection(string Outcome, string Message, string ErrorType);
 }

@@ -13,7 +13,7 @@ using Microsoft.Extensions.Logging;
 using Second.Elnevan.Api;
 using Second.Elnevan.Client;
 using Second.Elnevan.Model;
-using BarkVtxo = BTCPayServer.Plugins.Bark.Services.Models.BarkVtxo;
+using BarkVtxo = BTCPayServer.Plugins.Bark.ViewModels.BarkVtxo;
 using BurnedFee = BTCPayServer.Plugins.Bark.Services.Models.BurnedFee;
 using OnchainUtxo = BTCPayServer.Plugins.Bark.Services.Models.OnchainUtxo;
 
@@ -21,10 +21,6 @@ namespace BTCPayServer.Plugins.Bark.Controllers;
 
 #nullable enable
 
-[Route("stores/{storeId}/plugins/bark")]
-[Authorize(AuthenticationSchemes = AuthenticationSchemes.Cookie, Policy = Policies.CanViewStoreSettings)]
-[AutoValidateAntiforgeryToken]
-[BarkExceptionGuard]
 public partial class UIBarkController : Controller
 {
     [HttpGet("tools/vtxos")]

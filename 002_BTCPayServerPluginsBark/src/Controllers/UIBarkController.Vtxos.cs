@@ -391,9 +391,6 @@ public partial class UIBarkController
     /// </summary>
     private sealed record SelectionRejection(string Outcome, string Message, string? ErrorType = null);
 
-    /// <summary>Three-valued on purpose: "Invalid" is about the id, "Unavailable" is about the environment.</summary>
-    private enum SelectionCheck { Valid, Invalid, Unavailable }
-
     /// <summary>Verifies every selected id is a real, currently spendable VTXO, so a crafted POST cannot make the action treat fabricated ids as selected VTXOs.</summary>
     private async Task<(SelectionCheck Check, string? Error)> CheckSelectionAsync(ElnevanApis apis, IReadOnlyCollection<string> selectedItems)
     {

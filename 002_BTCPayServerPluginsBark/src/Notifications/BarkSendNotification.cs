@@ -70,7 +70,7 @@ public class BarkSendNotification : BaseNotification
         /// <summary>
         /// TYPE covers every send; the other two entries split it by outcome.
         /// </summary>
-        public override (string Identifier, string Name)[] Meta =>
+        public override (string identifier, string name)[] Meta =>
             new[]
             {
                 (TYPE, "All payment sends"),
