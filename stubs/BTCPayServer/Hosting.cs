@@ -74,6 +74,7 @@ public static class StandInHost
         services.AddLocalization();
         services.AddSingleton<IStringLocalizer>(sp => sp.GetRequiredService<IStringLocalizerFactory>().Create(typeof(StandInHost)));
         services.AddHttpContextAccessor();
+        services.AddMemoryCache();
 
         // Runs before every plugin's hosted services: creates the tables, then the startup tasks.
         services.AddHostedService<StartupTaskRunner>();

@@ -9,6 +9,8 @@ using BTCPayServer.Services.Invoices;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Filters;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace BTCPayServer.Controllers.Greenfield;
 
@@ -99,6 +101,7 @@ public class GreenfieldStorePaymentMethodsController : ControllerBase
         var store = HttpContext.GetStoreData()!;
         if (paymentMethodId is null || store.GetPaymentMethodConfig(paymentMethodId) is not { } config)
             return NotFound();
-        return Ok(new { paymentMethodId = paymentMethodId.ToString(), enabled = !store.GetStoreBlob().IsExcluded(paymentMethodId), config });
+        var data = new JObject { ["paymentMethodId"] = paymentMethodId.ToString(), ["enabled"] = !store.GetStoreBlob().IsExcluded(paymentMethodId), ["config"] = config };
+        return Content(data.ToString(Formatting.None), "application/json");
     }
 }
