@@ -44,7 +44,7 @@ public static class StandInHost
             "signet" => Bitcoin.Instance.Signet,
             _ => Network.RegTest
         };
-        var options = new BTCPayServerOptions { RootPath = configuration["RootPath"] ?? "/", Network = new BTCPayNetwork("BTC", network) };
+        var options = new BTCPayServerOptions { RootPath = configuration["RootPath"] ?? "", Network = new BTCPayNetwork("BTC", network) };
         var dataDir = configuration["DataDir"] ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "btcpay-standin");
         services.AddSingleton(options);
         services.Configure<DataDirectories>(d => d.DataDir = dataDir);

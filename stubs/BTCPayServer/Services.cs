@@ -365,7 +365,8 @@ namespace BTCPayServer.Configuration
 
     public class BTCPayServerOptions
     {
-        public string RootPath { get; set; } = "/";
+        // The path the host is served under ("" at the root), passed as the path base of generated links.
+        public string RootPath { get; set; } = "";
         public BTCPayNetwork Network { get; set; } = new("BTC", NBitcoin.Network.RegTest);
     }
 
