@@ -9,10 +9,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using System.Reflection;
 using System.Text;
 using System.Text.Json;
-using System.Text.Json.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
 using ElnevanStandIn;
@@ -55,9 +53,7 @@ builder.WebHost.ConfigureKestrel(o => o.Listen(IPAddress.Loopback, port));
 // The client's own JSON options, so every shape is the one it reads.
 _ = new HostConfiguration(builder.Services);
 var app = builder.Build();
-var readOptions = app.Services.GetRequiredService<JsonSerializerOptionsProvider>().Options;
-var writeOptions = new JsonSerializerOptions(readOptions);
-writeOptions.Converters.Insert(0, new OneOfWriter());
+var options = app.Services.GetRequiredService<JsonSerializerOptionsProvider>().Options;
 var wallet = new Wallet(dataDir, network, ark, esplora);
 
 app.Use(async (ctx, next) =>
@@ -77,14 +73,14 @@ app.Use(async (ctx, next) =>
             422 => new UnprocessableEntityError(e.Message),
             _ => new InternalServerError(e.Message)
         };
-        await ctx.Response.WriteAsJsonAsync(body, body.GetType(), writeOptions);
+        await ctx.Response.WriteAsJsonAsync(body, body.GetType(), options);
     }
 });
 
-IResult Json(object value) => Results.Json(value, writeOptions);
+IResult Json(object value) => Results.Json(value, options);
 async Task<T> Body<T>(HttpRequest request)
-    => await JsonSerializer.DeserializeAsync<T>(request.Body, readOptions) ?? throw new WalletError(400, "A request body is required");
-T Wrap<T>(object variant) => JsonSerializer.Deserialize<T>(JsonSerializer.Serialize(variant, variant.GetType(), writeOptions), readOptions)!;
+    => await JsonSerializer.DeserializeAsync<T>(request.Body, options) ?? throw new WalletError(400, "A request body is required");
+T Wrap<T>(object variant) => JsonSerializer.Deserialize<T>(JsonSerializer.Serialize(variant, variant.GetType(), options), options)!;
 bool Flag(HttpRequest r, string name) => bool.TryParse(r.Query[name], out var v) && v;
 long Amount(HttpRequest r) => long.TryParse(r.Query["amount_sat"], out var v) && v > 0 ? v : throw new WalletError(400, "amount_sat must be a positive number");
 IEnumerable<string> IdList(string? text) => (text ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
@@ -580,8 +576,8 @@ PendingBoardInfo Board(WalletFile w, long? amount)
     if (boarded < Wallet.MinBoardSat)
         throw new WalletError(500, $"The board amount {boarded} sat is below the minimum of {Wallet.MinBoardSat} sat");
     var fee = Wallet.BoardFee(boarded);
-    wallet.RecordOnchain(w, tx, tx.GetFee(w.Utxos.Where(u => tx.Inputs.Any(i => i.PrevOut.ToString() == u.Outpoint))
-        .Select(u => new Coin(OutPoint.Parse(u.Outpoint), new TxOut(Money.Satoshis(u.AmountSat), wallet.OnchainAddress(u.KeyIndex)))).ToArray())?.Satoshi);
+    var spent = w.Utxos.Where(u => tx.Inputs.Any(i => i.PrevOut == Wallet.ParseOutpoint(u.Outpoint))).Sum(u => u.AmountSat);
+    wallet.RecordOnchain(w, tx, spent - tx.TotalOut.Satoshi);
     var anchor = $"{tx.GetHash()}:{tx.Outputs.FindIndex(o => o.ScriptPubKey == to.ScriptPubKey)}";
     var m = wallet.AddMovement(w, "bark.board", "board", "pending");
     var v = wallet.NewVtxo(w, boarded - fee, w.Tip + Wallet.VtxoExpiryDelta, anchor, m.Id);
@@ -774,7 +770,7 @@ app.MapGet("/api/v1/notifications/wait", async (HttpRequest r, CancellationToken
         await Task.Delay(100, ct);
     return Json(wallet.Run(w => new WaitNotificationResponse(NotesSince(w, since).Select(NotificationInfo).ToList())));
 });
-app.MapGet("/api/v1/notifications/ws/ticket", () => Results.Json(wallet.Run(w => Wallet.NewSecretHex()), writeOptions, statusCode: 200));
+app.MapGet("/api/v1/notifications/ws/ticket", () => Results.Json(wallet.Run(w => Wallet.NewSecretHex()), options, statusCode: 200));
 
 // ---- Nwc
 app.MapPost("/api/v1/nwc/connections", async (HttpRequest r) =>
@@ -808,6 +804,8 @@ app.MapPost("/api/v1/nwc/relays", async (HttpRequest r) =>
 app.MapGet("/api/v1/nwc/relays", () => Json(wallet.Run(w => new NwcRelaysResponse(w.Relays.ToList()))));
 app.MapDelete("/api/v1/nwc/relays/{relay}", (string relay) => Json(wallet.Run(w =>
 {
+    // The server leaves an escaped slash (%2F) of the path escaped.
+    relay = Uri.UnescapeDataString(relay);
     var url = Uri.TryCreate(relay, UriKind.Absolute, out var u) ? u.ToString() : relay;
     if (!w.Relays.Remove(url))
         throw new WalletError(404, $"No relay {relay}");
@@ -819,7 +817,7 @@ app.MapPost("/stand-in/pay", async (HttpRequest r) =>
 {
     var body = await JsonSerializer.DeserializeAsync<JsonElement>(r.Body);
     var destination = body.GetProperty("destination").GetString() ?? "";
-    var amount = body.TryGetProperty("amount_sat", out var a) ? a.GetInt64() : (long?)null;
+    var amount = body.TryGetProperty("amount_sat", out var a) && a.ValueKind == JsonValueKind.Number ? a.GetInt64() : (long?)null;
     return Results.Json(wallet.Run(w =>
     {
         if (Codec.TryParseArkAddress(w.Network, destination, out var user))
@@ -847,7 +845,10 @@ app.MapPost("/stand-in/pay", async (HttpRequest r) =>
 });
 app.MapPost("/stand-in/mine", async (HttpRequest r) =>
 {
-    var blocks = r.ContentLength > 0 && (await JsonSerializer.DeserializeAsync<JsonElement>(r.Body)).TryGetProperty("blocks", out var b) ? b.GetInt32() : 1;
+    var text = await new System.IO.StreamReader(r.Body).ReadToEndAsync();
+    var blocks = text.Length > 0 && JsonSerializer.Deserialize<JsonElement>(text).TryGetProperty("blocks", out var b) ? b.GetInt32() : 1;
+    if (blocks is < 1 or > 1000)
+        throw new WalletError(400, "blocks must be between 1 and 1000");
     return Results.Json(wallet.Run(w =>
     {
         wallet.Mine(w, blocks);
@@ -857,25 +858,3 @@ app.MapPost("/stand-in/mine", async (HttpRequest r) =>
 
 app.Run();
 return 0;
-
-// Writes a oneOf wrapper as the one variant it holds, which is what the client reads back.
-sealed class OneOfWriter : JsonConverterFactory
-{
-    public override bool CanConvert(Type t) => t.Namespace == "Second.Elnevan.Model"
-        && t.GetProperties().Any(p => p.PropertyType.Name.StartsWith(t.Name + "OneOf"));
-
-    public override JsonConverter CreateConverter(Type t, JsonSerializerOptions options)
-        => (JsonConverter)Activator.CreateInstance(typeof(Writer<>).MakeGenericType(t))!;
-
-    sealed class Writer<T> : JsonConverter<T>
-    {
-        public override T Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options) => throw new NotSupportedException();
-
-        public override void Write(Utf8JsonWriter writer, T value, JsonSerializerOptions options)
-        {
-            var variant = typeof(T).GetProperties().Where(p => p.PropertyType.Name.StartsWith(typeof(T).Name + "OneOf"))
-                .Select(p => p.GetValue(value)).First(v => v is not null)!;
-            JsonSerializer.Serialize(writer, variant, variant.GetType(), options);
-        }
-    }
-}

@@ -352,11 +352,13 @@ sealed class Wallet
         return v;
     }
 
+    public static OutPoint ParseOutpoint(string outpoint) => new(uint256.Parse(outpoint.Split(':')[0]), uint.Parse(outpoint.Split(':')[1]));
+
     public IEnumerable<VtxoRec> Spendable(WalletFile w) => w.Vtxos.Where(v => v.State == "spendable");
 
     public VtxoRec FindVtxo(WalletFile w, string id)
     {
-        if (!OutPoint.TryParse(id, out _))
+        if (id.Split(':') is not [{ Length: 64 } txid, var vout] || !uint256.TryParse(txid, out _) || !uint.TryParse(vout, out _))
             throw new WalletError(400, $"Not a VTXO id (txid:vout): {id}");
         return w.Vtxos.FirstOrDefault(v => v.Id == id) ?? throw new WalletError(404, $"No VTXO {id} in this wallet");
     }
@@ -428,7 +430,7 @@ sealed class Wallet
     // An on-chain transaction from this wallet's coins, signed with its keys.
     public Transaction BuildOnchain(WalletFile w, IEnumerable<(BitcoinAddress To, long Amount)> outputs, bool drain)
     {
-        var coins = w.Utxos.Where(u => !u.Spent).Select(u => new Coin(OutPoint.Parse(u.Outpoint),
+        var coins = w.Utxos.Where(u => !u.Spent).Select(u => new Coin(ParseOutpoint(u.Outpoint),
             new TxOut(Money.Satoshis(u.AmountSat), OnchainAddress(u.KeyIndex)))).ToArray();
         var builder = Chain.CreateTransactionBuilder();
         builder.AddCoins(coins);
@@ -458,7 +460,7 @@ sealed class Wallet
         long change = 0;
         foreach (var input in tx.Inputs)
         {
-            var u = w.Utxos.FirstOrDefault(x => x.Outpoint == input.PrevOut.ToString());
+            var u = w.Utxos.FirstOrDefault(x => x.Outpoint == $"{input.PrevOut.Hash}:{input.PrevOut.N}");
             if (u is not null)
             {
                 u.Spent = true;
