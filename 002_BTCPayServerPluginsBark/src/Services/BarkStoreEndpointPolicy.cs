@@ -111,7 +111,7 @@ public sealed class BarkStoreEndpointPolicy
         // Only the network is passed, so the store's own server overrides cannot count as
         // server-configured.
         var configured = _config.ResolveStoreConfig(new BarkStoreSettings { Network = network });
-        var defaults = ElnevanConfiguration.GetNetworkEndpointDefaults(network);
+        (string ArkServer, string EsploraServer) defaults = ElnevanConfiguration.GetNetworkEndpointDefaults(network);
         var native = BarkWalletConfigFile.ReadEndpoints(configPath);
 
         // An endpoint passes if it matches either the server's configured endpoint or the built-in
