@@ -30,7 +30,8 @@ var network = networkName switch
 {
     "mainnet" or "bitcoin" => Network.Main,
     "testnet" => Network.TestNet,
-    "signet" or "mutinynet" => Bitcoin.Instance.Signet,
+    "signet" => Bitcoin.Instance.Signet,
+    "mutinynet" => Bitcoin.Instance.Mutinynet,
     "regtest" => Network.RegTest,
     _ => throw new ArgumentException($"Unknown network '{networkName}'")
 };

@@ -177,7 +177,7 @@ List<ExitRec> StartExits(WalletFile w, List<VtxoRec> vtxos)
         v.State = "exiting";
         v.MovementId = m.Id;
         var tx = wallet.ForeignTx(new[] { (wallet.ArkKey(v.KeyIndex).PubKey.GetScriptPubKey(ScriptPubKeyType.TaprootBIP86), v.AmountSat) });
-        var exit = new ExitRec { VtxoId = v.Id, AmountSat = v.AmountSat, ExitTxid = tx.GetHash().ToString(), ExitTxHex = tx.ToHex() };
+        var exit = new ExitRec { VtxoId = v.Id, AmountSat = v.AmountSat, MovementId = m.Id, ExitTxid = tx.GetHash().ToString(), ExitTxHex = tx.ToHex() };
         exit.History.Add(("start", w.Tip));
         w.Exits.Add(exit);
         exits.Add(exit);
@@ -679,6 +679,8 @@ app.MapPost("/api/v1/exits/cancel/{vtxo_id}", (string vtxo_id) => Json(wallet.Ru
         throw new WalletError(400, $"The exit is {exit.Kind}: its transactions are on chain");
     exit.History.Add(("canceled", w.Tip));
     wallet.FindVtxo(w, vtxo_id).State = "spendable";
+    if (w.Exits.Where(e => e.MovementId == exit.MovementId).All(e => e.Kind == "canceled"))
+        wallet.Complete(w, w.Movements.First(m => m.Id == exit.MovementId), "canceled");
     return new ExitCancelResponse($"Canceled the exit of {vtxo_id}");
 })));
 app.MapPost("/api/v1/exits/claim/all", async (HttpRequest r) =>

@@ -104,6 +104,7 @@ sealed class ExitRec
 {
     public string VtxoId { get; set; } = "";
     public long AmountSat { get; set; }
+    public int MovementId { get; set; }
     // start, processing, awaiting-delta, claimable, claim-in-progress, claimed, canceled
     public List<(string Kind, int Height)> History { get; set; } = new();
     public string ExitTxid { get; set; } = "";
