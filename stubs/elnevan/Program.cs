@@ -62,9 +62,9 @@ app.Use(async (ctx, next) =>
     {
         await next();
     }
-    catch (Exception e) when (e is WalletError or JsonException or FormatException or BadHttpRequestException)
+    catch (Exception e) when (!ctx.Response.HasStarted)
     {
-        var status = e is WalletError we ? we.Status : 400;
+        var status = e is WalletError we ? we.Status : e is JsonException or FormatException or BadHttpRequestException ? 400 : 500;
         ctx.Response.StatusCode = status;
         object body = status switch
         {
@@ -448,7 +448,9 @@ app.MapPost("/api/v1/wallet/send-onchain", async (HttpRequest r) =>
     var body = await Body<SendOnchainRequest>(r);
     return Json(wallet.Run(w => Offboard(w, new List<VtxoRec>(), body.AmountSat, body.Destination, "send_onchain")));
 });
-app.MapGet("/api/v1/wallet/rounds", () => Json(wallet.Run(w => w.Rounds.Where(x => x.State is not ("canceled" or "failed")).Select(RoundInfo).ToList())));
+// A round drops off the list once its funding transaction has a block on top of it.
+app.MapGet("/api/v1/wallet/rounds", () => Json(wallet.Run(w =>
+    w.Rounds.Where(x => x.State is not ("canceled" or "failed") && (x.FundingTxid is null || x.ScheduledHeight >= w.Tip)).Select(RoundInfo).ToList())));
 app.MapPost("/api/v1/wallet/refresh/all", () => Json(wallet.Run(w => RoundInfo(wallet.StartRound(w, wallet.Spendable(w).ToList())))));
 app.MapPost("/api/v1/wallet/refresh/counterparty", () => Json(wallet.Run(w =>
     RoundInfo(wallet.StartRound(w, wallet.Spendable(w).Where(v => w.Movements.Any(m => m.Id == v.MovementId && m.Name == "bark.arkoor" && m.Kind == "receive")).ToList())))));
