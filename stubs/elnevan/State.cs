@@ -216,7 +216,22 @@ sealed class Wallet
         Directory.CreateDirectory(dir);
         if (System.IO.File.Exists(StatePath))
             File = JsonSerializer.Deserialize<WalletFile>(System.IO.File.ReadAllText(StatePath), JsonOpts);
+        // config.toml is the daemon's configuration: what was written there since (a replaced
+        // Esplora server) holds from the next start on.
+        if (File is not null && System.IO.File.Exists(ConfigPath))
+        {
+            foreach (var line in System.IO.File.ReadAllLines(ConfigPath))
+            {
+                var parts = line.Split('=', 2, StringSplitOptions.TrimEntries);
+                if (parts is ["ark", var arkValue])
+                    File.ArkServer = arkValue.Trim('"');
+                else if (parts is ["esplora", var esploraValue])
+                    File.Esplora = esploraValue.Trim('"');
+            }
+        }
     }
+
+    string ConfigPath => Path.Combine(_dir, "config.toml");
 
     static readonly JsonSerializerOptions JsonOpts = new() { WriteIndented = true, IncludeFields = true };
     string StatePath => Path.Combine(_dir, "wallet.json");
@@ -259,7 +274,7 @@ sealed class Wallet
                 Tip = 1000 + (int)(Hashes.SHA256(Encoding.UTF8.GetBytes(words.ToString()))[0] % 200)
             };
             _master = null;
-            System.IO.File.WriteAllText(Path.Combine(_dir, "config.toml"),
+            System.IO.File.WriteAllText(ConfigPath,
                 $"ark = \"{File.ArkServer}\"\nesplora = \"{File.Esplora}\"\n");
             Save();
             return File;
