@@ -24,7 +24,7 @@ namespace BTCPayServer.Plugins.Bark.Controllers;
 public partial class UIBarkController : Controller
 {
     [HttpGet("tools/vtxos")]
-    public async Task<IActionResult> Vtxos(string storeId, int skip = 0, int count = 15)
+    public async Task<IActionResult> VTXOs(string storeId, int skip = 0, int count = 15)
     {
         // The finally block logs every path, including the early setup return, which counts as
         // "success".
@@ -174,4 +174,36 @@ public partial class UIBarkController : Controller
                 "bark.vtxos_view", storeId, outcome, stopwatch.ElapsedMilliseconds, error?.GetType().Name);
         }
     }
+
+    /// <summary>
+    /// A wallet row. A VTXO in a running exit shows that exit and cannot be selected, as the
+    /// selection check refuses it.
+    /// </summary>
+    private static BarkVtxo ToBarkVtxo(WalletVtxoInfo vtxo, Dictionary<string, string> labels, Dictionary<string, BarkExitStatusRow> exitRowsById)
+    {
+        exitRowsById.TryGetValue(vtxo.Id, out var exitRow);
+        var label = labels.TryGetValue(vtxo.Id, out var text) ? text : string.Empty;
+        var state = vtxo.State;
+        return new BarkVtxo
+        {
+            Id = vtxo.Id,
+            AmountSat = vtxo.AmountSat,
+            State = exitRow is not null ? "exiting"
+                : state?.VtxoStateInfoOneOf is not null ? "spendable"
+                : state?.VtxoStateInfoOneOf1 is not null ? "locked"
+                : state?.VtxoStateInfoOneOf2 is not null ? "spent"
+                : "unavailable",
+            ExitStatus = exitRow?.Status,
+            ExitDetail = exitRow?.Detail,
+            ExitTxid = exitRow?.Txid,
+            ExpiryHeight = vtxo.ExpiryHeight,
+            IsSelectable = exitRow is null && BarkApiHelper.IsSpendable(vtxo),
+            Label = label,
+            UserLabels = BarkFormatting.BuildUserLabels(label)
+        };
+    }
+
+    /// <summary>An exit whose VTXO has no row in the table yet gets a row of its own.</summary>
+    private static bool IsExitOnlyRow(BarkExitStatusRow exitRow, List<BarkVtxo> tableVtxos)
+        => !tableVtxos.Exists(vtxo => string.Equals(vtxo.Id, exitRow.VtxoId, StringComparison.Ordinal));
 }
