@@ -4,7 +4,8 @@
 // encoded by hand over HTTP/2) and Esplora's GET block-height/0 with the genesis hash of the
 // network it is started for. Start:
 //   ark-server --port N [--esplora-port M] [--network mainnet|signet|mutinynet|testnet|regtest]
-// gRPC (HTTP/2 with prior knowledge) is served on N, Esplora (HTTP/1.1) on M, by default N + 1.
+// gRPC (HTTP/2 with prior knowledge) is served on N (default 3700), Esplora (HTTP/1.1) on M, by
+// default N + 1.
 using System;
 using System.IO;
 using System.Net;
@@ -16,7 +17,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Server.Kestrel.Core;
 using NBitcoin;
 
-var port = 3536;
+var port = 3700;
 int? esploraPort = null;
 var networkName = "regtest";
 for (var i = 0; i + 1 < args.Length; i++)
