@@ -62,7 +62,7 @@ public partial class UIBarkController : Controller
         Exception? fault = null;
         try
         {
-            if (await RequireSetupAsync(storeId, requireReady: false) is { })
+            if (await RequireSetupAsync(storeId, allowStoppedWallet: true) is { })
             {
                 outcome = "not_setup";
                 return BadRequest(new { error = "Bark is not set up for this store." });
@@ -327,7 +327,7 @@ public partial class UIBarkController : Controller
         Exception? fault = null;
         try
         {
-            if (await RequireSetupAsync(storeId, requireReady: false) is { } errorResult)
+            if (await RequireSetupAsync(storeId, allowStoppedWallet: true) is { } errorResult)
                 return errorResult;
 
             var viewModel = await BuildSendViewModelAsync(storeId);
@@ -357,7 +357,7 @@ public partial class UIBarkController : Controller
         string? sendSource,
         long? amountSat)
     {
-        if (await RequireSetupAsync(storeId, requireReady: false) is { })
+        if (await RequireSetupAsync(storeId, allowStoppedWallet: true) is { })
             return BadRequest(new { error = "Bark is not set up for this store." });
 
         // Settings may be null, in which case the resolver receives a null network.
@@ -400,7 +400,7 @@ public partial class UIBarkController : Controller
         Exception? fault = null;
         try
         {
-            if (await RequireSetupAsync(storeId, requireReady: false) is { })
+            if (await RequireSetupAsync(storeId, allowStoppedWallet: true) is { })
             {
                 outcome = "not_setup";
                 return BadRequest(new { error = "Bark is not set up for this store." });

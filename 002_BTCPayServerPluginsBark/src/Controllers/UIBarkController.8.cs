@@ -37,7 +37,7 @@ public partial class UIBarkController : Controller
         var sw = Stopwatch.StartNew();
         try
         {
-            var requirement = await RequireSetupAsync(storeId, requireRunning: false);
+            var requirement = await RequireSetupAsync(storeId, allowStoppedWallet: true);
             if (requirement is not null)
             {
                 outcome = "not_setup";

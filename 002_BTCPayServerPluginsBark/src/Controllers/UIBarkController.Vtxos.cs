@@ -34,7 +34,7 @@ public partial class UIBarkController
 
         try
         {
-            var setupResult = await RequireSetupAsync(storeId, requireElnevan: false);
+            var setupResult = await RequireSetupAsync(storeId, allowStoppedWallet: true);
             if (setupResult != null)
             {
                 outcome = "not_setup";
@@ -224,7 +224,7 @@ public partial class UIBarkController
 
         try
         {
-            var setupResult = await RequireSetupAsync(storeId, requireElnevan: false);
+            var setupResult = await RequireSetupAsync(storeId, allowStoppedWallet: true);
             // The setup result is replaced with a JSON error, so callers of this endpoint always
             // get an object with an "error" field.
             if (setupResult != null) { outcome = "not_setup"; return BadRequest(new { error = "Bark is not set up for this store." }); }
@@ -282,7 +282,7 @@ public partial class UIBarkController
 
         try
         {
-            var setupResult = await RequireSetupAsync(storeId, requireElnevan: false);
+            var setupResult = await RequireSetupAsync(storeId, allowStoppedWallet: true);
             if (setupResult != null) { outcome = "not_setup"; return BadRequest(new { error = "Bark is not set up for this store." }); }
 
             var settings = await _dataService.GetStoreSettingsAsync(storeId);
@@ -441,7 +441,7 @@ public partial class UIBarkController
 
         try
         {
-            var setupResult = await RequireSetupAsync(storeId, requireElnevan: false);
+            var setupResult = await RequireSetupAsync(storeId, allowStoppedWallet: true);
             if (setupResult != null) { outcome = "not_setup"; return BadRequest(new { error = "Bark is not set up for this store." }); }
 
             if (request == null)

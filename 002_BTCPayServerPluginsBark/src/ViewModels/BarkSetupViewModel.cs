@@ -6,11 +6,11 @@ namespace BTCPayServer.Plugins.Bark.ViewModels;
 
 public sealed class BarkSetupViewModel : BarkBaseViewModel
 {
-    public string BarkServerAddress { get; set; }
-    public string BitcoinNodeAddress { get; set; }
+    public string? BarkServerAddress { get; set; }
+    public string? BitcoinNodeAddress { get; set; }
     public BarkWalletSource WalletSource { get; set; }
-    public string DefaultArkServer { get; set; }
-    public string DefaultEsploraServer { get; set; }
+    public string? DefaultArkServer { get; set; }
+    public string? DefaultEsploraServer { get; set; }
     public bool PaymentsEnabled { get; set; } = true;
     /// <summary>
     /// BindNever keeps these flags server-set, so a posted form value cannot turn on endpoint
