@@ -19,10 +19,8 @@ namespace AspNetCoreGeneratedDocument
     using BTCPayServer.Models;
     using BTCPayServer.Plugins.Bark;
     using BTCPayServer.Plugins.Bark.Controllers;
-    using BTCPayServer.Plugins.Bark.Models;
     using BTCPayServer.Plugins.Bark.Services;
     using BTCPayServer.Plugins.Bark.ViewModels;
-    using BTCPayServer.Plugins.Bark.ViewModels.Shared;
     using BTCPayServer.Rating;
     using BTCPayServer.Security;
     using BTCPayServer.Security.Bitpay;

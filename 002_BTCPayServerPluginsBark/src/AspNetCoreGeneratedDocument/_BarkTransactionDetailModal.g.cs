@@ -20,8 +20,6 @@ namespace AspNetCoreGeneratedDocument
     using BTCPayServer.Plugins.Bark.Controllers;
     using BTCPayServer.Plugins.Bark.Services;
     using BTCPayServer.Plugins.Bark.ViewModels;
-    using BTCPayServer.Plugins.Bark.PaymentHandler;
-    using BTCPayServer.Plugins.Bark.PaymentHandler.PayoutHandler;
     using BTCPayServer.Views;
     using BTCPayServer.Views.Stores;
     using BTCPayServer.Views.Wallets;

@@ -377,7 +377,7 @@ public partial class UIBarkController : Controller
             kind = resolved.Kind.ToString(),
             source = resolved.Source,
             amountSat = resolved.AmountSat,
-            allowsSourceSelection = resolved.AllowsSourceSelection,
+            allowsSourceSelection = resolved.SupportsInsufficientBalanceReceipt,
             hint = sendSource == "onchain"
                 ? "This must be an on-chain address."
                 : "This can be Ark address, Lightning address, Lightning invoice, on-chain address, or BIP-321."

@@ -54,7 +54,7 @@ public partial class UIBarkController : Controller
             // the wallet API is contacted.
             if (resolved is not { IsValid: true } ||
                 resolved.AmountSat is not > 0 ||
-                resolved.Kind == BarkSendDestinationKind.Invalid)
+                resolved.Kind == BarkSendDestinationKind.Unknown)
             {
                 outcome = "invalid_destination";
                 return BadRequest(new { error = resolved.ValidationError ?? "Enter a destination and an amount to see the fee." });

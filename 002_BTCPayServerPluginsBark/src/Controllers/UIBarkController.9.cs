@@ -14,8 +14,6 @@ using Second.Elnevan.Api;
 using Second.Elnevan.Client;
 using Second.Elnevan.Model;
 using BarkVtxo = BTCPayServer.Plugins.Bark.ViewModels.BarkVtxo;
-using BurnedFee = BTCPayServer.Plugins.Bark.Services.Models.BurnedFee;
-using OnchainUtxo = BTCPayServer.Plugins.Bark.Services.Models.OnchainUtxo;
 
 namespace BTCPayServer.Plugins.Bark.Controllers;
 

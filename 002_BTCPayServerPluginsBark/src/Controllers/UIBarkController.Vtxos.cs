@@ -122,10 +122,10 @@ public partial class UIBarkController
                         // The redirect below can come before the offboard finishes, and the
                         // completion notification comes from the job.
                         _backgroundJobClient.Schedule(
-                            cancellationToken => orchestrator.StartAsync(
+                            cancellationToken => orchestrator.RunAsync(
                                 storeId,
-                                address,
                                 vtxoIds,
+                                address,
                                 cancellationToken),
                             TimeSpan.Zero);
                         await orchestrator.SendPendingNotificationAsync(storeId, address);

@@ -59,10 +59,70 @@ internal static class BarkLightningHistory
             .FirstOrDefault();
     }
 
+    /// <summary>
+    /// The wallet's Lightning receives: the receive movements of the history and the receives
+    /// elnevan still lists. One invoice per payment hash, Paid over Unpaid over Expired, newest
+    /// first; PendingOnly keeps the unpaid ones, and each call returns at most PageSize (100).
+    /// </summary>
+    public static LightningInvoice[] Invoices(
+        IEnumerable<Movement> movements,
+        IEnumerable<LightningReceiveInfo> receives,
+        Network network,
+        DateTimeOffset now,
+        ListInvoicesParams? request)
+    {
+        var fromHistory = movements
+            .Where(m => BarkLedger.KindOf(m) == BarkLedgerKind.LightningReceive)
+            .Select(m => ToInvoice(BarkLedger.PaymentHashOf(m, parseInvoice: true), InvoiceOf(m.ReceivedOn),
+                m.IntendedBalanceSat, m.Status == MovementStatus.Successful ? CompletedAt(m) : null,
+                m.Status is MovementStatus.Failed or MovementStatus.Canceled, network, now));
+        var fromReceives = receives.Select(r => ToInvoice(r.PaymentHash?.ToLowerInvariant(), r.Invoice, r.AmountSat,
+            r.SettledAt is { } settledAt ? new DateTimeOffset(DateTime.SpecifyKind(settledAt, DateTimeKind.Utc)) : null,
+            false, network, now));
+        return fromHistory.Concat(fromReceives)
+            .OfType<LightningInvoice>()
+            .GroupBy(invoice => invoice.Id, StringComparer.OrdinalIgnoreCase)
+            .Select(group => group.OrderByDescending(invoice => Rank(invoice.Status)).First())
+            .Where(invoice => request?.PendingOnly != true || invoice.Status == LightningInvoiceStatus.Unpaid)
+            .OrderByDescending(invoice => invoice.PaidAt ?? invoice.ExpiresAt)
+            .ThenBy(invoice => invoice.Id, StringComparer.Ordinal)
+            .Skip(Offset(request?.OffsetIndex))
+            .Take(PageSize)
+            .ToArray();
+    }
+
+    /// <summary>
+    /// A receive without a payment hash maps to null. An unpaid receive is Expired once its
+    /// invoice's expiry has passed, or when its movement failed.
+    /// </summary>
+    private static LightningInvoice? ToInvoice(string? hash, string? bolt11, long amountSat,
+        DateTimeOffset? paidAt, bool failed, Network network, DateTimeOffset now)
+    {
+        if (hash is null)
+            return null;
+        var request = Parse(bolt11, network);
+        var expiresAt = request?.ExpiryDate ?? now;
+        var status = paidAt is not null ? LightningInvoiceStatus.Paid
+            : failed || expiresAt <= now ? LightningInvoiceStatus.Expired
+            : LightningInvoiceStatus.Unpaid;
+        var amount = request?.MinimumAmount ?? LightMoney.Satoshis(amountSat);
+        return new LightningInvoice
+        {
+            Id = hash,
+            PaymentHash = hash,
+            BOLT11 = bolt11 ?? "",
+            Amount = amount,
+            AmountReceived = paidAt is not null ? LightMoney.Satoshis(amountSat) : null,
+            Status = status,
+            ExpiresAt = expiresAt,
+            PaidAt = paidAt
+        };
+    }
+
     private static LightningPayment? ToPayment(Movement movement)
     {
         // A movement without a payment hash maps to null, and OfType removes it from the results.
-        var hash = BarkLedger.PaymentHashOf(movement, includePendingSend: true);
+        var hash = BarkLedger.PaymentHashOf(movement, parseInvoice: true);
         if (hash is null)
             return null;
         // Every status other than Pending or Successful is reported as Failed.
@@ -112,7 +172,7 @@ internal static class BarkLightningHistory
     private static string? InvoiceOf(IEnumerable<MovementDestination>? destinations)
     {
         var destination = destinations?.FirstOrDefault(d =>
-            d.Destination?.Type == PaymentMethod.TypeEnum.Bolt11Invoice);
+            d.Destination?.Type == PaymentMethod.TypeEnum.Invoice);
         return destination is null ? null : BarkApiHelper.GetDestinationValue(destination);
     }
 

@@ -104,7 +104,7 @@ public class BarkAutoSweepNotification : BaseNotification
             vm.Type = notification.NotificationType;
             vm.StoreId = notification.StoreId;
             vm.Body = Describe(notification);
-            var link = linkGenerator.GetPathByAction(nameof(Controllers.UIBarkStoreController.Settings),
+            var link = linkGenerator.GetPathByAction(nameof(Controllers.UIBarkController.Settings),
                 "UIBark",
                 new { storeId = notification.StoreId },
                 options.RootPath);

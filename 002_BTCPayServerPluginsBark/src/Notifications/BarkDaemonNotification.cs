@@ -40,7 +40,7 @@ public class BarkDaemonNotification : BaseNotification
                 ? "Wallet daemon recovered after repeated crashes"
                 : "Wallet daemon has stopped unexpectedly and could not be restarted";
             // Both outcomes link to the store's Bark settings page.
-            vm.ActionLink = linkGenerator.GetPathByAction(nameof(Controllers.UIBarkStoreController.Settings), "UIBark",
+            vm.ActionLink = linkGenerator.GetPathByAction(nameof(Controllers.UIBarkController.Settings), "UIBark",
                 new { storeId = notification.StoreId }, options.RootPath);
         }
     }

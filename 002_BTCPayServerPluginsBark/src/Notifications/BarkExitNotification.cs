@@ -52,7 +52,7 @@ public class BarkExitNotification : BaseNotification
             };
             // Only a completed exit links to Send, because the funds are now in the on-chain
             // wallet. Started and failed exits link to the VTXO page.
-            var action = notification.ExitSuccess == true ? nameof(Controllers.UIBarkStoreController.Send) : nameof(Controllers.UIBarkStoreController.VTXOs);
+            var action = notification.ExitSuccess == true ? nameof(Controllers.UIBarkController.Send) : nameof(Controllers.UIBarkController.VTXOs);
             vm.ActionLink = linkGenerator.GetPathByAction(action, "UIBark", new { storeId = notification.StoreId }, options.RootPath);
         }
     }

@@ -55,7 +55,7 @@ public class BarkOffboardNotification : BaseNotification
                 _ => $"VTXO offboard to {destination} started, you will be notified when it completes"
             };
             // Every offboard outcome links to the VTXO page.
-            vm.ActionLink = linkGenerator.GetPathByAction(nameof(Controllers.UIBarkStoreController.VTXOs), "UIBark", new { storeId = notification.StoreId }, options.RootPath);
+            vm.ActionLink = linkGenerator.GetPathByAction(nameof(Controllers.UIBarkController.VTXOs), "UIBark", new { storeId = notification.StoreId }, options.RootPath);
         }
     }
 }

@@ -52,7 +52,7 @@ public class BarkReceiveNotification : BaseNotification
             // received", with the separator depending on culture.
             var amount = notification.AmountSat > 0 ? $" of {notification.AmountSat:N0} sats" : "";
             vm.Body = $"{networkLabel} payment{amount} received";
-            vm.ActionLink = linkGenerator.GetPathByAction(nameof(Controllers.UIBarkStoreController.Index), "UIBark", new { storeId = notification.StoreId }, options.RootPath);
+            vm.ActionLink = linkGenerator.GetPathByAction(nameof(Controllers.UIBarkController.Index), "UIBark", new { storeId = notification.StoreId }, options.RootPath);
         }
     }
 }

@@ -42,7 +42,7 @@ public class BarkVtxoExpiryNotification : BaseNotification
             vm.Type = notification.NotificationType;
             vm.StoreId = notification.StoreId;
             vm.Body = FormatBody(notification);
-            vm.ActionLink = linkGenerator.GetPathByAction(nameof(Controllers.UIBarkStoreController.VTXOs), "UIBark", new { storeId = notification.StoreId }, options.RootPath);
+            vm.ActionLink = linkGenerator.GetPathByAction(nameof(Controllers.UIBarkController.VTXOs), "UIBark", new { storeId = notification.StoreId }, options.RootPath);
         }
 
         internal static string FormatBody(BarkVtxoExpiryNotification n)

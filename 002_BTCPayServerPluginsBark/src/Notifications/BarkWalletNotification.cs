@@ -47,7 +47,7 @@ public class BarkWalletNotification : BaseNotification
                 : "Bark wallet data does not belong to this store's wallet. Ark and Lightning payments are paused until you restore the wallet from its seed phrase.";
             // Both causes link to the restore page, since the body tells the user to restore from
             // the seed phrase in either case.
-            vm.ActionLink = linkGenerator.GetPathByAction(nameof(Controllers.UIBarkStoreController.RestoreWallet), "UIBark", new { storeId = notification.StoreId }, options.RootPath);
+            vm.ActionLink = linkGenerator.GetPathByAction(nameof(Controllers.UIBarkController.RestoreWallet), "UIBark", new { storeId = notification.StoreId }, options.RootPath);
         }
     }
 }

@@ -9,5 +9,9 @@ namespace BTCPayServer.Plugins.Bark.PaymentHandlers
         public int MovementId { get; set; }
         public long AmountSat { get; set; }
         public string? VtxoId { get; set; }
+        public string? Status { get; set; }
+        public DateTimeOffset? ConfirmedAt { get; set; }
+        public string? TransactionId { get; set; }
+        public int? OutputIndex { get; set; }
     }
 }

@@ -10,7 +10,7 @@ public sealed record BarkResolvedSendDestination(
     long? AmountSat,
     BarkSendDestinationKind Kind,
     bool RequiresAmount,
-    bool AllowsSourceSelection,
+    bool SupportsInsufficientBalanceReceipt,
     string? ValidationError = null,
     string? ValidationField = null)
 {

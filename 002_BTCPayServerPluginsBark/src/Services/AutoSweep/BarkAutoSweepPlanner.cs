@@ -54,9 +54,9 @@ public static class BarkAutoSweepPlanner
 
         // The batch would eat into the reserve, so the round is split down to SplitSat.
         var sweep = due && batch.Sum(v => v.AmountSat) > above;
-        var wait = !amountMet ? BarkSweepWait.Amount :
-                   affordable == 0 ? BarkSweepWait.Reserve :
-                   !due ? BarkSweepWait.Impatience :
+        var wait = !amountMet ? BarkSweepWait.BelowAmount :
+                   affordable == 0 ? BarkSweepWait.WaitingForBand :
+                   !due ? BarkSweepWait.Collecting :
                    BarkSweepWait.None;
 
         int? blocksUntilNextQualifies = null;

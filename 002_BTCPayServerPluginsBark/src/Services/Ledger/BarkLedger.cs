@@ -92,7 +92,7 @@ public static IReadOnlyList<string> TxidsOf(Movement movement)
                 ? movement.ReceivedOn
                 : movement.SentTo)
             .FirstOrDefault(d => d.Destination?.Type ==
-                PaymentMethod.TypeEnum.Bolt11);
+                PaymentMethod.TypeEnum.Invoice);
 
         return destination is null
             ? null

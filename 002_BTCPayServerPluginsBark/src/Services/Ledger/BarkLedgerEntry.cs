@@ -42,7 +42,7 @@ public sealed record BarkLedgerEntry(Movement? Movement, IReadOnlyList<BarkLedge
             IReadOnlyList<string> txids = all;
             // The movement's own txids are used only when no row carries a txid and the movement
             // is on-chain.
-            if (txids.Count == 0 && Movement is { } movement && BarkLedger.KindOf(movement) == BarkLedgerKind.Onchain)
+            if (txids.Count == 0 && Movement is { } movement && BarkLedger.KindOf(movement) is BarkLedgerKind.Refresh or BarkLedgerKind.Board or BarkLedgerKind.Offboard or BarkLedgerKind.SendOnchain or BarkLedgerKind.Exit)
                 return BarkLedger.TxidsOf(movement);
             return txids;
         }
