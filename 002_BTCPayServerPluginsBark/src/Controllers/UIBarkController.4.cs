@@ -166,6 +166,65 @@ public partial class UIBarkController : Controller
         }
     }
 
+    [HttpGet("")]
+    public async Task<IActionResult> Index(string storeId, int skip = 0, int count = 50)
+    {
+        if (await RequireSetupAsync(storeId) is { } setupResult)
+            return setupResult;
+
+        var settings = await _dataService.GetStoreSettingsAsync(storeId, RequestAborted);
+        var hideRefreshes = settings?.HideRefreshMovements ?? true;
+        var now = DateTimeOffset.UtcNow;
+        var historyTask = _dataService.GetBalanceHistoryAsync(storeId, now.AddDays(-7), now, RequestAborted);
+        var fiatTask = _fiatFormatter.FetchFiatRateAsync(storeId, CurrentStore, RequestAborted);
+
+        // Null totals mean the wallet could not be asked, not that it is empty.
+        BarkBalanceTotals? totals = null;
+        try
+        {
+            using var apis = await _apiFactory.GetApisAsync(storeId);
+            totals = await FetchLiveTotalsAsync(apis, BarkBalanceSeries.Total, RequestAborted);
+        }
+        catch (Exception ex) when (ex is not OperationCanceledException || !RequestAborted.IsCancellationRequested)
+        {
+            _logger.LogWarning(ex, "Failed to load the Bark balance for store {StoreId}", storeId);
+        }
+
+        var ledger = await FetchLedgerAsync(storeId, TimeSpan.Zero);
+        if (ledger?.Sources.Movements is { } movements)
+            await CorrelateUnmatchedSendRecordsAsync(storeId, movements);
+        // Only the rows of this page get tags and rates; all of them count toward the total.
+        var entries = ledger is null ? [] : BarkLedgerDisplay.Group(ledger, hideRefreshes);
+        var page = entries.Skip(skip).Take(count).ToList();
+        var tags = _transactionTagService is null
+            ? BarkMovementTags.Empty
+            : await _transactionTagService.BuildAsync(storeId, page, BarkTagLinks.For(_linkGenerator, Request), RequestAborted);
+        var transactions = BarkLedgerDisplay.ToTransactions(page, tags.Tags, tags.TransactionTags);
+        var rateCurrencies = await SetInvoiceRatesAsync(storeId, transactions, tags.InvoiceIds);
+
+        var (fiatRate, fiatCurrency) = await fiatTask;
+        var history = await historyTask;
+        var balance = totals ?? BarkBalanceTotals.Empty;
+        return View(new BarkWalletViewModel
+        {
+            StoreId = storeId,
+            Skip = skip,
+            Count = count,
+            Total = entries.Count,
+            Totals = balance,
+            BalanceFiat = _fiatFormatter.FormatFiat(balance.TotalSat, fiatRate, fiatCurrency),
+            FiatCurrency = fiatCurrency,
+            FiatDivisibility = _fiatFormatter.GetDivisibility(fiatCurrency),
+            Transactions = transactions,
+            TransactionsIncomplete = ledger is not { IsComplete: true },
+            WalletUnavailable = totals is null,
+            RateCurrencies = rateCurrencies,
+            HideRefreshMovements = hideRefreshes,
+            BalanceHistorySeries = history.Select(snapshot => (decimal)snapshot.TotalSat).ToList(),
+            BalanceHistoryLabels = history.Select(snapshot => snapshot.Timestamp.ToString("o")).ToList()
+        });
+    }
+
     private async Task<BarkLedgerResult?> FetchLedgerAsync(string storeId, TimeSpan maxAge)
     {
         try

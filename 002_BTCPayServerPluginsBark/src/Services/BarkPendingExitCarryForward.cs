@@ -1,5 +1,4 @@
 using System.Collections.Concurrent;
-using Backport = Second.Elnevan.Client.Option<long?>;
 
 namespace BTCPayServer.Plugins.Bark.Services;
 
@@ -51,10 +50,13 @@ public sealed class BarkPendingExitCarryForward
         // Every other field is copied as read; only the pending exit is replaced.
         return new Second.Elnevan.Model.Balance(
             balance.ClaimableLightningReceiveSat,
+            balance.NeedsRefreshSat,
+            balance.PendingArkoorSendSat,
             balance.PendingBoardSat,
+            carried,
             balance.PendingInRoundSat,
             balance.PendingLightningSendSat,
-            balance.SpendableSat,
-            pendingExitSat: new Backport(carried));
+            balance.PendingOffboardSat,
+            balance.SpendableSat);
     }
 }

@@ -651,7 +651,7 @@ private static string? TxidOf(string? outpoint)
 
         private IReadOnlyList<string> LabelsOf(string key) =>
             _sources.UserLabels.TryGetValue(key, out var labels)
-                ? new List<string>(labels.Select(label => label.Term))
+                ? new List<string>(labels.Select(label => label.Text))
                 : Array.Empty<string>();
 
         private static decimal? FeeRateOf(WalletTxInfo tx)

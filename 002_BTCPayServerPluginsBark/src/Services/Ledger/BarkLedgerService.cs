@@ -113,13 +113,13 @@ public sealed class BarkLedgerService
         using var apis = await _apiFactory.GetApisAsync(storeId);
 
         // All seven reads start here and run concurrently. Nothing is awaited until WhenAll.
-        var movements = TryFetchAsync(() => apis.History.ListAsync(cancellationToken: cancellationToken), "history", storeId, cancellationToken);
-        var vtxos = TryFetchAsync(() => apis.Wallet.VtxosAsync(withHistory: true, cancellationToken: cancellationToken), "vtxos", storeId, cancellationToken);
+        var movements = TryFetchAsync<List<Movement>>(async () => await apis.History.ListAsync(cancellationToken: cancellationToken), "history", storeId, cancellationToken);
+        var vtxos = TryFetchAsync<List<WalletVtxoInfo>>(async () => await apis.Wallet.VtxosAsync(all: true, cancellationToken: cancellationToken), "vtxos", storeId, cancellationToken);
         var onchain = BarkApiHelper.FetchOptionalAsync(
             () => BarkOnchainLedger.FetchTransactionsAsync(apis, cancellationToken),
             _logger, "on-chain transactions", storeId, cancellationToken);
-        var exits = TryFetchAsync(() => apis.Exits.GetAllExitStatusAsync(history: true, cancellationToken: cancellationToken), "exit statuses", storeId, cancellationToken);
-        var tip = TryFetchAsync(() => apis.Bitcoin.TipAsync(cancellationToken), "chain tip", storeId, cancellationToken);
+        var exits = TryFetchAsync<List<ExitTransactionStatus>>(async () => await apis.Exits.GetAllExitStatusAsync(history: true, cancellationToken: cancellationToken), "exit statuses", storeId, cancellationToken);
+        var tip = TryFetchAsync<TipResponse>(async () => await apis.Bitcoin.TipAsync(cancellationToken), "chain tip", storeId, cancellationToken);
         var recordedInternal = _dataService.GetInternalTransactionIdsAsync(storeId, cancellationToken);
         var firstSeen = _dataService.GetOnchainTransactionsAsync(storeId, cancellationToken);
 
