@@ -541,7 +541,7 @@ app.MapPost("/api/v1/lightning/receives/invoice/for-address", async (HttpRequest
     var body = await Body<LightningInvoiceForAddressRequest>(r);
     return Json(wallet.Run(w => new InvoiceInfo(InvoiceForAddress(w, body.Address, body.AmountSat, body.Description ?? "").Text)));
 });
-app.MapGet("/api/v1/lightning/receives", () => Json(wallet.Run(w => w.Receives.Select(x => ReceiveInfo(w, x)).ToList())));
+app.MapGet("/api/v1/lightning/receives", () => Json(wallet.Run(w => w.Receives.Where(x => x.State != "canceled").Select(x => ReceiveInfo(w, x)).ToList())));
 app.MapGet("/api/v1/lightning/receives/{identifier}", (string identifier) => Json(wallet.Run(w => ReceiveInfo(w, FindReceive(w, identifier)))));
 app.MapDelete("/api/v1/lightning/receives/{identifier}", (string identifier) => wallet.Run(w =>
 {
