@@ -198,15 +198,15 @@ public static class BarkFormatting
 	{
 		switch (type)
 		{
-			case PaymentMethod.TypeEnum.ArkAddress:
+			case PaymentMethod.TypeEnum.Ark:
 				return TransactionSource.Ark;
-			case PaymentMethod.TypeEnum.BitcoinAddress:
-			case PaymentMethod.TypeEnum.Txid:
+			case PaymentMethod.TypeEnum.Bitcoin:
+			case PaymentMethod.TypeEnum.OutputScript:
 				return TransactionSource.OnChain;
-			case PaymentMethod.TypeEnum.Bolt11Invoice:
-			case PaymentMethod.TypeEnum.Bolt12Invoice:
-			case PaymentMethod.TypeEnum.LnAddress:
-			case PaymentMethod.TypeEnum.LnUrl:
+			case PaymentMethod.TypeEnum.Invoice:
+			case PaymentMethod.TypeEnum.Offer:
+			case PaymentMethod.TypeEnum.LightningAddress:
+			case PaymentMethod.TypeEnum.Lnurl:
 				return TransactionSource.Lightning;
 			default:
 				return null;
