@@ -58,7 +58,6 @@ public sealed class BarkRecentTransactionsDashboardWidgetViewComponent : ViewCom
         {
             var ledger = await _ledgerService.GetAsync(storeId, BarkLedgerService.CacheDuration,
                 cancellationToken: cancellationToken);
-            // A store whose ledger cannot be built shows no rows rather than a broken dashboard.
             if (ledger is null)
                 return View(new BarkRecentTransactionsDashboardWidgetViewModel { StoreId = storeId });
 
@@ -75,6 +74,7 @@ public sealed class BarkRecentTransactionsDashboardWidgetViewComponent : ViewCom
         }
         catch (Exception ex) when (ex is not OperationCanceledException || !cancellationToken.IsCancellationRequested)
         {
+            // A ledger that cannot be built shows no rows rather than a broken dashboard.
             _logger.LogWarning(ex, "Failed to load the recent Bark transactions of store {StoreId}", storeId);
             return View(new BarkRecentTransactionsDashboardWidgetViewModel { StoreId = storeId });
         }
