@@ -61,6 +61,9 @@ public sealed class ElnevanStandIn : IAsyncDisposable
             RedirectStandardOutput = true,
             RedirectStandardError = true
         })!;
+        // Drained so a chatty daemon never blocks on a full pipe.
+        process.BeginOutputReadLine();
+        process.BeginErrorReadLine();
         var standIn = new ElnevanStandIn(process, dataDir, new Uri($"http://127.0.0.1:{port}"));
         for (var i = 0; i < 200; i++)
         {
