@@ -89,7 +89,7 @@ internal static class BarkAutoSweepText
 		// This is fee / on > MaxFeeBps / 10000 in integer form, with no division. With on =
 		// 200,000 sats and MaxFeeBps 50, any fee above 1,000 sats waits. Only a quoted estimate
 		// counts, and on > 0 keeps a zero amount from triggering the wait.
-		if (plan.Sweep &&
+		if (plan.Due &&
 			view is { EstimateIsQuote: true, EstimatedFeeSat: { } fee, EstimatedOnSat: { } on } &&
 			on > 0 && fee * 10_000L > on * sweep.MaxFeeBps)
 			return view with { State = "waiting", ReasonKind = "fee_cap" };
