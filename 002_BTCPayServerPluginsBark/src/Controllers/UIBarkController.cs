@@ -112,7 +112,7 @@ public partial class UIBarkController : Controller
             var (rate, code) = await _fiatFormatter.FetchFiatRateAsync(storeId, CurrentStore, RequestAborted);
             // The rate and code are fetched on every call, after the options, so both reach the
             // client in the same response.
-            return Json(new { options, rate, code });
+            return Json(new { options, fiatRate = rate, fiatCurrency = code });
         });
 
     [HttpPost("settings/auto-sweep/validate")]
@@ -136,10 +136,10 @@ public partial class UIBarkController : Controller
             {
                 check.Ok,
                 check.Error,
-                kind = check.Value,
+                value = check.Value,
                 check.Display,
                 check.Pin,
-                check.PreviewAddresses,
+                preview = check.PreviewAddresses,
                 nextIndex = check.NextIndex,
                 walletLabel = check.WalletLabel,
                 fingerprints = check.Fingerprints ?? Array.Empty<string>()
@@ -255,7 +255,7 @@ public partial class UIBarkController : Controller
     private IActionResult Result(BarkAutoSweepResult result)
     {
         if (result.Ok)
-            return Json(new { success = true, message = result.Message });
+            return Json(new { success = true, ok = true, message = result.Message });
 
         // A concurrent sweep is a retryable condition for the client, not a fault.
         return StatusCode(result.Conflict ? 409 : 400, new { success = false, error = result.Error });
