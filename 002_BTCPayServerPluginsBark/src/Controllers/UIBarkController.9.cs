@@ -81,9 +81,9 @@ public partial class UIBarkController : Controller
                 apis,
                 resolvedBalance,
                 tableVtxoInfoById,
-                includeToday: false,
-                statuses: null,
-                onchainTxs: onchainTxs,
+                estimateExitFee: false,
+                exitVtxoIds: null,
+                onchainTransactions: onchainTxs,
                 onchainUtxos: onchainUtxos,
                 CancellationToken.None);
 

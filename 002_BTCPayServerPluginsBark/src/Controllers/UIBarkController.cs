@@ -429,12 +429,12 @@ public partial class UIBarkController : Controller
             // readable message instead of whatever the procedure happens to
             // surface first.
             using var apis = await _apiFactory.GetApisAsync(storeId);
-            var vtxosResult = await apis.Wallet.VtxosAsync(ct: RequestAborted);
+            var vtxosResult = await apis.Wallet.VtxosAsync(cancellationToken: RequestAborted);
             // A failed listing, or an Ok result carrying null, counts as no VTXOs. The summary is
             // still told they were loaded, so the balance check rests on the rest of what it
             // reads.
             var vtxos = vtxosResult.IsOk ? vtxosResult.Ok() ?? new List<WalletVtxoInfo>() : new List<WalletVtxoInfo>();
-            var summary = await _exitStatusService.GetSummaryAsync(apis, vtxos: vtxos, vtxosLoaded: true, ct: RequestAborted);
+            var summary = await _exitStatusService.GetSummaryAsync(apis, vtxos: vtxos, estimateExitFee: true, cancellationToken: RequestAborted);
             // An exit the wallet cannot pay on-chain fees for is refused before anything is
             // scheduled or any notification is sent.
             if (!summary.HasSufficientOnchainBalance)
