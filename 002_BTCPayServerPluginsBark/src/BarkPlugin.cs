@@ -137,8 +137,10 @@ public class BarkPlugin : BaseBTCPayServerPlugin
         // singleton as code that asks for the concrete type.
         services.AddSingleton<IDbContextFactory<BarkDbContext>>(sp => sp.GetRequiredService<BarkDbContextFactory>());
         services.AddSingleton<IBarkDataService, BarkDataService>();
+        services.AddSingleton<IBarkArkInvoicePaymentSink, BtcpayBarkArkInvoicePaymentSink>();
         services.AddSingleton<IBarkArkInvoicePaymentRecorder, BarkArkInvoicePaymentRecorder>();
         services.AddSingleton<BarkArkInvoiceSettler>();
+        services.AddHostedService(sp => sp.GetRequiredService<BarkArkInvoiceSettler>());
         services.AddHostedService<BarkLightningConnectionRepairService>();
         services.AddHostedService<BarkBalanceRecorderService>();
         services.AddHostedService<BarkReceiveDetectionService>();

@@ -478,6 +478,37 @@ public partial class UIBarkController : Controller
         }
     }
 
+    private async Task<BarkSendViewModel> BuildSendViewModelAsync(string storeId, BarkSendViewModel? model = null)
+    {
+        using var apis = await _apiFactory.GetApisAsync(storeId);
+
+        var ct = HttpContext?.RequestAborted ?? CancellationToken.None;
+        var balanceTask = apis.Wallet.BalanceAsync(ct);
+        var onchainTask = FetchOnchainAvailableBalanceAsync(apis, storeId, ct);
+        var labelsTask = _dataService.GetDistinctSendLabelsAsync(storeId);
+        var rateTask = _fiatFormatter.FetchFiatRateAsync(storeId, CurrentStore, ct);
+
+        await Task.WhenAll(balanceTask, onchainTask, labelsTask, rateTask);
+
+        var balance = await balanceTask;
+        var fiatRate = await rateTask;
+
+        return new BarkSendViewModel
+        {
+            StoreId = storeId,
+            Destination = model?.Destination,
+            SelectedLabels = model?.SelectedLabels ?? new List<string>(),
+            AmountSat = model?.AmountSat,
+            FiatAmount = model?.FiatAmount,
+            SendSource = model?.SendSource ?? "ark",
+            AvailableBalance = balance.Ok()?.SpendableSat ?? 0,
+            OnchainAvailableBalance = await onchainTask,
+            AvailableLabels = await labelsTask,
+            FiatRate = fiatRate.Rate,
+            FiatCurrency = fiatRate.Currency
+        };
+    }
+
     /// <summary>
     /// Fetches the on-chain trusted spendable balance. Returns zero on failure.
     /// </summary>

@@ -255,10 +255,10 @@ public partial class UIBarkController : Controller
                 apis,
                 balance,
                 vtxos,
-                includePendingTransactions: true,
-                estimatedFeeRate: null,
-                onchainDustSat: null,
-                currentOnchainDepositAddress: null,
+                estimateExitFee: true,
+                exitVtxoIds: null,
+                onchainTransactions: null,
+                onchainUtxos: null,
                 RequestAborted);
         }
         catch

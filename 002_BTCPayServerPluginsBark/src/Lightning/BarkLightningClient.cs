@@ -567,7 +567,7 @@ namespace BTCPayServer.Plugins.Bark.Lightning
 
         private static async Task<List<Movement>> GetHistoryAsync(ElnevanApis apis, CancellationToken cancellation)
         {
-            var response = await apis.History.ListAsync(cancellation: cancellation);
+            var response = await apis.History.ListAsync(cancellationToken: cancellation);
             if (!response.IsOk || response.Ok() is not { } movements)
                 throw new InvalidOperationException($"Failed to get the wallet history: HTTP {response.StatusCode}");
 

@@ -79,8 +79,7 @@ public sealed class BarkWalletReportProvider : ReportProvider
             result = await _ledger.GetAsync(
                 queryContext.StoreId,
                 TimeSpan.Zero,
-                ensureWalletHistory: true,
-                cancellation);
+                cancellationToken: cancellation);
         }
         catch (Exception ex) when (ex is not OperationCanceledException || !cancellation.IsCancellationRequested)
         {
