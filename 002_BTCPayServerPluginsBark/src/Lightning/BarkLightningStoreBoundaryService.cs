@@ -59,6 +59,8 @@ public sealed class BarkLightningStoreBoundaryService : IStartupTask, IHostedSer
         while (!stoppingToken.IsCancellationRequested)
         {
             await Task.Delay(Interval, stoppingToken).ContinueWith(_ => { });
+            if (stoppingToken.IsCancellationRequested)
+                break;
             try
             {
                 await EnforceAsync(stoppingToken);
