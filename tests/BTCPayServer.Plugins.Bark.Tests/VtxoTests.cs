@@ -39,7 +39,43 @@ public class VtxoTests(BarkHostFixture host)
     private static List<string> Selectable(string page) =>
         Regex.Matches(page, "name=\"selectedItems\" value=\"([^\"]+)\"").Select(m => m.Groups[1].Value).ToList();
 
-    private static async Task<string> NotificationsAsync(HostClient client) => await client.GetStringAsync("/notifications");
+    /// <summary>The notification rows (body and link) of one store.</summary>
+    private static async Task<List<string>> NotificationsAsync(HostClient client, string storeId) =>
+        Regex.Matches(await client.GetStringAsync("/notifications"), "<tr.*?</tr>", RegexOptions.Singleline)
+            .Select(m => m.Value).Where(row => row.Contains(storeId)).ToList();
+
+    private static async Task<List<string>> WaitForNotificationAsync(HostClient client, string storeId, string text)
+    {
+        for (var i = 0; i < 100; i++)
+        {
+            var rows = await NotificationsAsync(client, storeId);
+            if (rows.Any(row => row.Contains(text)))
+                return rows;
+            await Task.Delay(100);
+        }
+        throw new TimeoutException($"No notification \"{text}\" for store {storeId}");
+    }
+
+    private static async Task<string> PostActionAsync(HostClient client, string page, string command, IEnumerable<string> ids, string? address = null)
+    {
+        // selectedItems[i] binds to the same list as repeated selectedItems fields.
+        var fields = ids.Select((id, i) => (id, i)).ToDictionary(x => $"selectedItems[{x.i}]", x => x.id);
+        fields["command"] = command;
+        if (address is not null)
+            fields["offboardAddress"] = address;
+        using var response = await client.PostFormAsync(page, page.Replace("tools/vtxos", "vtxos/action"), fields);
+        Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
+        Assert.EndsWith("/tools/vtxos", response.Headers.Location!.ToString());
+        // The outcome is shown on the page the action redirects to.
+        return await client.GetStringAsync(page);
+    }
+
+    private async Task FundOnchainAsync(string storeId, long amountSat)
+    {
+        await using var apis = await Factory.GetApisAsync(storeId);
+        await host.PayAsync(storeId, (await apis.Onchain.OnchainAddressAsync()).Ok()!.VarAddress, amountSat);
+        await host.MineAsync(storeId, 1);
+    }
 
     [Fact]
     public async Task VtxoPageListsTheCoinsWithTotals()
@@ -50,5 +86,183 @@ public class VtxoTests(BarkHostFixture host)
         Assert.Equal(2, Selectable(html).Count);
         Assert.Contains("Ark balance: 50000 sats", html);
         Assert.Contains("Next round: ", html);
+    }
+
+    [Fact]
+    public async Task RefreshOfASelectionGoesIntoTheNextRound()
+    {
+        var (client, storeId, page) = await StoreWithVtxosAsync("Vtxo refresh", 20_000, 30_000, 40_000);
+        using var _c = client;
+        var ids = Selectable(await client.GetStringAsync(page));
+
+        var html = await PostActionAsync(client, page, "refresh", ids.Take(2));
+        Assert.Contains("2 VTXOs queued for refresh in next round.", html);
+        Assert.Equal([ids[2]], Selectable(html));
+
+        // A VTXO already locked in the round is not spendable: the whole selection is refused.
+        html = await PostActionAsync(client, page, "refresh", ids);
+        Assert.Contains("Only spendable VTXOs can be selected.", html);
+        Assert.Equal([ids[2]], Selectable(html));
+
+        // The round ends with the next block: one new VTXO for the two, less the refresh fee.
+        await host.MineAsync(storeId, 1);
+        html = await client.GetStringAsync(page);
+        Assert.Equal(2, Selectable(html).Count);
+        Assert.DoesNotContain(ids[0], Selectable(html));
+        Assert.Matches("<td>49950</td>", html);
+    }
+
+    [Fact]
+    public async Task OffboardSendsTheSelectionToTheWalletsOwnAddress()
+    {
+        var (client, storeId, page) = await StoreWithVtxosAsync("Vtxo offboard", 20_000, 30_000, 40_000);
+        using var _c = client;
+        var ids = Selectable(await client.GetStringAsync(page));
+
+        // An empty selection is refused before anything else.
+        var html = await PostActionAsync(client, page, "offboard", []);
+        Assert.Contains("No VTXOs selected.", html);
+
+        var baseUrl = $"/stores/{storeId}/plugins/bark/vtxos";
+        using var addressResponse = await client.PostFormAsync(page, $"{baseUrl}/offboard-address", new() { ["source"] = "bark" });
+        var address = JsonDocument.Parse(await addressResponse.Content.ReadAsStringAsync()).RootElement.GetProperty("address").GetString()!;
+        Assert.StartsWith("bcrt1", address);
+        // The host here has no on-chain wallet of its own for the store.
+        using var btcpay = await client.PostFormAsync(page, $"{baseUrl}/offboard-address", new() { ["source"] = "btcpay" });
+        Assert.Equal(HttpStatusCode.BadRequest, btcpay.StatusCode);
+
+        var fee = JsonDocument.Parse(await client.GetStringAsync($"{baseUrl}/offboard-fee?address={address}&vtxoIds={Uri.EscapeDataString(ids[0])}&vtxoIds={Uri.EscapeDataString(ids[1])}")).RootElement;
+        Assert.Equal(50_000, fee.GetProperty("grossAmountSat").GetInt64());
+        Assert.Equal(50_000 - fee.GetProperty("feeSat").GetInt64(), fee.GetProperty("netAmountSat").GetInt64());
+
+        html = await PostActionAsync(client, page, "offboard", ids.Take(2), address);
+        Assert.Contains("Offboard started for 2 VTXOs", html);
+        var rows = await WaitForNotificationAsync(client, storeId, "VTXOs offboarded to");
+        Assert.Contains(rows, row => row.Contains("offboard to") && row.Contains("started"));
+        html = await client.GetStringAsync(page);
+        Assert.Equal([ids[2]], Selectable(html));
+    }
+
+    [Fact]
+    public async Task EmergencyExitOfASelectionNeedsOnchainFeesAndShowsExitRows()
+    {
+        var (client, storeId, page) = await StoreWithVtxosAsync("Vtxo exit", 20_000, 30_000, 40_000);
+        using var _c = client;
+        var ids = Selectable(await client.GetStringAsync(page));
+
+        // Without on-chain coins for the exit's fees nothing starts.
+        var html = await PostActionAsync(client, page, "emergency-exit", ids.Take(2));
+        Assert.Contains("Emergency exit requires at least", html);
+        Assert.Equal(3, Selectable(html).Count);
+
+        await FundOnchainAsync(storeId, 50_000);
+        await PostActionAsync(client, page, "emergency-exit", ids.Take(2));
+        await WaitForNotificationAsync(client, storeId, "Emergency exit started");
+        for (var i = 0; i < 50 && Selectable(html = await client.GetStringAsync(page)).Count > 1; i++)
+            await Task.Delay(100);
+        Assert.Equal([ids[2]], Selectable(html));
+        Assert.Equal(2, Regex.Matches(html, "<td>exiting</td>").Count);
+        Assert.Contains("ExitInProgress", html);
+    }
+
+    [Fact]
+    public async Task EmergencyExitOfTheWholeWalletIsClaimedOnceClaimable()
+    {
+        var (client, storeId, page) = await StoreWithVtxosAsync("Wallet exit", 20_000, 30_000);
+        using var _c = client;
+        await FundOnchainAsync(storeId, 50_000);
+        var settings = $"/stores/{storeId}/plugins/bark/settings";
+        using (var response = await client.PostFormAsync(settings, $"/stores/{storeId}/plugins/bark/emergency-exit", new()))
+            Assert.EndsWith("/settings", response.Headers.Location!.ToString());
+        await WaitForNotificationAsync(client, storeId, "Emergency exit started");
+        for (var i = 0; i < 50 && Selectable(await client.GetStringAsync(page)).Count > 0; i++)
+            await Task.Delay(100);
+
+        var claim = Hosted<BarkExitClaimService>();
+        await host.MineAsync(storeId, 2);
+        await claim.ClaimAsync(storeId, CancellationToken.None);
+        Assert.DoesNotContain(await NotificationsAsync(client, storeId), row => row.Contains("Emergency exit complete"));
+
+        // Claimable once the exit transactions have the exit delta on top of them.
+        await host.MineAsync(storeId, 12);
+        await claim.ClaimAsync(storeId, CancellationToken.None);
+        await WaitForNotificationAsync(client, storeId, "Emergency exit complete");
+        await host.MineAsync(storeId, 1);
+        await using var apis = await Factory.GetApisAsync(storeId);
+        var onchain = (await apis.Onchain.OnchainBalanceAsync()).Ok()!;
+        Assert.True(onchain.TotalSat > 50_000 + 40_000, $"on-chain {onchain.TotalSat}");
+    }
+
+    /// <summary>Sets the store's auto-refresh threshold and refresh-on-receive as the Settings view posts them.</summary>
+    private static async Task SaveSettingsAsync(HostClient client, string storeId, int? thresholdHours, bool refreshOnReceive)
+    {
+        var settings = $"/stores/{storeId}/plugins/bark/settings";
+        var fields = new Dictionary<string, string> { ["AutoRefreshThresholdHours"] = thresholdHours?.ToString() ?? "" };
+        if (refreshOnReceive)
+            fields["RefreshOnReceive"] = "true";
+        using var response = await client.PostFormAsync(settings, settings, fields);
+        Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
+    }
+
+    [Fact]
+    public async Task AutoRefreshTakesTheVtxosWithinTheStoresThreshold()
+    {
+        var (client, storeId, page) = await StoreWithVtxosAsync("Auto refresh", 20_000);
+        using var _c = client;
+        await host.MineAsync(storeId, 100);
+        await using (var apis = await Factory.GetApisAsync(storeId))
+            await host.PayAsync(storeId, (await apis.Wallet.AddressAsync()).Ok()!.Address, 30_000);
+        var refresh = Hosted<BarkAutoRefreshService>();
+
+        // Off until the store picks a threshold.
+        foreach (var blocks in new[] { 1000, 1000, 1000, 1000, 76 })
+            await host.MineAsync(storeId, blocks);
+        await refresh.RefreshAsync(storeId, CancellationToken.None);
+        Assert.Equal(2, Selectable(await client.GetStringAsync(page)).Count);
+
+        // 24 hours is 144 blocks: the first VTXO is 144 blocks from expiry, the second 244.
+        await SaveSettingsAsync(client, storeId, 24, false);
+        await refresh.RefreshAsync(storeId, CancellationToken.None);
+        var html = await client.GetStringAsync(page);
+        Assert.Single(Selectable(html));
+        Assert.Contains("<td>30000</td>", html);
+        Assert.DoesNotContain("<td>20000</td>", html);
+    }
+
+    [Fact]
+    public async Task ExpiryMonitorAlertsOnceForOverdueVtxos()
+    {
+        var (client, storeId, _) = await StoreWithVtxosAsync("Expiry monitor", 20_000, 30_000);
+        using var _c = client;
+        var monitor = Hosted<BarkVtxoExpiryMonitorService>();
+        await monitor.CheckAsync(storeId, CancellationToken.None);
+        Assert.DoesNotContain(await NotificationsAsync(client, storeId), row => row.Contains("bark-vtxo-expiry"));
+
+        // Without a threshold the default 24 hours hold; half of it, 72 blocks, is overdue.
+        foreach (var blocks in new[] { 1000, 1000, 1000, 1000, 248 })
+            await host.MineAsync(storeId, blocks);
+        await monitor.CheckAsync(storeId, CancellationToken.None);
+        await monitor.CheckAsync(storeId, CancellationToken.None);
+        var rows = (await NotificationsAsync(client, storeId)).Where(row => row.Contains("bark-vtxo-expiry")).ToList();
+        Assert.Single(rows);
+        Assert.Contains("2 VTXOs (50,000 sats) expire in ~12 hours and automatic refresh has not completed", rows[0]);
+        var state = await host.App.Services.GetRequiredService<IBarkDataService>().GetRefreshMonitorStateAsync(storeId);
+        Assert.True(state.OverdueAlertActive);
+    }
+
+    [Fact]
+    public async Task CounterpartyRefreshTakesReceivedVtxosWhenRefreshOnReceiveIsOn()
+    {
+        var (client, storeId, page) = await StoreWithVtxosAsync("Counterparty refresh", 20_000, 30_000);
+        using var _c = client;
+        var refresh = Hosted<BarkCounterpartyRefreshService>();
+        await refresh.RefreshAsync(storeId, CancellationToken.None);
+        Assert.Equal(2, Selectable(await client.GetStringAsync(page)).Count);
+
+        await SaveSettingsAsync(client, storeId, null, true);
+        await refresh.RefreshAsync(storeId, CancellationToken.None);
+        Assert.Empty(Selectable(await client.GetStringAsync(page)));
+        await host.MineAsync(storeId, 1);
+        Assert.Single(Selectable(await client.GetStringAsync(page)));
     }
 }
