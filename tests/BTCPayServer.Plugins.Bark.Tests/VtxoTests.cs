@@ -135,6 +135,10 @@ public class VtxoTests(BarkHostFixture host)
         Assert.Equal(50_000, fee.GetProperty("grossAmountSat").GetInt64());
         Assert.Equal(50_000 - fee.GetProperty("feeSat").GetInt64(), fee.GetProperty("netAmountSat").GetInt64());
 
+        // A mainnet address is not on the store's network.
+        html = await PostActionAsync(client, page, "offboard", ids.Take(2), "bc1qar0srrr7xfkvy5l643lydnw9re59gtzzwf5mdq");
+        Assert.Contains("This is not a valid on-chain address for the current network.", html);
+
         html = await PostActionAsync(client, page, "offboard", ids.Take(2), address);
         Assert.Contains("Offboard started for 2 VTXOs", html);
         var rows = await WaitForNotificationAsync(client, storeId, "VTXOs offboarded to");
@@ -264,5 +268,53 @@ public class VtxoTests(BarkHostFixture host)
         Assert.Empty(Selectable(await client.GetStringAsync(page)));
         await host.MineAsync(storeId, 1);
         Assert.Single(Selectable(await client.GetStringAsync(page)));
+    }
+
+    [Fact]
+    public async Task SelectionCheckRefusesIdsTheWalletDoesNotHold()
+    {
+        var (client, _, page) = await StoreWithVtxosAsync("Vtxo selection", 20_000, 30_000);
+        using var _c = client;
+        var ids = Selectable(await client.GetStringAsync(page));
+
+        // A well-formed id beside a real one: the whole selection is refused and nothing moves.
+        var html = await PostActionAsync(client, page, "refresh", [ids[0], new string('a', 64) + ":0"]);
+        Assert.Contains("Only spendable VTXOs can be selected.", html);
+        Assert.Equal(2, Selectable(html).Count);
+        html = await PostActionAsync(client, page, "emergency-exit", [ids[0], "not-a-vtxo"]);
+        Assert.Contains("Only spendable VTXOs can be selected.", html);
+
+        html = await PostActionAsync(client, page, "sweep", [ids[0]]);
+        Assert.Contains("Unknown action.", html);
+        Assert.Equal(2, Selectable(html).Count);
+    }
+
+    [Fact]
+    public void RefreshThresholdIsTheStoresHoursInBlocksWithinTheServersLimit()
+    {
+        // The fee table of the elnevan stand-in's Ark server: free up to 144 blocks before expiry.
+        var info = new BarkRefreshThresholdInfo([new(144, 0), new(1008, 500), new(4320, 1000)], 4319);
+
+        Assert.Equal(144, BarkRefreshThresholdHelper.ResolveThresholdBlocks(null, info));
+        Assert.Equal(144, BarkRefreshThresholdHelper.ResolveThresholdBlocks(0, info));
+        Assert.Equal(72, BarkRefreshThresholdHelper.ResolveThresholdBlocks(12, info));
+        Assert.Equal(4319, BarkRefreshThresholdHelper.ResolveThresholdBlocks(1000, info));
+        Assert.Equal(6000, BarkRefreshThresholdHelper.ResolveThresholdBlocks(1000, null));
+        Assert.Equal(719, BarkRefreshThresholdHelper.GetMaxHours(info));
+
+        // One choice a table row (its buffer rounded down to whole hours, paying the row before),
+        // the free 24 hours below the first paid row, and a saved value that is no row.
+        var options = BarkRefreshThresholdHelper.GetOptions(info, 30);
+        Assert.Equal([24, 30, 167, 719], options.Select(o => o.Hours));
+        Assert.Equal([0L, 0L, 0L, 500L], options.Select(o => o.Ppm));
+        // 24 and 30 hours would both read "1 day", so both are shown in hours.
+        Assert.Equal("24 hours before expiry · free", options[0].Label);
+        Assert.Equal("30 hours before expiry · free", options[1].Label);
+        Assert.Equal("30 days before expiry · 0.05% fee", options[3].Label);
+        // A saved value past the server's limit is not offered.
+        Assert.DoesNotContain(BarkRefreshThresholdHelper.GetOptions(info, 800), o => o.Hours == 800);
+        // A table with no tier rows falls back to the fixed choices within the limit.
+        Assert.Equal([6, 12, 24], BarkRefreshThresholdHelper.GetOptions(new([new(144, 0)], 150)).Select(o => o.Hours));
+        Assert.Empty(BarkRefreshThresholdHelper.GetOptions(null));
     }
 }
