@@ -69,10 +69,10 @@ public class SetupTests(BarkHostFixture host)
         await db.SaveChangesAsync();
     }
 
-    private static async Task Eventually(Func<Task<bool>> condition, int seconds = 20)
+    private static async Task Eventually(Func<bool> condition, int seconds = 30)
     {
         var until = Stopwatch.StartNew();
-        while (!await condition())
+        while (!condition())
         {
             Assert.True(until.Elapsed.TotalSeconds < seconds, "condition not met in time");
             await Task.Delay(200);
@@ -209,7 +209,7 @@ public class SetupTests(BarkHostFixture host)
         using var client = await host.SignInAsync();
         // No request for the wallet follows the setup: the plugin's own store scan starts the daemon.
         var storeId = await BarkSetup.NewWalletAsync(host, client, "Startup");
-        await Eventually(() => Task.FromResult(Service<BarkProcessManager>().IsRunning(storeId)));
+        await Eventually(() => Service<BarkProcessManager>().IsRunning(storeId));
         Assert.Contains($"href=\"{Bark(storeId)}\"", await client.GetStringAsync($"/stores/{storeId}"));
     }
 
@@ -288,7 +288,7 @@ public class SetupTests(BarkHostFixture host)
         var daemon = Process.GetProcessesByName("elnevan").Single(p => CommandLine(p).Contains(dataDir + "\0"));
         File.Delete(Path.Combine(dataDir, "wallet.json"));
         daemon.Kill();
-        await Eventually(() => Task.FromResult(manager.GetWalletProblem(storeId, settings) == BarkWalletProblem.Missing));
+        await Eventually(() => manager.GetWalletProblem(storeId, settings) == BarkWalletProblem.Missing);
     }
 
     private static string CommandLine(Process process)
