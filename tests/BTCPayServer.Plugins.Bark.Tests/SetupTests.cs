@@ -100,14 +100,20 @@ public class SetupTests(BarkHostFixture host)
     }
 
     [Fact]
-    public async Task SetupRefusesABadSeedPhrase()
+    public async Task SetupRefusesABadSeedPhraseOrAPrivateEndpoint()
     {
         using var client = await host.SignInAsync();
         var storeId = await client.CreateStoreAsync("Bad seed");
         // Twelve known words, but their checksum fails.
-        using var response = await BarkSetup.PostSetupAsync(host, client, storeId, Enumerable.Repeat("abandon", 12).ToArray());
-        Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-        Assert.Contains("Invalid seed phrase", await response.Content.ReadAsStringAsync());
+        using (var response = await BarkSetup.PostSetupAsync(host, client, storeId, Enumerable.Repeat("abandon", 12).ToArray()))
+            Assert.Contains("Invalid seed phrase", await response.Content.ReadAsStringAsync());
+        var setup = Bark(storeId, "/setup");
+        using (var response = await client.PostFormAsync(setup, setup, new()
+               {
+                   ["BarkServerAddress"] = "http://192.168.1.10:3700", ["BitcoinNodeAddress"] = $"http://127.0.0.1:{host.ArkPort + 1}",
+                   ["WalletSource"] = "New"
+               }))
+            Assert.Contains("Ark server URL cannot point to a local or private network address.", await response.Content.ReadAsStringAsync());
         Assert.Null(await Service<IBarkDataService>().GetStoreSettingsAsync(storeId));
     }
 
