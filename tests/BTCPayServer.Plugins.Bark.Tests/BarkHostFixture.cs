@@ -52,7 +52,8 @@ public sealed class BarkHostFixture : IAsyncLifetime
         Environment.SetEnvironmentVariable("BARK_ARK_SERVER", $"http://127.0.0.1:{ArkPort}");
         Environment.SetEnvironmentVariable("BARK_ESPLORA_SERVER", $"http://127.0.0.1:{ArkPort + 1}");
         Environment.SetEnvironmentVariable("BARK_DATADIR", BarkDataDir);
-        Environment.SetEnvironmentVariable("BARK_PORT", $"{FreePort(40)}");
+        // Below the ephemeral range, so an outgoing connection never takes a daemon's port.
+        Environment.SetEnvironmentVariable("BARK_PORT", $"{Enumerable.Range(0, 200).Select(i => 21000 + 40 * i).First(p => Enumerable.Range(p, 40).All(IsFree))}");
 
         var connection = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable("ConnectionStrings__Postgres")
             ?? throw new InvalidOperationException("Set ConnectionStrings__Postgres (as .ci/run does) to a PostgreSQL server"))
