@@ -196,7 +196,8 @@ public static class BlobSerializer
 {
     public static readonly JsonSerializerSettings Settings = new()
     {
-        ContractResolver = new CamelCasePropertyNamesContractResolver(),
+        // Dictionary keys (rate pairs, ids) stay as they are, so they read back under the same key.
+        ContractResolver = new DefaultContractResolver { NamingStrategy = new CamelCaseNamingStrategy() },
         NullValueHandling = NullValueHandling.Ignore,
         Formatting = Formatting.None
     };

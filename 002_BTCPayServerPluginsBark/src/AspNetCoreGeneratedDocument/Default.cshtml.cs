@@ -461,11 +461,11 @@ WriteAttributeValue(" ", 3005, Model.Series.Count > 0 ? "d-none" : "", 3006, 41,
                 WriteLiteral(";\n            const baseUrl = ");
 #nullable restore
 #line 76 "/src/BTCPayServer.Plugins.Bark/Views/Shared/Components/BarkBalanceDashboardWidget/Default.cshtml"
-                        // The URL is built for type "week". update() swaps the period by replacing
+                        // The URL is built for the period "week". update() swaps the period by replacing
                         // a "/week" path segment that ends the path or precedes the query string.
                         // The period must therefore appear in the path in that position, or every
                         // period fetch would request the week data.
-                        Write(Safe.Json(Url.Action("Histogram", "UIBark", new { storeId = Model.StoreId, type = "week", balanceType = BarkBalanceSeries.Ark })));
+                        Write(Safe.Json(Url.Action("Histogram", "UIBark", new { storeId = Model.StoreId, period = "week", series = BarkBalanceSeries.Ark })));
 
 #line default
 #line hidden
