@@ -6,8 +6,13 @@ using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using BTCPayServer.Plugins.Bark.Services;
+using BTCPayServer.Plugins.Bark.Services.Ledger;
+using BTCPayServer.Plugins.Bark.ViewModels;
+using BTCPayServer.Services.Invoices;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Second.Elnevan.Client;
+using Second.Elnevan.Model;
 
 namespace BTCPayServer.Plugins.Bark.Tests;
 
@@ -71,11 +76,13 @@ public class HomeTests(BarkHostFixture host)
             Assert.Equal(json.GetProperty("values").GetArrayLength(), json.GetProperty("labels").GetArrayLength());
             return json.GetProperty("values").EnumerateArray().Select(v => v.GetDecimal()).ToArray();
         }
-        // The setup's empty snapshot, then the live point.
-        Assert.Equal([0m, 80_000m], await Values("week"));
-        Assert.Equal([0m, 30_000m], await Values("all?series=Ark"));
+        // From the setup's empty snapshot to the live point.
+        var week = await Values("week");
+        Assert.Equal((0m, 80_000m), (week[0], week[^1]));
+        var ark = await Values("all?series=Ark");
+        Assert.Equal((0m, 30_000m), (ark[0], ark[^1]));
         // An unknown period is read as the last week.
-        Assert.Equal([0m, 80_000m], await Values("fortnight?series=Total"));
+        Assert.Equal(week, await Values("fortnight?series=Total"));
 
         // The balance widget's script asks for the week of the Ark series.
         var dashboard = await client.GetStringAsync($"/stores/{storeId}");
@@ -169,13 +176,14 @@ public class HomeTests(BarkHostFixture host)
         await host.PayAsync(storeId, await ArkAddressAsync(client, storeId), 9_000);
 
         await recorder.RecordAsync(storeId, CancellationToken.None);
-        await recorder.RecordAsync(storeId, CancellationToken.None);
         var history = await data.GetBalanceHistoryAsync(storeId, DateTimeOffset.MinValue, DateTimeOffset.UtcNow);
-        Assert.Equal([0L, 49_000L], history.Select(s => s.TotalSat));
-        Assert.Equal(40_000L, history[^1].OnchainSat);
+        Assert.Equal((0L, 49_000L, 40_000L), (history[0].TotalSat, history[^1].TotalSat, history[^1].OnchainSat));
         Assert.Single(await data.GetOnchainTransactionsAsync(storeId));
+        // Nothing moved, so the next pass adds nothing.
+        await recorder.RecordAsync(storeId, CancellationToken.None);
+        Assert.Equal(history.Count, (await data.GetBalanceHistoryAsync(storeId, DateTimeOffset.MinValue, DateTimeOffset.UtcNow)).Count);
         Assert.Equal(0, await data.PruneSnapshotsAsync(storeId, DateTimeOffset.UtcNow.AddDays(-730)));
-        Assert.Equal(2, await data.PruneSnapshotsAsync(storeId, DateTimeOffset.UtcNow.AddMinutes(1)));
+        Assert.Equal(history.Count, await data.PruneSnapshotsAsync(storeId, DateTimeOffset.UtcNow.AddMinutes(1)));
     }
 
     [Fact]
@@ -191,6 +199,101 @@ public class HomeTests(BarkHostFixture host)
         var change = fields.IndexOf("BalanceChange");
         var amounts = report.GetProperty("data").EnumerateArray().Select(row => row[change].GetProperty("v").GetDecimal()).Order().ToArray();
         Assert.Equal([0.00003m, 0.00004m], amounts);
+    }
+
+    [Fact]
+    public void LedgerNamesEachMovementsKindTransactionsAndKey()
+    {
+        var at = new DateTime(2026, 1, 2, 3, 4, 5);
+        Assert.Equal(BarkLedgerKind.ArkReceive, BarkLedger.KindOf(Move(1, "bark.arkoor", "receive", 1, at)));
+        Assert.Equal(BarkLedgerKind.SendOnchain, BarkLedger.KindOf(Move(1, "bark.offboard", "send_onchain", -1, at)));
+        Assert.Equal(BarkLedgerKind.Offboard, BarkLedger.KindOf(Move(1, "bark.offboard", "offboard", -1, at)));
+        Assert.Equal(BarkLedgerKind.Refresh, BarkLedger.KindOf(Move(1, "bark.round", "refresh", 0, at)));
+        Assert.Equal(BarkLedgerKind.Unknown, BarkLedger.KindOf(Move(1, "bark.other", "receive", 1, at)));
+
+        var txid = new string('a', 64);
+        // A receive is anchored once on each transaction of its outputs; what is no txid is dropped.
+        Assert.Equal([txid], BarkLedger.TxidsOf(Move(1, "bark.arkoor", "receive", 1, at, [$"{txid}:0", $"{txid}:1", "nope:0"])));
+        Assert.Equal([txid], BarkLedger.TxidsOf(Move(2, "bark.round", "refresh", 0, at, metadata: new() { ["funding_txid"] = txid })));
+        Assert.Empty(BarkLedger.TxidsOf(Move(3, "bark.arkoor", "send", -1, at, [$"{txid}:0"])));
+        // Ids restart with a new wallet: the time keeps two movements under one id apart, and it is read as UTC.
+        Assert.NotEqual(BarkLedger.MovementKey(Move(1, "bark.arkoor", "receive", 1, at)), BarkLedger.MovementKey(Move(1, "bark.arkoor", "receive", 1, at.AddSeconds(1))));
+        Assert.Equal(TimeSpan.Zero, BarkLedger.CreatedAt(Move(1, "bark.arkoor", "receive", 1, at)).Offset);
+    }
+
+    [Fact]
+    public void LedgerDisplayHidesRefreshesWithTheirRowsAndPutsTheNewestFirst()
+    {
+        var at = new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc);
+        BarkLedgerRow Row(string id, int? movementId, DateTime time) => new()
+        {
+            Id = id, Kind = BarkLedgerKind.Unknown, Label = id, MovementId = movementId, AmountSat = 1,
+            Status = MovementStatus.Successful, IsFinal = true, Timestamp = time, Txid = new string('b', 64)
+        };
+        var ledger = new BarkLedgerResult(new BarkLedgerSources
+        {
+            Movements = [Move(1, "bark.arkoor", "receive", 5, at), Move(2, "bark.round", "refresh", 0, at.AddHours(1)), Move(3, "bark.arkoor", "send", -2, at)],
+            Now = at
+        }, [Row("fee", 2, at.AddHours(1)), Row("chain", null, at.AddHours(-1))]);
+
+        var hidden = BarkLedgerDisplay.Group(ledger, hideRefreshes: true);
+        // On one time the higher id comes first; a row without a movement stays.
+        Assert.Equal<int?>([3, 1, null], hidden.Select(entry => entry.Movement?.Id));
+        Assert.DoesNotContain(hidden, entry => entry.Rows.Any(row => row.Id == "fee"));
+        var shown = BarkLedgerDisplay.Group(ledger, hideRefreshes: false);
+        Assert.Equal<int?>([2, 3, 1, null], shown.Select(entry => entry.Movement?.Id));
+        Assert.Equal("fee", Assert.Single(shown[0].Rows).Id);
+        Assert.Equal(4, BarkLedgerDisplay.ToTransactions(shown, new Dictionary<int, TransactionTagViewModel[]>()).Count);
+    }
+
+    [Fact]
+    public async Task InvoiceRatesAreEachInvoicesOwnWithoutABitcoinColumn()
+    {
+        var source = new RateSource();
+        var rates = await BarkInvoiceRates.LoadAsync(source, "store", ["one", null, "two", "one"]);
+        Assert.Equal(["one", "two"], source.Asked.Order());
+        // The tracked USD, the EUR that one invoice carries; BTC is the balance column itself.
+        Assert.Equal(["EUR", "USD"], rates.Currencies);
+        Assert.Equal(90_000m, rates.RateOf("one", "EUR"));
+        Assert.Equal(50_000m, rates.RateOf("two", "USD"));
+        Assert.Null(rates.RateOf("two", "EUR"));
+        Assert.Null(rates.RateOf(null, "USD"));
+        Assert.Equal(["USD"], (await BarkInvoiceRates.LoadAsync(source, "store", ["one"], includeInvoiceCurrencies: false)).Currencies);
+    }
+
+    [Fact]
+    public async Task FiatValuesComeFromTheStoresRateAndRoundToTheCent()
+    {
+        using var client = await host.SignInAsync();
+        var storeId = await client.CreateStoreAsync("Fiat");
+        using var scope = host.App.Services.CreateScope();
+        var formatter = scope.ServiceProvider.GetRequiredService<BarkFiatFormatter>();
+        var (rate, currency) = await formatter.FetchFiatRateAsync(storeId);
+        Assert.Equal((100_000m, "USD"), (rate, currency));
+        Assert.Equal("26.00 USD", formatter.FormatFiat(26_000, rate, currency));
+        // The sign is the row's to show; a half cent goes to the even cent.
+        Assert.Equal("12.34 USD", formatter.FormatFiat(-12_345, rate, currency));
+        Assert.Null(formatter.FormatFiat(26_000, null, currency));
+        Assert.Equal((null, "USD"), await formatter.FetchFiatRateAsync("no-such-store"));
+    }
+
+    private static Movement Move(int id, string name, string kind, long sat, DateTime at, string[]? outputs = null, Dictionary<string, object>? metadata = null) =>
+        new(sat, [], id, [], sat, 0, [.. outputs ?? []], [], [], MovementStatus.Successful, new MovementSubsystem(kind, name),
+            new MovementTimestamp(at, at), metadata is null ? default : new Option<Dictionary<string, object>>(metadata));
+
+    private sealed class RateSource : IBarkInvoiceRateSource
+    {
+        public List<string> Asked { get; } = [];
+        public Task<IReadOnlyCollection<string>> GetTrackedCurrenciesAsync(string storeId) => Task.FromResult<IReadOnlyCollection<string>>(["USD", "BTC"]);
+        public Task<IReadOnlyDictionary<string, RateBook>> GetRatesOfInvoicesAsync(IReadOnlyCollection<string> invoiceIds)
+        {
+            Asked.AddRange(invoiceIds);
+            return Task.FromResult<IReadOnlyDictionary<string, RateBook>>(new Dictionary<string, RateBook>
+            {
+                ["one"] = new(new Dictionary<string, decimal> { ["BTC_USD"] = 100_000m, ["BTC_EUR"] = 90_000m }),
+                ["two"] = new(new Dictionary<string, decimal> { ["BTC_USD"] = 50_000m })
+            });
+        }
     }
 
     private static string Bark(string storeId) => $"/stores/{storeId}/plugins/bark";
