@@ -187,13 +187,13 @@ static class Fees
     public const long OffboardBase = 200, OffboardExtraVb = 43;
     public const long RefreshBase = 0;
     public const long FeeRateSatPerKvb = 2000;
-    // Blocks left before expiry up to the threshold pay that ppm; beyond the last one, the last.
+    // Blocks left from a threshold up to the next one pay that threshold's ppm; below the first, none.
     public static readonly (int Threshold, long Ppm)[] ExpiryTable = { (144, 0), (1008, 500), (4320, 1000) };
 
     public static long Ppm(long amount, long ppm) => amount * ppm / 1_000_000;
 
     public static long ExpiryPpm(int blocksLeft)
-        => ExpiryTable.FirstOrDefault(e => blocksLeft <= e.Threshold, ExpiryTable[^1]).Ppm;
+        => ExpiryTable.LastOrDefault(e => blocksLeft >= e.Threshold).Ppm;
 }
 
 sealed class Wallet
