@@ -55,10 +55,10 @@ public class AutoSweepTests(BarkHostFixture host)
         Assert.Equal(5, valid.GetProperty("preview").GetArrayLength());
         Assert.Equal(3, valid.GetProperty("nextIndex").GetInt32());
 
-        (code, var saved) = await api.SendAsync(HttpMethod.Post, "", Save(xpub, 3, 100_000, 1000, null));
+        (code, var saved) = await api.SendAsync(HttpMethod.Post, "", Save(xpub, 3, 100_000, 1000, null, 10_000));
         Assert.True(code == HttpStatusCode.OK, saved.ToString());
         // The same editor saved again with no version is stale.
-        (code, _) = await api.SendAsync(HttpMethod.Post, "", Save(xpub, 3, 100_000, 1000, null));
+        (code, _) = await api.SendAsync(HttpMethod.Post, "", Save(xpub, 3, 100_000, 1000, null, 10_000));
         Assert.Equal(HttpStatusCode.Conflict, code);
 
         foreach (var action in new[] { "pause", "resume", "disable", "enable" })
@@ -74,7 +74,8 @@ public class AutoSweepTests(BarkHostFixture host)
 
         var (_, quote) = await api.SendAsync(HttpMethod.Get, "/sweep-now-quote");
         Assert.True(quote.GetProperty("ok").GetBoolean(), quote.ToString());
-        Assert.Equal(60_000, quote.GetProperty("amountSat").GetInt64());
+        // The reserve stays: 50,000 of the 60,000 go as an on-chain send.
+        Assert.Equal((50_000, 10_000, 0), (quote.GetProperty("amountSat").GetInt64(), quote.GetProperty("keepSat").GetInt64(), quote.GetProperty("vtxoIds").GetArrayLength()));
         var body = new
         {
             vtxoIds = quote.GetProperty("vtxoIds"), version = "0", feeSat = quote.GetProperty("feeSat").GetInt64(),
@@ -85,9 +86,8 @@ public class AutoSweepTests(BarkHostFixture host)
         (code, var swept) = await api.SendAsync(HttpMethod.Post, "/sweep-now", body with { version = quote.GetProperty("version").GetString()! });
         Assert.True(code == HttpStatusCode.OK, swept.ToString());
         var (_, after) = await api.SendAsync(HttpMethod.Get, "/status");
-        Assert.Equal(60_000, after.GetProperty("lastSweep").GetProperty("amountSat").GetInt64());
-        Assert.Equal(0, after.GetProperty("spendableSat").GetInt64());
-        Assert.Contains(valid.GetProperty("preview")[0].GetString()![..8], after.GetProperty("activity")[0].GetProperty("text").GetString());
+        Assert.Equal(50_000, after.GetProperty("lastSweep").GetProperty("amountSat").GetInt64());
+        Assert.Contains($"Swept 50,000 sats to {Shown(valid.GetProperty("preview")[0].GetString()!)}", after.GetProperty("activity")[0].GetProperty("text").GetString());
     }
 
     [Fact]
@@ -120,11 +120,11 @@ public class AutoSweepTests(BarkHostFixture host)
         (_, status) = await api.SendAsync(HttpMethod.Get, "/status");
         Assert.Equal(40_000, status.GetProperty("lastSweep").GetProperty("amountSat").GetInt64());
         Assert.Equal(0, status.GetProperty("spendableSat").GetInt64());
-        var destination = valid.GetProperty("preview")[0].GetString()!;
+        var destination = Shown(valid.GetProperty("preview")[0].GetString()!);
         // The server charges the tier the coins are in: 200 base, 86 for 43 vB at 2 sat/vB, and 0.05% of 40,000.
-        Assert.Contains($"Swept 40,000 sats to {destination[..8]}\u2026{destination[^6..]}, fee 306 sats.", status.GetProperty("activity")[0].GetProperty("text").GetString());
+        Assert.Contains($"Swept 40,000 sats to {destination}, fee 306 sats.", status.GetProperty("activity")[0].GetProperty("text").GetString());
         var notifications = await client.GetStringAsync("/notifications");
-        Assert.Contains($"Swept 40,000 sats to {destination[..8]}", WebUtility.HtmlDecode(notifications));
+        Assert.Contains($"Swept 40,000 sats to {destination}", WebUtility.HtmlDecode(notifications));
     }
 
     // ---- the bands' and the planner's rules
@@ -202,9 +202,11 @@ public class AutoSweepTests(BarkHostFixture host)
 
     // ---- helpers
 
-    private static object Save(string xpub, int startIndex, long amountSat, long maxPpm, string? version) => new
+    private static string Shown(string address) => $"{address[..8]}\u2026{address[^6..]}";
+
+    private static object Save(string xpub, int startIndex, long amountSat, long maxPpm, string? version, long reserveSat = 0) => new
     {
-        kind = "xpub", destination = xpub, startIndex, amountSat, maxPpm, maxFeeBps = 100, reserveSat = 0, confirmed = true, expectedVersion = version
+        kind = "xpub", destination = xpub, startIndex, amountSat, maxPpm, maxFeeBps = 100, reserveSat, confirmed = true, expectedVersion = version
     };
 
     /// <summary>Sets the store's wallet up as the Setup page posts it: a new wallet on the configured servers.</summary>
