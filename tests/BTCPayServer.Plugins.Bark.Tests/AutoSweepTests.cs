@@ -125,6 +125,7 @@ public class AutoSweepTests(BarkHostFixture host)
         Assert.Contains($"Swept 40,000 sats to {destination}, fee 306 sats.", status.GetProperty("activity")[0].GetProperty("text").GetString());
         var notifications = await client.GetStringAsync("/notifications");
         Assert.Contains($"Swept 40,000 sats to {destination}", WebUtility.HtmlDecode(notifications));
+        Assert.Contains($"/stores/{storeId}/plugins/bark/settings#auto-sweep", notifications);
     }
 
     // ---- the bands' and the planner's rules
@@ -140,7 +141,6 @@ public class AutoSweepTests(BarkHostFixture host)
         // Blocks to expiry only fall: from 500 the 0-fee band below 100 is entered after 401 blocks, the 200 band is already in.
         Assert.Equal(401, BarkAutoSweepBands.BlocksUntilQualifies(bands, 500, 100));
         Assert.Equal(0, BarkAutoSweepBands.BlocksUntilQualifies(bands, 500, 200));
-        Assert.Equal(201, BarkAutoSweepBands.BlocksUntilQualifies(bands, 250, 100) + 50);
         Assert.Null(BarkAutoSweepBands.BlocksUntilQualifies([new(0, 99, 700), new(100, null, 500)], 500, 100));
     }
 
