@@ -55,11 +55,15 @@ public class AutoSweepTests(BarkHostFixture host)
         Assert.Equal(5, valid.GetProperty("preview").GetArrayLength());
         Assert.Equal(3, valid.GetProperty("nextIndex").GetInt32());
 
-        (code, var saved) = await api.SendAsync(HttpMethod.Post, "", Save(xpub, 3, 100_000, 1000, null, 10_000));
+        (code, var saved) = await api.SendAsync(HttpMethod.Post, "", Save(xpub, 3, 90_000, 1000, null, 10_000));
         Assert.True(code == HttpStatusCode.OK, saved.ToString());
-        // The same editor saved again with no version is stale.
-        (code, _) = await api.SendAsync(HttpMethod.Post, "", Save(xpub, 3, 100_000, 1000, null, 10_000));
+        // An editor opened before that save is stale; one opened after it saves.
+        (code, _) = await api.SendAsync(HttpMethod.Post, "", Save(xpub, 3, 90_000, 1000, null, 10_000));
         Assert.Equal(HttpStatusCode.Conflict, code);
+        (_, options) = await api.SendAsync(HttpMethod.Get, "/options");
+        var version = options.GetProperty("options").GetProperty("current").GetProperty("version").GetString();
+        (code, _) = await api.SendAsync(HttpMethod.Post, "", Save(xpub, 3, 100_000, 1000, version, 10_000));
+        Assert.Equal(HttpStatusCode.OK, code);
 
         foreach (var action in new[] { "pause", "resume", "disable", "enable" })
         {
