@@ -1,6 +1,10 @@
 using System.Net;
 using System.Text.RegularExpressions;
 using BTCPayServer.Plugins.Bark.Services;
+using BTCPayServer.Abstractions.Contracts;
+using BTCPayServer.Client.Models;
+using BTCPayServer.Services.Invoices;
+using BTCPayServer.Services.Stores;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace BTCPayServer.Plugins.Bark.Tests;
@@ -22,7 +26,113 @@ public class CheckoutTests(BarkHostFixture host)
         Assert.Matches("bitcoin:[^\"]*ark=" + address, page);
     }
 
-    private async Task<string> SetUpStoreAsync(HostClient client, string name)
+    [Fact]
+    public async Task StoppedDaemonSkipsArkNotInvoice()
+    {
+        using var client = await host.SignInAsync();
+        // Set up, its daemon not yet started: the Ark method is left out, Lightning starts the daemon.
+        var storeId = await SetUpStoreAsync(client, "Stopped", startDaemon: false);
+        var invoice = await GetInvoiceAsync(await CreateInvoiceAsync(client, storeId, 10m));
+        Assert.DoesNotContain(invoice.Prompts, p => BarkPlugin.IsArkPaymentMethod(p.PaymentMethodId));
+        Assert.Contains(invoice.Prompts, p => p.PaymentMethodId.ToString() == "BTC-LN");
+    }
+
+    [Fact]
+    public async Task ArkPaymentsSettleTheirInvoices()
+    {
+        using var client = await host.SignInAsync();
+        var storeId = await SetUpStoreAsync(client, "Settle");
+        var full = await CreateInvoiceAsync(client, storeId, 10m);
+        var part = await CreateInvoiceAsync(client, storeId, 10m);
+        var fullAddress = await ArkAddressAsync(client, full);
+        var partAddress = await ArkAddressAsync(client, part);
+        var tracker = host.App.Services.GetRequiredService<CheckoutDestinationTracker>();
+        Assert.True(tracker.IsCheckoutDestination(fullAddress));
+        string untracked;
+        using (var apis = await host.App.Services.GetRequiredService<IElnevanApiFactory>().GetApisAsync(storeId))
+            untracked = (await apis.Wallet.AddressAsync()).Ok()!.Address;
+
+        await host.PayAsync(storeId, untracked, 10_000);
+        await host.PayAsync(storeId, fullAddress, 10_000);
+        await host.PayAsync(storeId, partAddress, 4_000);
+
+        await WaitAsync(async () => (await GetInvoiceAsync(full)).Status == InvoiceStatus.Settled);
+        await WaitAsync(async () => (await GetInvoiceAsync(part)).Payments.Count == 1);
+        var partly = await GetInvoiceAsync(part);
+        Assert.Equal(InvoiceStatus.New, partly.Status);
+        Assert.Equal(0.00006m, partly.GetPaymentPrompt(BarkPlugin.ArkPaymentMethodId)!.Calculate().Due);
+        Assert.Single((await GetInvoiceAsync(full)).Payments);
+        Assert.Contains("Due: 0.00006 BTC", await client.GetStringAsync($"/i/{part}"));
+        Assert.False(tracker.IsCheckoutDestination(fullAddress));
+        Assert.True(tracker.IsCheckoutDestination(partAddress));
+    }
+
+    [Fact]
+    public async Task LegacyBarkIdBecomesArk()
+    {
+        using var client = await host.SignInAsync();
+        var storeId = await SetUpStoreAsync(client, "Legacy");
+        var create = $"/stores/{storeId}/invoices/create";
+        using (var response = await client.PostFormAsync(create, create, new() { ["Amount"] = "5", ["Currency"] = "USD", ["Checkout.DefaultPaymentMethod"] = "BARK" }))
+        {
+            var invoiceId = Regex.Match(response.Headers.Location!.ToString(), "i/([^/?]+)").Groups[1].Value;
+            Assert.Equal(BarkPlugin.ArkPaymentMethodId, (await GetInvoiceAsync(invoiceId)).DefaultPaymentMethod);
+        }
+
+        // A store saved under the old id, as an older version of the plugin left it.
+        var stores = host.App.Services.GetRequiredService<StoreRepository>();
+        var store = (await stores.FindStore(storeId))!;
+        var config = store.GetPaymentMethodConfig(BarkPlugin.ArkPaymentMethodId)!;
+        store.SetPaymentMethodConfig(BarkPlugin.ArkPaymentMethodId, null);
+        store.SetPaymentMethodConfig(BarkPlugin.LegacyPaymentMethodId, config);
+        store.SetDefaultPaymentId(BarkPlugin.LegacyPaymentMethodId);
+        await stores.UpdateStore(store);
+
+        await host.App.Services.GetServices<IStartupTask>().OfType<BarkPaymentMethodIdMigration>().Single().ExecuteAsync();
+        store = (await stores.FindStore(storeId))!;
+        Assert.Null(store.GetPaymentMethodConfig(BarkPlugin.LegacyPaymentMethodId));
+        Assert.NotNull(store.GetPaymentMethodConfig(BarkPlugin.ArkPaymentMethodId));
+        Assert.Equal(BarkPlugin.ArkPaymentMethodId, store.GetDefaultPaymentId());
+    }
+
+    [Fact]
+    public async Task LightningInvoiceThroughStoreWalletIsPaid()
+    {
+        using var client = await host.SignInAsync();
+        var storeId = await SetUpStoreAsync(client, "Lightning");
+        var lightningPage = $"/stores/{storeId}/lightning/BTC";
+        var page = await client.GetStringAsync(lightningPage);
+        var connectionString = Regex.Match(page, "<code id=\"BarkConnectionString\">([^<]+)</code>").Groups[1].Value;
+        Assert.Contains($"value=\"{connectionString}\"", page);
+
+        // A string whose capability is not this server's is refused, and the store keeps its own.
+        using (var refused = await client.PostFormAsync(lightningPage, lightningPage, new() { ["ConnectionString"] = "type=bark;capability=" + storeId + ".v2.forged" }))
+            Assert.Contains("capability is invalid", await refused.Content.ReadAsStringAsync());
+        Assert.Contains($"value=\"{connectionString}\"", await client.GetStringAsync(lightningPage));
+
+        var invoiceId = await CreateInvoiceAsync(client, storeId, 10m);
+        var checkout = await client.GetStringAsync($"/i/{invoiceId}?paymentMethodId=BTC-LN");
+        var bolt11 = Regex.Match(checkout, "<code id=\"address\">([^<]+)</code>").Groups[1].Value;
+        Assert.StartsWith("lnbcrt", bolt11);
+        await host.PayAsync(storeId, bolt11, 10_000);
+        await WaitAsync(async () => (await GetInvoiceAsync(invoiceId)).Status == InvoiceStatus.Settled);
+        Assert.Contains("Settled", await client.GetStringAsync($"/i/{invoiceId}/status"));
+    }
+
+    private Task<InvoiceEntity> GetInvoiceAsync(string invoiceId)
+        => host.App.Services.GetRequiredService<InvoiceRepository>().GetInvoice(invoiceId)!;
+
+    private static async Task<string> ArkAddressAsync(HostClient client, string invoiceId)
+        => Regex.Match(await client.GetStringAsync($"/i/{invoiceId}?paymentMethodId=BTC-ARK"), "<code id=\"address\">([^<]+)</code>").Groups[1].Value;
+
+    private static async Task WaitAsync(Func<Task<bool>> done)
+    {
+        for (var i = 0; i < 60 && !await done(); i++)
+            await Task.Delay(500);
+        Assert.True(await done());
+    }
+
+    private async Task<string> SetUpStoreAsync(HostClient client, string name, bool startDaemon = true)
     {
         var storeId = await client.CreateStoreAsync(name);
         var setup = $"/stores/{storeId}/plugins/bark/setup";
@@ -33,7 +143,8 @@ public class CheckoutTests(BarkHostFixture host)
         });
         Assert.True(response.StatusCode == HttpStatusCode.Redirect, await response.Content.ReadAsStringAsync());
         // The daemon starts on the first call for the store's wallet, as any wallet page makes it.
-        (await host.App.Services.GetRequiredService<IElnevanApiFactory>().GetApisAsync(storeId)).Dispose();
+        if (startDaemon)
+            (await host.App.Services.GetRequiredService<IElnevanApiFactory>().GetApisAsync(storeId)).Dispose();
         return storeId;
     }
 
