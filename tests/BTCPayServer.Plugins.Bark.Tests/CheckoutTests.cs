@@ -3,6 +3,10 @@ using System.Text.RegularExpressions;
 using BTCPayServer.Plugins.Bark.Services;
 using BTCPayServer.Abstractions.Contracts;
 using BTCPayServer.Client.Models;
+using BTCPayServer.Lightning;
+using BTCPayServer.Payments;
+using BTCPayServer.Payments.Lightning;
+using BTCPayServer.Plugins.Bark.Lightning;
 using BTCPayServer.Services.Invoices;
 using BTCPayServer.Services.Stores;
 using Microsoft.Extensions.DependencyInjection;
@@ -118,6 +122,68 @@ public class CheckoutTests(BarkHostFixture host)
         await WaitAsync(async () => (await GetInvoiceAsync(invoiceId)).Status == InvoiceStatus.Settled);
         Assert.Contains("Settled", await client.GetStringAsync($"/i/{invoiceId}/status"));
     }
+
+    [Fact]
+    public async Task LightningClientPaysAndReports()
+    {
+        using var client = await host.SignInAsync();
+        var payer = await SetUpStoreAsync(client, "Payer");
+        var payee = await SetUpStoreAsync(client, "Payee");
+        using (var apis = await host.App.Services.GetRequiredService<IElnevanApiFactory>().GetApisAsync(payer))
+            await host.PayAsync(payer, (await apis.Wallet.AddressAsync()).Ok()!.Address, 50_000);
+        var invoiceId = await CreateInvoiceAsync(client, payee, 10m);
+        var bolt11 = Regex.Match(await client.GetStringAsync($"/i/{invoiceId}?paymentMethodId=BTC-LN"), "<code id=\"address\">([^<]+)</code>").Groups[1].Value;
+
+        // As BTCPay builds a store's node: from the connection string the store holds.
+        var factory = host.App.Services.GetRequiredService<LightningClientFactoryService>();
+        var network = NBitcoin.Network.RegTest;
+        var payerNode = factory.Create(await ConnectionStringAsync(payer), network);
+        var payeeNode = factory.Create(await ConnectionStringAsync(payee), network);
+        var hash = BOLT11PaymentRequest.Parse(bolt11, network).PaymentHash!.ToString();
+        Assert.Contains(await payeeNode.ListInvoices(), i => i.BOLT11 == bolt11 && i.Status == LightningInvoiceStatus.Unpaid);
+
+        var paid = await payerNode.Pay(bolt11);
+        Assert.Equal(PayResult.Ok, paid.Result);
+        var payment = await payerNode.GetPayment(hash);
+        Assert.Equal(LightningPaymentStatus.Complete, payment.Status);
+        Assert.Equal(LightMoney.Satoshis(10_000), payment.Amount);
+        Assert.Contains(await payerNode.ListPayments(), p => p.PaymentHash == hash);
+        var balance = await payerNode.GetBalance();
+        Assert.True(balance.OffchainBalance!.Local!.MilliSatoshi <= 40_000_000);
+    }
+
+    [Fact]
+    public async Task LightningConnectionsStayWithTheirStore()
+    {
+        using var client = await host.SignInAsync();
+        var owner = await SetUpStoreAsync(client, "Owner");
+        var other = await SetUpStoreAsync(client, "Other");
+        var stores = host.App.Services.GetRequiredService<StoreRepository>();
+        var handlers = host.App.Services.GetRequiredService<PaymentMethodHandlerDictionary>();
+        var lightning = PaymentTypes.LN.GetPaymentMethodId("BTC");
+
+        // Another store's string, written past the page that refuses it, is removed at start.
+        var store = (await stores.FindStore(other))!;
+        store.SetPaymentMethodConfig(handlers[lightning], new LightningPaymentMethodConfig { ConnectionString = await ConnectionStringAsync(owner) });
+        await stores.UpdateStore(store);
+        await host.App.Services.GetRequiredService<BarkLightningStoreBoundaryService>().ExecuteAsync();
+        Assert.Null((await stores.FindStore(other))!.GetPaymentMethodConfig(lightning));
+        Assert.NotNull((await stores.FindStore(owner))!.GetPaymentMethodConfig(lightning));
+
+        // The store's own string in the legacy form is re-issued in the current one.
+        store = (await stores.FindStore(owner))!;
+        var current = await ConnectionStringAsync(owner);
+        store.SetPaymentMethodConfig(handlers[lightning], new LightningPaymentMethodConfig { ConnectionString = $"type=bark;store-id={owner}" });
+        await stores.UpdateStore(store);
+        var repair = ActivatorUtilities.CreateInstance<BarkLightningConnectionRepairService>(host.App.Services);
+        await repair.StartAsync(CancellationToken.None);
+        await WaitAsync(async () => await ConnectionStringAsync(owner) == current);
+        await repair.StopAsync(CancellationToken.None);
+    }
+
+    private async Task<string?> ConnectionStringAsync(string storeId)
+        => (await host.App.Services.GetRequiredService<StoreRepository>().FindStore(storeId))!
+            .GetPaymentMethodConfig<LightningPaymentMethodConfig>(PaymentTypes.LN.GetPaymentMethodId("BTC"), host.App.Services.GetRequiredService<PaymentMethodHandlerDictionary>())?.ConnectionString;
 
     private Task<InvoiceEntity> GetInvoiceAsync(string invoiceId)
         => host.App.Services.GetRequiredService<InvoiceRepository>().GetInvoice(invoiceId)!;

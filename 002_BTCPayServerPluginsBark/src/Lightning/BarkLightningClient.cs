@@ -382,7 +382,7 @@ namespace BTCPayServer.Plugins.Bark.Lightning
                                     Details = new PayDetails
                                     {
                                         PaymentHash = paymentHash,
-                                        Preimage = uint256.TryParse(payment.Preimage, out var preimage) ? preimage : null,
+                                        Preimage = payment.Preimage is { } hex && uint256.TryParse(hex, out var preimage) ? preimage : null,
                                         Status = LightningPaymentStatus.Complete,
                                         TotalAmount = payment.AmountSent,
                                         FeeAmount = payment.Fee
