@@ -1,6 +1,8 @@
 using System.Net;
 using System.Text.RegularExpressions;
+using BTCPayServer.Plugins.Bark.PaymentHandlers;
 using BTCPayServer.Plugins.Bark.Services;
+using BTCPayServer.Plugins.Bark.Services.Data;
 using BTCPayServer.Abstractions.Contracts;
 using BTCPayServer.Client.Models;
 using BTCPayServer.Lightning;
@@ -10,6 +12,8 @@ using BTCPayServer.Plugins.Bark.Lightning;
 using BTCPayServer.Services.Invoices;
 using BTCPayServer.Services.Stores;
 using Microsoft.Extensions.DependencyInjection;
+using Second.Elnevan.Client;
+using Second.Elnevan.Model;
 
 namespace BTCPayServer.Plugins.Bark.Tests;
 
@@ -27,7 +31,10 @@ public class CheckoutTests(BarkHostFixture host)
         Assert.StartsWith("tark1", address);
         Assert.Contains("data-component=\"BarkCheckout\"", page);
         Assert.Contains("Vue.component(", page);
-        Assert.Matches("bitcoin:[^\"]*ark=" + address, page);
+        // One BIP-21 carries the Ark address and the invoice's Lightning prompt, whose own tab is then hidden.
+        var link = Regex.Match(page, "<a id=\"payment-link\" href=\"([^\"]+)\"").Groups[1].Value;
+        Assert.Matches("^bitcoin:\\?.*ark=" + address + ".*lightning=lnbcrt", WebUtility.HtmlDecode(link));
+        Assert.DoesNotContain("paymentMethodId=BTC-LN", page);
     }
 
     [Fact]
@@ -179,6 +186,90 @@ public class CheckoutTests(BarkHostFixture host)
         await repair.StartAsync(CancellationToken.None);
         await WaitAsync(async () => await ConnectionStringAsync(owner) == current);
         await repair.StopAsync(CancellationToken.None);
+    }
+
+    [Fact]
+    public async Task RecorderCreditsEachOutputOnceWhileTheInvoiceIsOpen()
+    {
+        using var client = await host.SignInAsync();
+        var storeId = await SetUpStoreAsync(client, "Recorder");
+        var invoiceId = await CreateInvoiceAsync(client, storeId, 10m);
+        var address = await ArkAddressAsync(client, invoiceId);
+        var prompt = new BarkArkInvoicePrompt { StoreId = storeId, InvoiceId = invoiceId, ArkAddress = address };
+        var recorder = host.App.Services.GetRequiredService<IBarkArkInvoicePaymentRecorder>();
+        string v1 = Vtxo(), v2 = Vtxo(), v3 = Vtxo(), v4 = Vtxo();
+        var amounts = new BarkVtxoAmounts(_ => Task.FromResult<IReadOnlyDictionary<string, long>>(
+            new Dictionary<string, long> { [v1] = 3_000, [v2] = 3_000, [v3] = 4_000, [v4] = 1_000 }));
+
+        // Two outputs of one amount in one movement are two VTXOs, each credited once.
+        var twoOutputs = Received(1, MovementStatus.Pending, address, (3_000, v1), (3_000, v2));
+        Assert.Equal(BarkArkSettlementResult.Deferred, await recorder.RecordAsync(prompt, twoOutputs, 3_000, 0, amounts));
+        twoOutputs.Status = MovementStatus.Successful;
+        Assert.Equal(BarkArkSettlementResult.Added, await recorder.RecordAsync(prompt, twoOutputs, 3_000, 0, amounts));
+        Assert.Equal(BarkArkSettlementResult.AlreadyRecorded, await recorder.RecordAsync(prompt, twoOutputs, 3_000, 0, amounts));
+        Assert.Equal(BarkArkSettlementResult.Added, await recorder.RecordAsync(prompt, twoOutputs, 3_000, 1, amounts));
+        var invoice = await GetInvoiceAsync(invoiceId);
+        var handler = host.App.Services.GetRequiredService<PaymentMethodHandlerDictionary>()[BarkPlugin.ArkPaymentMethodId];
+        Assert.Equal(new[] { v1, v2 }.Order(), invoice.Payments.Select(p => ((BarkPaymentData)handler.ParsePaymentDetails(p.Details!)).VtxoId).Order().ToArray());
+
+        // A VTXO the wallet does not hold waits; an address the invoice was not given is no match.
+        Assert.Equal(BarkArkSettlementResult.Deferred, await recorder.RecordAsync(prompt, Received(2, MovementStatus.Successful, address, (4_000, Vtxo())), 4_000, 0, amounts));
+        var stranger = new BarkArkInvoicePrompt { StoreId = storeId, InvoiceId = invoiceId, ArkAddress = "tark1notthisinvoice" };
+        Assert.Equal(BarkArkSettlementResult.InvoiceMissing, await recorder.RecordAsync(stranger, Received(3, MovementStatus.Successful, stranger.ArkAddress, (4_000, v3)), 4_000, 0, amounts));
+
+        // The rest settles the invoice, which then takes no more.
+        Assert.Equal(BarkArkSettlementResult.Added, await recorder.RecordAsync(prompt, Received(4, MovementStatus.Successful, address, (4_000, v3)), 4_000, 0, amounts));
+        await WaitAsync(async () => (await GetInvoiceAsync(invoiceId)).Status == InvoiceStatus.Settled);
+        Assert.Equal(BarkArkSettlementResult.InvoiceClosed, await recorder.RecordAsync(prompt, Received(5, MovementStatus.Successful, address, (1_000, v4)), 1_000, 0, amounts));
+        Assert.True(await recorder.IsInvoiceClosedAsync(prompt));
+
+        // The index finds the invoice from its confirmed VTXOs, outputs and Lightning hash, each per method.
+        var index = host.App.Services.GetRequiredService<IBarkInvoiceIndex>();
+        invoice = await GetInvoiceAsync(invoiceId);
+        var hash = invoice.GetPaymentPrompt(PaymentTypes.LN.GetPaymentMethodId("BTC"))!.TrackedDestination!;
+        var ids = await index.GetPaymentInvoiceIdsAsync(storeId, [hash.ToUpperInvariant(), new string('0', 64)]);
+        Assert.Equal(invoiceId, ids.ByVtxoId[v2]);
+        Assert.Equal(invoiceId, ids.ByMovementOutput[(-1, v2.Split(':')[0], 1)]);
+        Assert.Equal(invoiceId, Assert.Single(ids.ByPaymentHash).Value);
+        Assert.Equal(invoiceId, (await index.GetInvoiceFromAddressAsync(BarkPlugin.ArkPaymentMethodId, address))?.Id);
+        Assert.Null(await index.GetInvoiceFromAddressAsync(PaymentTypes.LN.GetPaymentMethodId("BTC"), address));
+    }
+
+    [Fact]
+    public async Task ExpiredInvoiceTakesOnlyTheRestOfAPartPayment()
+    {
+        using var client = await host.SignInAsync();
+        var storeId = await SetUpStoreAsync(client, "Expiry");
+        var create = $"/stores/{storeId}/invoices/create";
+        var prompts = new List<BarkArkInvoicePrompt>();
+        for (var i = 0; i < 2; i++)
+        {
+            using var response = await client.PostFormAsync(create, create, new() { ["Amount"] = "10", ["Currency"] = "USD", ["Checkout.ExpirationMinutes"] = "0.1" });
+            var invoiceId = Regex.Match(response.Headers.Location!.ToString(), "i/([^/?]+)").Groups[1].Value;
+            prompts.Add(new BarkArkInvoicePrompt { StoreId = storeId, InvoiceId = invoiceId, ArkAddress = await ArkAddressAsync(client, invoiceId) });
+        }
+        var (unpaid, part) = (prompts[0], prompts[1]);
+        var recorder = host.App.Services.GetRequiredService<IBarkArkInvoicePaymentRecorder>();
+        string v1 = Vtxo(), v2 = Vtxo(), v3 = Vtxo();
+        var amounts = new BarkVtxoAmounts(_ => Task.FromResult<IReadOnlyDictionary<string, long>>(
+            new Dictionary<string, long> { [v1] = 4_000, [v2] = 4_000, [v3] = 4_000 }));
+        Assert.Equal(BarkArkSettlementResult.Added, await recorder.RecordAsync(part, Received(1, MovementStatus.Successful, part.ArkAddress, (4_000, v1)), 4_000, 0, amounts));
+
+        await WaitAsync(async () => (await GetInvoiceAsync(part.InvoiceId)).Status == InvoiceStatus.Expired &&
+                                    (await GetInvoiceAsync(unpaid.InvoiceId)).Status == InvoiceStatus.Expired);
+        Assert.Equal(BarkArkSettlementResult.InvoiceClosed, await recorder.RecordAsync(unpaid, Received(2, MovementStatus.Successful, unpaid.ArkAddress, (4_000, v2)), 4_000, 0, amounts));
+        Assert.Equal(BarkArkSettlementResult.AddedPartialAfterExpiration, await recorder.RecordAsync(part, Received(3, MovementStatus.Successful, part.ArkAddress, (4_000, v3)), 4_000, 0, amounts));
+    }
+
+    private static string Vtxo() => $"{NBitcoin.RandomUtils.GetUInt256()}:0";
+
+    private static Movement Received(int id, MovementStatus status, string address, params (long Sat, string Vtxo)[] outputs)
+    {
+        var now = DateTime.UtcNow;
+        var total = outputs.Sum(o => o.Sat);
+        return new Movement(total, [], id, [], total, 0, outputs.Select(o => o.Vtxo).ToList(),
+            outputs.Select(o => new MovementDestination(o.Sat, new PaymentMethod(PaymentMethod.TypeEnum.Ark, address))).ToList(),
+            [], status, new MovementSubsystem("bark.arkoor", "receive"), new MovementTimestamp(now, now, new Option<DateTime?>(now)));
     }
 
     private async Task<string?> ConnectionStringAsync(string storeId)
