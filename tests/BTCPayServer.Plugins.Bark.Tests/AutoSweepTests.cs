@@ -1,6 +1,5 @@
 using System.Net;
 using System.Net.Http.Json;
-using System.Reflection;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using BTCPayServer.Plugins.Bark.Services;
@@ -237,7 +236,7 @@ public class AutoSweepTests(BarkHostFixture host)
     {
         var page = await client.GetStringAsync($"/stores/{storeId}/plugins/bark/settings");
         var token = Regex.Match(page, "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"").Groups[1].Value;
-        var http = (HttpClient)typeof(HostClient).GetField("_http", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(client)!;
+        var http = client.Http;
         return new SweepApi(http, $"/stores/{storeId}/plugins/bark/settings/auto-sweep", token);
     }
 

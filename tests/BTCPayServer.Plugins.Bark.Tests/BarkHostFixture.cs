@@ -155,6 +155,9 @@ public sealed class HostClient(Uri baseAddress) : IDisposable
 {
     private readonly HttpClient _http = new(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false }) { BaseAddress = baseAddress };
 
+    /// <summary>The signed-in HttpClient itself, for JSON routes and WebSockets.</summary>
+    public HttpClient Http => _http;
+
     public Task<HttpResponseMessage> GetAsync(string url) => _http.GetAsync(url);
 
     public async Task<string> GetStringAsync(string url)

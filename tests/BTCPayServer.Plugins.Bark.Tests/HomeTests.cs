@@ -1,7 +1,6 @@
 using System.Net;
 using System.Net.Http.Json;
 using System.Net.WebSockets;
-using System.Reflection;
 using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
@@ -314,7 +313,7 @@ public class HomeTests(BarkHostFixture host)
 
     /// <summary>The client's own HttpClient, with its sign-in cookie, for the JSON routes.</summary>
     private static HttpClient Http(HostClient client) =>
-        (HttpClient)typeof(HostClient).GetField("_http", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(client)!;
+        client.Http;
 
     /// <summary>Posts JSON as the pages' scripts do, with the antiforgery token of the settings page in the header.</summary>
     private static async Task<HttpResponseMessage> SendJsonAsync(HostClient client, string url, object body)

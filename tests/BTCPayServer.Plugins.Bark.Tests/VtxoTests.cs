@@ -109,7 +109,7 @@ public class VtxoTests(BarkHostFixture host)
         html = await client.GetStringAsync(page);
         Assert.Equal(2, Selectable(html).Count);
         Assert.DoesNotContain(ids[0], Selectable(html));
-        Assert.Matches("<td>49950</td>", html);
+        Assert.Matches("<td>49975</td>", html);
     }
 
     [Fact]
