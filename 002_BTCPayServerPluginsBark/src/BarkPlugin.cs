@@ -148,6 +148,7 @@ public class BarkPlugin : BaseBTCPayServerPlugin
         services.AddHostedService<BarkVtxoExpiryMonitorService>();
         services.AddSingleton<INotificationHandler, BarkExitNotification.Handler>();
         services.AddSingleton<INotificationHandler, BarkOffboardNotification.Handler>();
+        services.AddSingleton<INotificationHandler, BarkSendNotification.Handler>();
         services.AddSingleton<INotificationHandler, BarkAutoSweepNotification.Handler>();
         services.AddSingleton<INotificationHandler, BarkReceiveNotification.Handler>();
         services.AddSingleton<INotificationHandler, BarkVtxoExpiryNotification.Handler>();
