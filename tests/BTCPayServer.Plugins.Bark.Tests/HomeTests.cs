@@ -159,7 +159,13 @@ public class HomeTests(BarkHostFixture host)
         // The arrived coins went into the next round.
         using (var shown = await client.PostFormAsync(Bark(storeId), $"{Bark(storeId)}/transactions/filters", new()))
             Assert.Equal(HttpStatusCode.Redirect, shown.StatusCode);
+        // The service's own pass may have found the receive first; its refresh can still be under way.
         var home = await client.GetStringAsync(Bark(storeId));
+        for (var i = 0; i < 20 && !home.Contains("data-tx-source=\"refresh\""); i++)
+        {
+            await Task.Delay(1000);
+            home = await client.GetStringAsync(Bark(storeId));
+        }
         Assert.Contains("data-tx-source=\"refresh\"", home);
     }
 
