@@ -144,6 +144,10 @@ public class HomeTests(BarkHostFixture host)
                    new() { ["PaymentsEnabled"] = "true", ["RefreshOnReceive"] = "true" }))
             Assert.Equal(HttpStatusCode.Redirect, settings.StatusCode);
         var detection = host.App.Services.GetServices<IHostedService>().OfType<BarkReceiveDetectionService>().Single();
+        // Any store's receive closes the socket ("unknown" for another store's): earlier tests' receives are announced first.
+        foreach (var runningStoreId in host.App.Services.GetRequiredService<IElnevanApiFactory>().GetRunningStoreIds())
+            try { await detection.DetectAsync(runningStoreId, CancellationToken.None); }
+            catch (Exception) { } // a wallet another test left stopped, unapproved or mismatched
         using var socket = new ClientWebSocket();
         await socket.ConnectAsync(new Uri($"ws://{host.BaseAddress.Authority}{Bark(storeId)}/ws"), Http(client), CancellationToken.None);
 
