@@ -31,20 +31,20 @@ public static class BarkLightningInvoiceParser
             info = new BarkLightningInvoiceInfo(null, DateTimeOffset.MaxValue);
             return true;
         }
-        if (!BarkBolt11.TryDecode(invoice, out var fields))
+        if (!BarkBolt11.TryDecode(invoice, out var request, out var currency))
         {
             error = "Lightning invoice is not valid";
             return false;
         }
-        if (!IsForNetwork(fields.Currency, network))
+        if (!IsForNetwork(currency, network))
         {
             error = "Lightning invoice is for another network";
             return false;
         }
 
         info = new BarkLightningInvoiceInfo(
-            fields.AmountMsat is { } msat ? (msat + 999) / 1000 : null,
-            fields.Timestamp.AddSeconds(fields.ExpirySeconds));
+            request.MinimumAmount is { } amount ? (amount.MilliSatoshi + 999) / 1000 : null,
+            request.ExpiryDate);
         return true;
     }
 
