@@ -136,11 +136,8 @@ namespace BTCPayServer.Abstractions.Extensions
         public static IHtmlContent ToBrowserDate(this DateTime date) => new DateTimeOffset(DateTime.SpecifyKind(date, DateTimeKind.Utc)).ToBrowserDate();
     }
 
-    // Case conversions for view text.
-    public static class CaseExtensions
-    {
-        public static string ToCamelCase(this string s) => string.IsNullOrEmpty(s) ? s : char.ToLowerInvariant(s[0]) + s[1..];
-    }
+    // The plugin's views import this type by name.
+    public static class CaseExtensions;
 
     public record UIExtension(string Location, string Partial) : IUIExtension;
     public record PaymentMethodPrettyName(PaymentMethodId PaymentMethodId, string Name);
@@ -185,8 +182,6 @@ namespace BTCPayServer.Abstractions.Services
             var json = JsonConvert.SerializeObject(value, new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeHtml });
             return new HtmlString(json);
         }
-
-        public IHtmlContent Raw(string? value) => new HtmlString(HtmlEncoder.Default.Encode(value ?? ""));
     }
 }
 

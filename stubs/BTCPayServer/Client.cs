@@ -22,7 +22,6 @@ namespace BTCPayServer.Client.Models
 
     public class OnChainWalletTransactionData
     {
-        public string? TransactionHash { get; set; }
         public decimal Amount { get; set; }
         public DateTimeOffset Timestamp { get; set; }
     }

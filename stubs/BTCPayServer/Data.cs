@@ -92,7 +92,7 @@ public class StoreBlob
     public HashSet<string> GetTrackedRates()
         => new[] { DefaultCurrency }.Concat(AdditionalTrackedRates ?? []).Select(c => c.ToUpperInvariant()).ToHashSet();
 
-    public RateRules? GetRateRules(DefaultRulesCollection defaultRules) => new(defaultRules);
+    public RateRules? GetRateRules(DefaultRulesCollection defaultRules) => new();
 }
 
 public class PaymentMethodCriteria

@@ -15,7 +15,6 @@ namespace BTCPayServer.Lightning
         public static LightMoney Zero { get; } = new(0);
 
         public static LightMoney Satoshis(long sats) => new(checked(sats * 1000));
-        public static LightMoney MilliSatoshis(long msats) => new(msats);
         public static LightMoney FromUnit(decimal amount, LightMoneyUnit unit) => new((long)(amount * (long)unit));
 
         public decimal ToUnit(LightMoneyUnit unit) => (decimal)MilliSatoshi / (long)unit;
@@ -349,8 +348,5 @@ namespace BTCPayServer.Lightning
 namespace BTCPayServer.Lightning.LndHub
 {
     // LndHub connection strings are not served by this stand-in; the namespace holds their type name.
-    public static class LndHubConnectionType
-    {
-        public const string Name = "lndhub";
-    }
+    public static class LndHubConnectionType;
 }

@@ -12,28 +12,27 @@ namespace BTCPayServer.Models
 
 namespace BTCPayServer.Views
 {
-    // The layout marks the active navigation entry from ViewData["ActivePage"].
-    public enum NavPages { Home, Notifications, Account }
+    public enum NavPages { }
 }
 
 namespace BTCPayServer.Views.Stores
 {
-    public enum StoreNavPages { Dashboard, Invoices, Lightning, Reports }
+    public enum StoreNavPages { }
 }
 
 namespace BTCPayServer.Views.Wallets
 {
-    public enum WalletsNavPages { Wallets }
+    public enum WalletsNavPages { }
 }
 
 namespace BTCPayServer.Views.Server
 {
-    public enum ServerNavPages { Stores }
+    public enum ServerNavPages { }
 }
 
 namespace BTCPayServer.Views.Manage
 {
-    public enum ManageNavPages { Account }
+    public enum ManageNavPages { }
 }
 
 // Namespaces the plugin's views import, for host features this stand-in does not have.

@@ -152,7 +152,6 @@ namespace BTCPayServer.Models.InvoicingModels.CheckoutModel
         public string? InvoiceBitcoinUrlQR { get; set; }
         public string? PaymentLink { get; set; }
         public bool ShowRecommendedFee { get; set; } = true;
-        public bool ShowPayInWalletButton { get; set; } = true;
         public string Due { get; set; } = "";
         public string Price { get; set; } = "";
         public DateTimeOffset ExpirationTime { get; set; }

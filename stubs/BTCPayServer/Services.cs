@@ -121,9 +121,8 @@ namespace BTCPayServer.Services.Rates
     // The rate rules of this stand-in: every pair is looked up in the configured rate table.
     public class DefaultRulesCollection;
 
-    public class RateRules(DefaultRulesCollection defaultRules)
+    public class RateRules
     {
-        public DefaultRulesCollection DefaultRules { get; } = defaultRules;
         public RateRule? GetRuleFor(CurrencyPair pair) => new(pair);
     }
 

@@ -4,20 +4,16 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace Branta;
 
-public enum BrantaEnvironment { Production, Staging, Localhost }
+public enum BrantaEnvironment { Production }
 
 public class BrantaApiOptions
 {
     public BrantaEnvironment Environment { get; set; } = BrantaEnvironment.Production;
-
-    // The site that shows a proof to a payer; without one, proofs carry no verify link.
-    public string? BaseUrl { get; set; }
 }
 
 public class BrantaDestination
 {
     public string Value { get; set; } = "";
-    public bool Zk { get; set; }
 }
 
 // A platform's published statement that it shows these destinations to its payers.
@@ -39,7 +35,7 @@ public interface IBrantaClient
 }
 
 // Proofs are kept in memory and matched on the exact destination (case-insensitively for bech32 text).
-public class BrantaClient(BrantaApiOptions options) : IBrantaClient
+public class BrantaClient : IBrantaClient
 {
     private readonly ConcurrentDictionary<string, List<BrantaPayment>> _payments = new(StringComparer.OrdinalIgnoreCase);
 
@@ -55,8 +51,6 @@ public class BrantaClient(BrantaApiOptions options) : IBrantaClient
         ArgumentNullException.ThrowIfNull(payment);
         if (payment.Destinations.Count == 0)
             throw new ArgumentException("A payment needs at least one destination", nameof(payment));
-        if (options.BaseUrl is { } baseUrl)
-            payment.VerifyUrl ??= $"{baseUrl.TrimEnd('/')}/verify/{Uri.EscapeDataString(payment.Destinations[0].Value)}";
         foreach (var destination in payment.Destinations)
             _payments.AddOrUpdate(destination.Value.Trim(), _ => [payment], (_, list) => { lock (list) list.Add(payment); return list; });
         return Task.CompletedTask;
