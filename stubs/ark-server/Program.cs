@@ -58,9 +58,8 @@ app.MapGet("/block-height/{height:int}", (int height) =>
 
 app.MapPost("/bark_server.ArkService/Handshake", async (HttpContext ctx) =>
 {
-    var request = await ReadGrpcMessageAsync(ctx.Request);
     // message HandshakeRequest { string bark_version = 1; } is read but any version is welcome.
-    _ = request;
+    await ReadGrpcMessageAsync(ctx.Request);
     var reply = new MemoryStream();
     WriteVarintField(reply, 1, MinProtocolVersion);
     WriteVarintField(reply, 2, MaxProtocolVersion);

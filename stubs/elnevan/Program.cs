@@ -97,7 +97,7 @@ WalletVtxoInfo VtxoInfo(WalletFile w, VtxoRec v)
         _ => new VtxoStateInfoOneOf3(VtxoStateInfoOneOf3.TypeEnum.VtxoStateInfoOneOf3, v.MovementId)
     };
     return new WalletVtxoInfo(v.AmountSat, v.ChainAnchor, Wallet.VtxoExitDelta, v.ExpiryHeight, v.Id, v.PolicyType,
-        Hex(wallet.ServerKey.PubKey.ToBytes()), Hex(wallet.ArkKey(v.KeyIndex).PubKey.ToBytes()), Wrap<VtxoStateInfo>(state), 1);
+        wallet.ServerKey.PubKey.ToHex(), wallet.ArkKey(v.KeyIndex).PubKey.ToHex(), Wrap<VtxoStateInfo>(state), 1);
 }
 
 MovementDestination Dest(DestRec d) => new(d.AmountSat, new PaymentMethod(PaymentMethod.TypeEnumFromString(d.Type), d.Value));
@@ -372,9 +372,9 @@ app.MapDelete("/api/v1/wallet", () =>
 });
 app.MapGet("/api/v1/wallet/connected", () => Json(new ConnectedResponse(wallet.Locked(() => wallet.File is { ArkServer.Length: > 0 }))));
 app.MapGet("/api/v1/wallet/ark-info", () => Json(wallet.Run(w => new ArkInfo(Schedule(), 18, 36, false,
-    Hex(wallet.ServerKey.PubKey.ToBytes()), 20, 32, 144, 100_000_000, 10, Wallet.MinBoardSat, 64,
+    wallet.ServerKey.PubKey.ToHex(), 20, 32, 144, 100_000_000, 10, Wallet.MinBoardSat, 64,
     w.Network == "mainnet" ? "bitcoin" : w.Network, Fees.FeeRateSatPerKvb, Wallet.RequiredBoardConfirmations,
-    $"{Wallet.RoundIntervalSecs}s", Hex(wallet.ServerKey.PubKey.ToBytes()), Wallet.VtxoExitDelta, Wallet.VtxoExpiryDelta, default, Wallet.VtxoExpiryDelta))));
+    $"{Wallet.RoundIntervalSecs}s", wallet.ServerKey.PubKey.ToHex(), Wallet.VtxoExitDelta, Wallet.VtxoExpiryDelta, default, Wallet.VtxoExpiryDelta))));
 app.MapPost("/api/v1/wallet/addresses/next", () => Json(wallet.Run(w => new ArkAddressResponse(wallet.ArkAddress(w.NextArkIndex++)))));
 app.MapGet("/api/v1/wallet/addresses/index/{index:int}", (int index) => Json(wallet.Run(w =>
     index >= 0 && index < w.NextArkIndex ? new ArkAddressResponse(wallet.ArkAddress(index)) : throw new WalletError(500, $"Address {index} has not been handed out"))));
@@ -578,7 +578,7 @@ PendingBoardInfo Board(WalletFile w, long? amount)
     if (boarded < Wallet.MinBoardSat)
         throw new WalletError(500, $"The board amount {boarded} sat is below the minimum of {Wallet.MinBoardSat} sat");
     var fee = Wallet.BoardFee(boarded);
-    var spent = w.Utxos.Where(u => tx.Inputs.Any(i => i.PrevOut == Wallet.ParseOutpoint(u.Outpoint))).Sum(u => u.AmountSat);
+    var spent = w.Utxos.Where(u => tx.Inputs.Any(i => i.PrevOut == OutPoint.Parse(u.Outpoint))).Sum(u => u.AmountSat);
     wallet.RecordOnchain(w, tx, spent - tx.TotalOut.Satoshi);
     var anchor = $"{tx.GetHash()}:{tx.Outputs.FindIndex(o => o.ScriptPubKey == to.ScriptPubKey)}";
     var m = wallet.AddMovement(w, "bark.board", "board", "pending");
@@ -749,7 +749,7 @@ app.MapPost("/api/v1/message/sign", async (HttpRequest r) =>
     return Json(wallet.Run(w =>
     {
         var key = wallet.NodeKey;
-        return new SignedMessage(body.Message, Hex(Hashes.SHA256(Encoding.UTF8.GetBytes(body.Message))), Hex(key.PubKey.ToBytes()), Codec.SignMessage(key, body.Message));
+        return new SignedMessage(body.Message, Hex(Hashes.SHA256(Encoding.UTF8.GetBytes(body.Message))), key.PubKey.ToHex(), Codec.SignMessage(key, body.Message));
     }));
 });
 app.MapPost("/api/v1/message/verify", async (HttpRequest r) =>

@@ -368,8 +368,6 @@ sealed class Wallet
         return v;
     }
 
-    public static OutPoint ParseOutpoint(string outpoint) => new(uint256.Parse(outpoint.Split(':')[0]), uint.Parse(outpoint.Split(':')[1]));
-
     public IEnumerable<VtxoRec> Spendable(WalletFile w) => w.Vtxos.Where(v => v.State == "spendable");
 
     public VtxoRec FindVtxo(WalletFile w, string id)
@@ -446,7 +444,7 @@ sealed class Wallet
     // An on-chain transaction from this wallet's coins, signed with its keys.
     public Transaction BuildOnchain(WalletFile w, IEnumerable<(BitcoinAddress To, long Amount)> outputs, bool drain)
     {
-        var coins = w.Utxos.Where(u => !u.Spent).Select(u => new Coin(ParseOutpoint(u.Outpoint),
+        var coins = w.Utxos.Where(u => !u.Spent).Select(u => new Coin(OutPoint.Parse(u.Outpoint),
             new TxOut(Money.Satoshis(u.AmountSat), OnchainAddress(u.KeyIndex)))).ToArray();
         var builder = Chain.CreateTransactionBuilder();
         builder.AddCoins(coins);
