@@ -192,7 +192,7 @@ namespace BTCPayServer.Lightning
         }
     }
 
-    // BOLT11 payment request decoding: amount, payment hash, description, timestamp and expiry.
+    // BOLT11 payment request decoding: amount, payment hash, timestamp and expiry.
     public class BOLT11PaymentRequest
     {
         // The currency prefix of each network: bc, tb, tbs (signet), bcrt.
@@ -203,11 +203,8 @@ namespace BTCPayServer.Lightning
 
         public LightMoney? MinimumAmount { get; private set; }
         public uint256? PaymentHash { get; private set; }
-        public string? ShortDescription { get; private set; }
-        public uint256? DescriptionHash { get; private set; }
         public DateTimeOffset Timestamp { get; private set; }
         public DateTimeOffset ExpiryDate { get; private set; }
-        public int MinFinalCLTVExpiry { get; private set; } = 18;
 
         public static bool TryParse(string str, out BOLT11PaymentRequest? result, Network network)
         {
@@ -272,17 +269,8 @@ namespace BTCPayServer.Lightning
                     case 1 when len == 52:
                         request.PaymentHash = new uint256(ToBytes(data, start, len), false);
                         break;
-                    case 23 when len == 52:
-                        request.DescriptionHash = new uint256(ToBytes(data, start, len), false);
-                        break;
-                    case 13:
-                        request.ShortDescription = System.Text.Encoding.UTF8.GetString(ToBytes(data, start, len));
-                        break;
                     case 6:
                         expiry = ReadNumber(data, start, len);
-                        break;
-                    case 24:
-                        request.MinFinalCLTVExpiry = (int)ReadNumber(data, start, len);
                         break;
                 }
                 i = start + len;
@@ -347,6 +335,6 @@ namespace BTCPayServer.Lightning
 
 namespace BTCPayServer.Lightning.LndHub
 {
-    // LndHub connection strings are not served by this stand-in; the namespace holds their type name.
+    // LndHub connection strings are not served by this stand-in; the plugin's views import the namespace.
     public static class LndHubConnectionType;
 }
