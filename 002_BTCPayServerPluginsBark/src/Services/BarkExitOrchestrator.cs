@@ -36,13 +36,7 @@ public sealed class BarkExitOrchestrator
 
     /// <summary>Starts the exit of the given VTXOs.</summary>
     public Task StartAsync(string storeId, List<string> vtxoIds, CancellationToken cancellationToken)
-    {
-        // An empty list is rejected before any API call is made: the daemon would read it as
-        // nothing to do, and the user would wait for a notice that never comes.
-        if (vtxoIds is null || vtxoIds.Count == 0)
-            throw new ArgumentException("At least one VTXO id is required", nameof(vtxoIds));
-        return RunAsync(storeId, vtxoIds, cancellationToken);
-    }
+        => RunAsync(storeId, vtxoIds, cancellationToken);
 
     private async Task RunAsync(string storeId, List<string>? vtxoIds, CancellationToken cancellationToken)
     {
