@@ -77,7 +77,6 @@ public class StoreBlob
     public bool OnChainWithLnInvoiceFallback { get; set; }
     public string[]? ExcludedPaymentMethods { get; set; }
     public List<PaymentMethodCriteria> PaymentMethodCriteria { get; set; } = new();
-    public string[]? AdditionalTrackedRates { get; set; }
     public int InvoiceExpirationMinutes { get; set; } = 15;
 
     public bool IsExcluded(PaymentMethodId paymentMethodId)
@@ -90,7 +89,7 @@ public class StoreBlob
     }
 
     public HashSet<string> GetTrackedRates()
-        => new[] { DefaultCurrency }.Concat(AdditionalTrackedRates ?? []).Select(c => c.ToUpperInvariant()).ToHashSet();
+        => [DefaultCurrency.ToUpperInvariant()];
 
     public RateRules? GetRateRules(DefaultRulesCollection defaultRules) => new();
 }

@@ -422,8 +422,6 @@ namespace BTCPayServer.Plugins.Bitpay.Models
 {
     public class BitpayCreateInvoiceRequest
     {
-        public decimal? Price { get; set; }
-        public string? Currency { get; set; }
         public List<string>? PaymentCurrencies { get; set; }
         public string? DefaultPaymentMethod { get; set; }
         public Dictionary<string, JObject>? SupportedTransactionCurrencies { get; set; }
@@ -434,8 +432,6 @@ namespace BTCPayServer.Plugins.PayButton.Models
 {
     public class PayButtonViewModel
     {
-        public decimal? Price { get; set; }
-        public string? Currency { get; set; }
         public string? DefaultPaymentMethod { get; set; }
     }
 }
