@@ -47,7 +47,8 @@ if (dataDir is null)
     return 2;
 }
 
-var builder = WebApplication.CreateSlimBuilder(args);
+// No configuration file changes under the daemon: no reload watcher, which would take one of the user's inotify instances.
+var builder = WebApplication.CreateSlimBuilder(["--hostBuilder:reloadConfigOnChange=false"]);
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
 builder.WebHost.ConfigureKestrel(o => o.Listen(IPAddress.Loopback, port));
 // The client's own JSON options, so every shape is the one it reads.
@@ -383,7 +384,7 @@ app.MapGet("/api/v1/wallet/balance", () => Json(wallet.Run(w => new Balance(
     wallet.Spendable(w).Where(v => v.ExpiryHeight - w.Tip <= Wallet.RefreshThreshold).Sum(v => v.AmountSat),
     0,
     w.Boards.Where(b => w.Vtxos.First(v => v.Id == b.VtxoId).State == "locked").Sum(b => b.AmountSat),
-    w.Exits.Where(e => e.Kind is not ("claimed" or "canceled")).Sum(e => e.AmountSat),
+    w.Exits.Where(e => e.Kind is not ("claim-in-progress" or "claimed" or "canceled")).Sum(e => e.AmountSat),
     w.Rounds.Where(r => r.FundingTxid is null).SelectMany(r => r.Inputs).Sum(id => w.Vtxos.First(v => v.Id == id).AmountSat),
     0, 0,
     wallet.Spendable(w).Sum(v => v.AmountSat)))));
