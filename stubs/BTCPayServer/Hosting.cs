@@ -24,6 +24,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Storage;
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.FileProviders;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Options;
@@ -104,6 +105,8 @@ public static class StandInHost
     public static WebApplication UseStandInHost(this WebApplication app)
     {
         app.UseStaticFiles();
+        // The client libraries that the build copies beside the program (BTCPayServer.csproj).
+        app.UseStaticFiles(new StaticFileOptions { RequestPath = "/vendor", FileProvider = new PhysicalFileProvider(Path.Combine(AppContext.BaseDirectory, "vendor")) });
         app.UseWebSockets();
         app.UseRouting();
         app.UseAuthentication();

@@ -73,7 +73,7 @@ WriteAttributeValue("", 63, "BarkCheckout", 63, 53, false);
                                             // element as the id written below, or the copy
                                             // confirmation has no element to show in.
                                             Write(Model.PaymentMethodId);
-        WriteLiteral("\" [data-clipboard]\">\n            <div>\n                <qrcode :value=\"model.invoiceBitcoinUrlQR\" tag=\"div\" :options=\"qrOptions\"/>\n            </div>\n        </div>\n        <div v-if=\"model.invoiceBitcoinUrl\" class=\"input-group mt-3\">\n            <div class=\"form-floating\"");
+        WriteLiteral(" [data-clipboard]\">\n            <div>\n                <qrcode :value=\"model.invoiceBitcoinUrlQR\" tag=\"div\" :options=\"qrOptions\"/>\n            </div>\n        </div>\n        <div v-if=\"model.invoiceBitcoinUrl\" class=\"input-group mt-3\">\n            <div class=\"form-floating\"");
         // This is the same Address_ plus payment method id as the clipboard confirm target above.
         BeginWriteAttribute("id", " id=\"", 692, "\"", 727, 2);
         WriteAttributeValue("", 697, "Address_", 697, 8, true);

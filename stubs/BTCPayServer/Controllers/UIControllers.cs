@@ -12,9 +12,11 @@ using BTCPayServer.Lightning;
 using BTCPayServer.Models.InvoicingModels.CheckoutModel;
 using BTCPayServer.Payments;
 using BTCPayServer.Payments.Lightning;
+using BTCPayServer.Rating;
 using BTCPayServer.Services;
 using BTCPayServer.Services.Invoices;
 using BTCPayServer.Services.Notifications;
+using BTCPayServer.Services.Rates;
 using BTCPayServer.Services.Reporting;
 using BTCPayServer.Services.Stores;
 using Microsoft.AspNetCore.Authentication;
@@ -91,7 +93,8 @@ public class UIStoresController(
     PaymentMethodHandlerDictionary handlers,
     LightningClientFactoryService lightningClientFactory,
     BTCPayServerOptions options,
-    ReportService reportService) : Controller
+    ReportService reportService,
+    RateFetcher rateFetcher) : Controller
 {
     private static readonly PaymentMethodId LightningId = PaymentTypes.LN.GetPaymentMethodId("BTC");
 
@@ -101,6 +104,11 @@ public class UIStoresController(
         ViewData["Invoices"] = await invoiceRepository.GetInvoices(new InvoiceQuery { StoreId = [storeId], Take = 20 });
         return View(HttpContext.GetStoreData());
     }
+
+    // A rate of the host's rate source, e.g. currencyPair=BTC_USD, for the dashboard's amounts.
+    [HttpGet("rate")]
+    public IActionResult Rate(string currencyPair)
+        => CurrencyPair.TryParse(currencyPair) is { } pair && rateFetcher.GetRate(pair) is { } rate ? Json(rate) : NotFound();
 
     [HttpGet("lightning/{cryptoCode}")]
     public IActionResult Lightning(string storeId, string cryptoCode)

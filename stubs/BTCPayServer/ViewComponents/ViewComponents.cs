@@ -47,6 +47,10 @@ public class TruncateCenter : ViewComponent
         var inner = link is null ? enc.Encode(shown) : $"<a href=\"{enc.Encode(link)}\" rel=\"noreferrer noopener\" target=\"_blank\">{enc.Encode(shown)}</a>";
         var copyButton = copy ? $"<button type=\"button\" class=\"btn btn-link p-0 clipboard-button\" data-clipboard=\"{enc.Encode(text)}\">Copy</button>" : "";
         var idAttr = id is null ? "" : $" id=\"{enc.Encode(id)}\"";
+        // In a Vue template the text is an expression of the component's data.
+        if (isVue)
+            return new HtmlContentViewComponentResult(new HtmlString(
+                $"<span class=\"truncate-center {enc.Encode(classes ?? "")}\"{idAttr} :title=\"{enc.Encode(text)}\" v-text=\"{enc.Encode(text)}\"></span>"));
         return new HtmlContentViewComponentResult(new HtmlString(
             $"<span class=\"truncate-center {enc.Encode(classes ?? "")}\"{idAttr} title=\"{enc.Encode(text)}\">{inner}{copyButton}</span>"));
     }
