@@ -212,13 +212,15 @@ public class AutoSweepTests(BarkHostFixture host)
         kind = "xpub", destination = xpub, startIndex, amountSat, maxPpm, maxFeeBps = 100, reserveSat, confirmed = true, expectedVersion = version
     };
 
-    /// <summary>Sets the store's wallet up as the Setup page posts it: a new wallet on the configured servers.</summary>
+    /// <summary>Sets the store's wallet up as the Setup page posts it: a new wallet on the configured servers, its daemon running.</summary>
     private static async Task<string> SetUpStoreAsync(HostClient client, string name)
     {
         var storeId = await client.CreateStoreAsync(name);
         var setup = $"/stores/{storeId}/plugins/bark/setup";
         using var response = await client.PostFormAsync(setup, setup, new() { ["WalletSource"] = "New", ["PaymentsEnabled"] = "false" });
         Assert.True(response.StatusCode == HttpStatusCode.Redirect, $"setup: {(int)response.StatusCode}");
+        // The wallet page starts the store's daemon, which the store scan would start only later.
+        await client.GetStringAsync($"/stores/{storeId}/plugins/bark");
         return storeId;
     }
 
