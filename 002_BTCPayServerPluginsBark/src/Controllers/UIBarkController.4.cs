@@ -200,6 +200,8 @@ public partial class UIBarkController : Controller
             ? BarkMovementTags.Empty
             : await _transactionTagService.BuildAsync(storeId, page, BarkTagLinks.For(_linkGenerator, Request), RequestAborted);
         var transactions = BarkLedgerDisplay.ToTransactions(page, tags.Tags, tags.TransactionTags);
+        // The wallet's rows keep their labels in this store, so their details dialog can edit them.
+        transactions.ForEach(transaction => transaction.LabelStoreId = storeId);
         var rateCurrencies = await SetInvoiceRatesAsync(storeId, transactions, tags.InvoiceIds);
 
         var (fiatRate, fiatCurrency) = await fiatTask;
@@ -291,7 +293,7 @@ public partial class UIBarkController : Controller
 
         // Migration runs before the unmatched records are read, so they are checked against
         // migrated data.
-        await _transactionLabels.EnsureMigratedAsync(storeId, movements, RequestAborted);
+        await _transactionLabels.EnsureMigratedAsync(storeId, movements, cancellationToken: RequestAborted);
 
         // Find send records that have no movement ID.
         var unmatchedRecords = await _dataService.GetUnmatchedSendRecordsAsync(storeId);

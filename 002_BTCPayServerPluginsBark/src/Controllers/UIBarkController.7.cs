@@ -7,6 +7,7 @@ using BTCPayServer.Abstractions.Extensions;
 using BTCPayServer.Abstractions.Models;
 using BTCPayServer.Client;
 using BTCPayServer.Client.Models;
+using BTCPayServer.Plugins.Bark.Notifications;
 using BTCPayServer.Plugins.Bark.Services;
 using BTCPayServer.Plugins.Bark.Services.Data;
 using BTCPayServer.Plugins.Bark.Services.Ledger;
@@ -25,7 +26,8 @@ namespace BTCPayServer.Plugins.Bark.Controllers
         [HttpPost("send")]
         public async Task<IActionResult> Send(
             string storeId,
-            [FromForm] BarkSendViewModel model)
+            [FromForm] BarkSendViewModel model,
+            [FromServices] IBarkNotificationSender notificationSender)
         {
             // Stays "validation_error" unless a later step reassigns it, so the early return for
             // an invalid form is logged under that outcome.
@@ -249,6 +251,17 @@ namespace BTCPayServer.Plugins.Bark.Controllers
                             "[bark] {EventName} store_id={StoreId}",
                             "bark.send_record_failed", storeId);
                     }
+
+                    // A payment that Bark still retries is neither sent nor failed, so it raises no notification.
+                    if (!pendingPayment)
+                        await notificationSender.SendToSettingsManagers(storeId, new BarkSendNotification
+                        {
+                            StoreId = storeId,
+                            SendSuccess = ok,
+                            AmountSat = sendAmount,
+                            NetworkLabel = BarkSendNotification.InferNetworkLabel(sendDestination),
+                            DestinationHint = BarkSendNotification.TruncateDestination(sendDestination)
+                        });
 
                     // Always redirect to Send page (no custom Processing/result page)
                     outcome = ok ? "success" : pendingPayment ? "send_pending" : "send_failed";

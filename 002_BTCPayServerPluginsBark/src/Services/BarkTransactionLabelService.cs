@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using BTCPayServer.Abstractions.Contracts;
 using BTCPayServer.Plugins.Bark.Services.Ledger;
+using NBitcoin;
 using Second.Elnevan.Model;
 
 namespace BTCPayServer.Plugins.Bark.Services;
@@ -16,7 +17,8 @@ namespace BTCPayServer.Plugins.Bark.Services;
 /// store, and come back with their label color.
 ///
 /// Labels given before a movement existed (on the receive page, or on a send recorded by movement
-/// id only) are carried over to their movement by <see cref="EnsureMigratedAsync"/>.
+/// id only) are carried over to their movement, or an on-chain receive's to its transaction, by
+/// <see cref="EnsureMigratedAsync"/>.
 /// </summary>
 public sealed class BarkTransactionLabelService
 {
@@ -42,11 +44,11 @@ public sealed class BarkTransactionLabelService
     /// <summary>
     /// Carries labels over to the movements they belong to. Once per store, send records linked by
     /// movement id only get their movement key. On every call, receive labels are joined to the
-    /// first movement that received on their destination; a label with no such movement yet waits
-    /// for a later call.
+    /// first movement that received on their destination, or else to the first of the
+    /// <paramref name="transactions"/> that paid it; a label with neither yet waits for a later call.
     /// </summary>
     public async Task EnsureMigratedAsync(string storeId, IReadOnlyList<Movement> movements,
-        CancellationToken cancellationToken = default)
+        IReadOnlyList<WalletTxInfo>? transactions = null, CancellationToken cancellationToken = default)
     {
         var settings = await _dataService.GetStoreSettingsAsync(storeId, cancellationToken);
         if (settings is null)
@@ -78,10 +80,20 @@ public sealed class BarkTransactionLabelService
                     BarkApiHelper.GetDestinationValue(destination) == receiveLabel.Destination))
                 .OrderBy(BarkLedger.CreatedAt)
                 .FirstOrDefault();
-            if (match is null)
-                continue;
-            // Labels already on the movement are kept beside the receive labels.
             var labels = Split(receiveLabel.Labels);
+            if (match is null)
+            {
+                // An on-chain receive has no movement: its labels go to the first wallet transaction
+                // that paid the address, and the receive label, now carried over, is dropped.
+                var paid = transactions?.FirstOrDefault(tx => Pays(tx, receiveLabel.Destination, settings.Network));
+                if (paid is null)
+                    continue;
+                await UpdateAsync(storeId, BarkLedger.TransactionKey(paid.Txid),
+                    existing => [.. (existing ?? []).Concat(labels)]);
+                await _dataService.SaveReceiveLabelAsync(storeId, receiveLabel.Destination, receiveLabel.DestinationType, [], cancellationToken);
+                continue;
+            }
+            // Labels already on the movement are kept beside the receive labels.
             await UpdateAsync(storeId, BarkLedger.MovementKey(match),
                 existing => [.. (existing ?? []).Concat(labels).Distinct(StringComparer.Ordinal)]);
             await _dataService.SetReceiveLabelMovementIdAsync(storeId, receiveLabel.Id, match.Id, cancellationToken);
@@ -146,6 +158,20 @@ public sealed class BarkTransactionLabelService
                ?? new Dictionary<string, string[]>(), StringComparer.Ordinal);
 
     private static string SettingName(string storeId) => $"BTCPayServer.Plugins.Bark.TransactionLabels.{storeId}";
+
+    private static bool Pays(WalletTxInfo transaction, string address, string? network)
+    {
+        try
+        {
+            return Transaction.Parse(transaction.Tx, Network.Main).Outputs.Any(output =>
+                BarkNetworks.GetCandidateNetworks(network).Any(candidate =>
+                    output.ScriptPubKey.GetDestinationAddress(candidate)?.ToString() == address));
+        }
+        catch (Exception)
+        {
+            return false;
+        }
+    }
 
     private static string[] Split(string? labels)
         => labels?.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries) ?? [];

@@ -50,7 +50,8 @@ public sealed class BarkWalletReportProvider : ReportProvider
                 new StoreReportResponse.Field("Type", "string"),
                 new StoreReportResponse.Field("Status", "string"),
                 new StoreReportResponse.Field("MovementId", "integer"),
-                new StoreReportResponse.Field("PaymentHash", "string")
+                new StoreReportResponse.Field("PaymentHash", "string"),
+                new StoreReportResponse.Field("Labels", "string")
             },
             Charts =
             {
@@ -139,6 +140,7 @@ public sealed class BarkWalletReportProvider : ReportProvider
             data.Add(BarkApiHelper.StatusToString(row.Status));
             data.Add(row.MovementId);
             data.Add(row.PaymentHash);
+            data.Add(string.Join(", ", row.Labels));
             foreach (var currency in rates.Currencies)
                 data.Add(rates.RateOf(row.InvoiceId, currency));
         }

@@ -1,6 +1,7 @@
 // Stands in for BTCPay Server's web pages: sign-in, stores, dashboard, Lightning setup, invoices and checkout, notifications, reports.
 using System.Security.Claims;
 using BTCPayServer.Abstractions.Constants;
+using BTCPayServer.Abstractions.Contracts;
 using BTCPayServer.Abstractions.Extensions;
 using BTCPayServer.Abstractions.Models;
 using BTCPayServer.Client;
@@ -91,9 +92,14 @@ public class UIStoresController(
     PaymentMethodHandlerDictionary handlers,
     LightningClientFactoryService lightningClientFactory,
     BTCPayServerOptions options,
-    ReportService reportService) : Controller
+    ReportService reportService,
+    ISettingsRepository settings) : Controller
 {
     private static readonly PaymentMethodId LightningId = PaymentTypes.LN.GetPaymentMethodId("BTC");
+
+    // Where each object type's labels are kept: one settings entry a store (name + "." + store id), mapping an
+    // object id to its labels. The plugin's transaction labels are the one type here; its label service reads the same entry.
+    private static readonly Dictionary<string, string> LabelSettings = new() { ["bark-tx"] = "BTCPayServer.Plugins.Bark.TransactionLabels" };
 
     [HttpGet("")]
     public async Task<IActionResult> Dashboard(string storeId)
@@ -139,6 +145,34 @@ public class UIStoresController(
         await storeRepository.UpdateStore(store);
         TempData.SetStatusMessageModel(new StatusMessageModel { Message = "Lightning settings saved.", Severity = StatusMessageModel.StatusSeverity.Success });
         return RedirectToAction(nameof(Lightning), new { storeId, cryptoCode });
+    }
+
+    // The labels in use on the store's objects of a type, each with its color, for the label editor to offer.
+    [HttpGet("labels")]
+    public async Task<IActionResult> StoreLabelsJson(string storeId, string objectType)
+    {
+        if (!LabelSettings.TryGetValue(objectType ?? "", out var name))
+            return NotFound();
+        var labels = await settings.GetSettingAsync<Dictionary<string, string[]>>($"{name}.{storeId}") ?? [];
+        return Json(labels.Values.SelectMany(l => l).Distinct().Order()
+            .Select(text => new { text, color = ColorPalette.Default.DeterministicColor(text) }));
+    }
+
+    // Replaces the labels of one object; none left removes its entry.
+    [HttpPost("labels")]
+    [ValidateAntiForgeryToken]
+    public async Task<IActionResult> UpdateStoreLabels(string storeId, [FromBody] UpdateLabelsRequest request)
+    {
+        if (!LabelSettings.TryGetValue(request.Type ?? "", out var name) || string.IsNullOrEmpty(request.Id))
+            return BadRequest();
+        var labels = await settings.GetSettingAsync<Dictionary<string, string[]>>($"{name}.{storeId}") ?? [];
+        string[] kept = [.. (request.Labels ?? []).Select(l => l.Trim()).Where(l => l.Length > 0).Distinct()];
+        if (kept.Length > 0)
+            labels[request.Id] = kept;
+        else
+            labels.Remove(request.Id);
+        await settings.UpdateSetting(labels, $"{name}.{storeId}");
+        return Json(kept);
     }
 
     [HttpGet("reports")]
@@ -229,3 +263,5 @@ public class UIInvoicesController(
     public async Task<IActionResult> Status(string invoiceId)
         => await invoiceRepository.GetInvoice(invoiceId) is { } invoice ? Json(new { status = invoice.Status.ToString() }) : NotFound();
 }
+
+public record UpdateLabelsRequest(string? Id, string? Type, string[]? Labels);

@@ -138,7 +138,7 @@ public sealed class BarkLedgerService
         {
             // Migration needs the movement list and must finish before the label lookup reads
             // stored labels.
-            await _transactionLabels.EnsureMigratedAsync(storeId, sweeps, cancellationToken);
+            await _transactionLabels.EnsureMigratedAsync(storeId, sweeps, await onchain, cancellationToken);
         }
 
         // Only Lightning receives carry an invoice link. Movements without a payment hash are
