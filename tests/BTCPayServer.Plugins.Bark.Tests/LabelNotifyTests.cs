@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 
 namespace BTCPayServer.Plugins.Bark.Tests;
 
-/// <summary>Issue 16: send notifications, on-chain receive labels, and the details dialog's label editor.</summary>
+/// <summary>Send notifications, on-chain receive labels, and the details dialog's label editor.</summary>
 [Collection("host")]
 public class LabelNotifyTests(BarkHostFixture host)
 {

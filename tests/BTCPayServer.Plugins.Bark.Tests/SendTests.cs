@@ -1,7 +1,6 @@
 using System.Net;
 using System.Text.Json;
 using System.Text.RegularExpressions;
-using BTCPayServer.Plugins.Bark.Notifications;
 using BTCPayServer.Plugins.Bark.Services;
 using Branta;
 using Microsoft.Extensions.DependencyInjection;
@@ -122,22 +121,6 @@ public class SendTests(BarkHostFixture host)
         var lightning = await GetJsonAsync(client, $"/stores/{payer}/plugins/bark/send-fee?destination=shop@example.com&amountSat=10000");
         Assert.Equal("LightningAddress", lightning.GetProperty("kind").GetString());
         Assert.True(lightning.GetProperty("feeSat").GetInt64() > 0);
-    }
-
-    [Fact]
-    public async Task SendNotificationIsListed()
-    {
-        using var client = await host.SignInAsync();
-        var (payer, _) = await StoresAsync(client);
-        await host.App.Services.GetRequiredService<IBarkNotificationSender>().SendToSettingsManagers(payer, new BarkSendNotification
-        {
-            StoreId = payer,
-            SendSuccess = true,
-            AmountSat = 1_500,
-            NetworkLabel = BarkSendNotification.InferNetworkLabel("lnbcrt15u1example"),
-            DestinationHint = BarkSendNotification.TruncateDestination("lnbcrt15u1example")
-        });
-        Assert.Contains($"Lightning payment of {1_500:N0} sats sent to lnbcrt15u1..", await client.GetStringAsync("/notifications"));
     }
 
     [Theory]
