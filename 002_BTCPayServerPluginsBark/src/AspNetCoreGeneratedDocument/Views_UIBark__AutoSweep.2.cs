@@ -129,6 +129,7 @@ WriteLiteral(@"
             WriteLiteral("\">\n    <div class=\"col-xxl-constrain col-xl-8\">\n        <div class=\"d-flex flex-wrap align" +
 "-items-center justify-content-between gap-2 mt-5 mb-3\">\n            ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("h3", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3522992", async() => {
+                WriteLiteral("Automatic sweep");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -151,6 +152,7 @@ __BTCPayServer_TagHelpers_TranslateTagHelper.TextTranslate = true;
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             WriteLiteral("\n            <span class=\"badge\" data-sweep-pill hidden role=\"status\" aria-live=\"polite\"></span>\n        </div>\n        <div data-sweep-flash aria-live=\"polite\"></div>\n        <div data-sweep-stale></div>\n        <div class=\"widget\" data-sweep-card aria-busy=\"true\">\n            <div class=\"loading d-flex justify-content-center p-3\">\n                <div class=\"spinner-border text-light\" role=\"status\">\n                    ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("span", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3524942", async() => {
+                WriteLiteral("Loading...");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -252,6 +254,7 @@ __IconViewComponentTagHelper.symbol = __tagHelperStringValueBuffer;
                 <div class=""modal-header"">
                     ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("h5", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3531145", async() => {
+                WriteLiteral("Automatic sweep");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -289,6 +292,7 @@ WriteAttributeValue("", 6029, StringLocalizer["Steps"], 6029, 25, false);
             EndWriteAttribute();
             WriteLiteral(">\n                    <li data-step-tab=\"1\"><span class=\"bark-sweep-step-badge\" data-step-badge>1</span>");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("span", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3533840", async() => {
+                WriteLiteral("Destination");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -310,6 +314,7 @@ __BTCPayServer_TagHelpers_TranslateTagHelper.TextTranslate = true;
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             WriteLiteral("<span class=\"visually-hidden\" data-step-done></span></li>\n                    <li data-step-tab=\"2\"><span class=\"bark-sweep-step-badge\" data-step-badge>2</span>");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("span", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3535431", async() => {
+                WriteLiteral("Rules");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -331,6 +336,7 @@ __BTCPayServer_TagHelpers_TranslateTagHelper.TextTranslate = true;
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             WriteLiteral("<span class=\"visually-hidden\" data-step-done></span></li>\n                    <li data-step-tab=\"3\"><span class=\"bark-sweep-step-badge\" data-step-badge>3</span>");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("span", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3537016", async() => {
+                WriteLiteral("Review");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -357,6 +363,7 @@ __BTCPayServer_TagHelpers_TranslateTagHelper.TextTranslate = true;
                         <span class=""spinner-border spinner-border-sm me-2"" role=""status"" aria-hidden=""true""></span>
                         ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("span", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3538781", async() => {
+                WriteLiteral("Loading the Ark server's fee schedule…");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -420,6 +427,7 @@ __IconViewComponentTagHelper.symbol = __tagHelperStringValueBuffer;
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             WriteLiteral("\n                                ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("span", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3542614", async() => {
+                WriteLiteral("BTCPay Server wallet");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -442,6 +450,7 @@ __BTCPayServer_TagHelpers_TranslateTagHelper.TextTranslate = true;
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             WriteLiteral("\n                                ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("span", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3544161", async() => {
+                WriteLiteral("This store's on-chain wallet. Each sweep uses a new address.");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -488,6 +497,7 @@ __IconViewComponentTagHelper.symbol = __tagHelperStringValueBuffer;
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             WriteLiteral("\n                                ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("span", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3547514", async() => {
+                WriteLiteral("Extended public key");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -510,6 +520,7 @@ __BTCPayServer_TagHelpers_TranslateTagHelper.TextTranslate = true;
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             WriteLiteral("\n                                ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("span", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3549062", async() => {
+                WriteLiteral("Any wallet's xpub or descriptor. Each sweep uses a new address.");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -537,6 +548,7 @@ __BTCPayServer_TagHelpers_TranslateTagHelper.TextTranslate = true;
                         <div data-kind-panel=""xpub"" hidden>
                             ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("label", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3550786", async() => {
+                WriteLiteral("Extended public key or output descriptor");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -564,6 +576,7 @@ WriteAttributeValue("", 9013, StringLocalizer["zpub6r… or wpkh([fingerprint/84
             EndWriteAttribute();
             WriteLiteral("></textarea>\n                            <div class=\"row g-3 mt-0 align-items-end\">\n                                <div class=\"col-sm-4\">\n                                    ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("label", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3553199", async() => {
+                WriteLiteral("First address index");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -584,6 +597,7 @@ WriteAttributeValue("", 9013, StringLocalizer["zpub6r… or wpkh([fingerprint/84
                                 </div>
                                 ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("div", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3555063", async() => {
+                WriteLiteral("Enter the first index your wallet has not used, so no address is reused.");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -602,6 +616,7 @@ WriteAttributeValue("", 9013, StringLocalizer["zpub6r… or wpkh([fingerprint/84
             WriteLiteral("\n                            </div>\n                        </div>\n                        <div data-destination-feedback aria-live=\"polite\"></div>\n                    </section>\n\n                    <section data-step=\"2\" hidden>\n                        <div data-band-gone></div>\n");
             WriteLiteral("                        <section class=\"mb-4\">\n                            <h6 class=\"h5 mb-1\">");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("label", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3557131", async() => {
+                WriteLiteral("Balance threshold");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -618,6 +633,7 @@ WriteAttributeValue("", 9013, StringLocalizer["zpub6r… or wpkh([fingerprint/84
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             WriteLiteral("</h6>\n                            ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("p", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3558680", async() => {
+                WriteLiteral("A sweep runs when this amount of your Ark balance, not counting any reserve, has reached the fee tier.");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -635,6 +651,7 @@ WriteAttributeValue("", 9013, StringLocalizer["zpub6r… or wpkh([fingerprint/84
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             WriteLiteral("\n                            <div class=\"input-group\">\n                                <input id=\"AutoSweepAmount\" type=\"number\" min=\"1\" step=\"1\" inputmode=\"numeric\" class=\"form-control hide-number-spin\" placeholder=\"1000000\" aria-describedby=\"AutoSweepAmountHelp AutoSweepAmountError\" />\n                                ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("span", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3560700", async() => {
+                WriteLiteral("sats");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -685,6 +702,7 @@ WriteAttributeValue("", 9013, StringLocalizer["zpub6r… or wpkh([fingerprint/84
 #nullable disable
             WriteLiteral("                            </div>\n                            <div class=\"text-danger\" id=\"AutoSweepAmountError\" data-whole-error></div>\n                        </section>\n\n                        <section class=\"mb-4\" aria-labelledby=\"AutoSweepBandHeading\">\n                            ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("h6", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3563804", async() => {
+                WriteLiteral("Fee tier");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -702,6 +720,7 @@ WriteAttributeValue("", 9013, StringLocalizer["zpub6r… or wpkh([fingerprint/84
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             WriteLiteral("\n                            <p class=\"form-text mt-0 mb-3\">");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("span", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3565452", async() => {
+                WriteLiteral("Delay your sweeps to reduce your fees. An Ark balance costs less to send on-chain as it gets closer to expiry.");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -723,6 +742,7 @@ __BTCPayServer_TagHelpers_TranslateTagHelper.TextTranslate = true;
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             WriteLiteral(" ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("a", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3566976", async() => {
+                WriteLiteral("On-chain payment fees");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -773,6 +793,7 @@ __IconViewComponentTagHelper.symbol = __tagHelperStringValueBuffer;
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             WriteLiteral("\n                                ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("span", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3570647", async() => {
+                WriteLiteral("Advanced settings");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -793,6 +814,7 @@ __IconViewComponentTagHelper.symbol = __tagHelperStringValueBuffer;
                                 <div class=""form-group pt-3 mb-0"">
                                     ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("label", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3572400", async() => {
+                WriteLiteral("Total fee limit");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -810,6 +832,7 @@ __IconViewComponentTagHelper.symbol = __tagHelperStringValueBuffer;
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             WriteLiteral("\n                                    <div class=\"input-group\">\n                                        <input id=\"AutoSweepFeeCap\" type=\"number\" min=\"0.1\" max=\"20\" step=\"0.1\" class=\"form-control hide-number-spin\" style=\"max-width:12ch;\" aria-describedby=\"AutoSweepFeeCapHelp AutoSweepFeeCapError\" />\n                                        <span class=\"input-group-text\">%</span>\n                                    </div>\n                                    <div class=\"text-danger\" id=\"AutoSweepFeeCapError\" data-cap-error></div>\n                                    ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("div", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3574589", async() => {
+                WriteLiteral("A sweep that costs more than this limit waits for lower on-chain fees.");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -830,6 +853,7 @@ __IconViewComponentTagHelper.symbol = __tagHelperStringValueBuffer;
                                 <div class=""form-group pt-3 mb-0"">
                                     ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("label", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3576387", async() => {
+                WriteLiteral("Reserve");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -847,6 +871,7 @@ __IconViewComponentTagHelper.symbol = __tagHelperStringValueBuffer;
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             WriteLiteral("\n                                    <div class=\"input-group\">\n                                        <input id=\"AutoSweepReserve\" type=\"number\" min=\"0\" step=\"1\" inputmode=\"numeric\" class=\"form-control hide-number-spin\" style=\"max-width:12ch;\" aria-describedby=\"AutoSweepReserveHelp AutoSweepReserveError\" />\n                                        ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("span", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3578344", async() => {
+                WriteLiteral("sats");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -863,6 +888,7 @@ __IconViewComponentTagHelper.symbol = __tagHelperStringValueBuffer;
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             WriteLiteral("\n                                    </div>\n                                    <div class=\"text-danger\" id=\"AutoSweepReserveError\" data-reserve-error aria-live=\"polite\"></div>\n                                    ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("div", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3580066", async() => {
+                WriteLiteral("Automatic sweeps and Sweep now leave this amount in Ark for outgoing Lightning payments. Only the balance above it counts toward the balance threshold.");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -880,6 +906,7 @@ __IconViewComponentTagHelper.symbol = __tagHelperStringValueBuffer;
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             WriteLiteral("\n                                </div>\n                            </div>\n                        </div>\n                        <div data-summary aria-live=\"polite\"></div>\n                    </section>\n\n                    <section data-step=\"3\" hidden>\n                        <div data-review></div>\n                        <div class=\"form-check mt-4\" data-confirm-wrap>\n                            <input class=\"form-check-input\" type=\"checkbox\" id=\"AutoSweepConfirm\" />\n                            ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("label", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3582316", async() => {
+                WriteLiteral("I control this destination and have checked it against my wallet.");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -897,6 +924,7 @@ __IconViewComponentTagHelper.symbol = __tagHelperStringValueBuffer;
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             WriteLiteral("\n                        </div>\n                    </section>\n                </div>\n                <div class=\"modal-footer\">\n                    ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("button", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3584119", async() => {
+                WriteLiteral("Back");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -920,6 +948,7 @@ __IconViewComponentTagHelper.symbol = __tagHelperStringValueBuffer;
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             WriteLiteral("\n                    ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("button", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3586343", async() => {
+                WriteLiteral("Cancel");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -938,6 +967,7 @@ __IconViewComponentTagHelper.symbol = __tagHelperStringValueBuffer;
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             WriteLiteral("\n                    ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("button", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3588037", async() => {
+                WriteLiteral("Next");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -961,6 +991,7 @@ __IconViewComponentTagHelper.symbol = __tagHelperStringValueBuffer;
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             WriteLiteral("\n                    <button type=\"button\" class=\"btn btn-primary\" data-save hidden disabled></button>\n                </div>\n            </div>\n        </div>\n    </div>\n\n    <div class=\"modal fade\" id=\"AutoSweepNowModal\" tabindex=\"-1\" aria-labelledby=\"AutoSweepNowTitle\" aria-hidden=\"true\">\n        <div class=\"modal-dialog modal-dialog-centered\">\n            <div class=\"modal-content\">\n                <div class=\"modal-header\">\n                    ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("h5", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3590715", async() => {
+                WriteLiteral("Sweep now");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -988,6 +1019,7 @@ WriteAttributeValue("", 16941, StringLocalizer["Close"], 16941, 25, false);
             EndWriteAttribute();
             WriteLiteral("></button>\n                </div>\n                <div class=\"modal-body\" data-now-body></div>\n                <div class=\"modal-footer\">\n                    ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("button", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3592976", async() => {
+                WriteLiteral("Cancel");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
@@ -1006,6 +1038,7 @@ WriteAttributeValue("", 16941, StringLocalizer["Close"], 16941, 25, false);
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             WriteLiteral("\n                    ");
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("button", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "70672ec5bd704d6701d30d74304c327291e9596396af3e42543f5ff2aa502c3594670", async() => {
+                WriteLiteral("Sweep now");
             }
             );
             __BTCPayServer_TagHelpers_TranslateTagHelper = CreateTagHelper<global::BTCPayServer.TagHelpers.TranslateTagHelper>();
