@@ -14,6 +14,7 @@ using BTCPayServer.Services.Notifications;
 using BTCPayServer.Services.Rates;
 using BTCPayServer.Services.Reporting;
 using BTCPayServer.Services.Stores;
+using BTCPayServer.Services.Wallets;
 using Microsoft.AspNetCore.Authentication.Cookies;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Builder;
@@ -34,7 +35,8 @@ namespace BTCPayServer.Hosting;
 public static class StandInHost
 {
     // Registers the host's services, then lets each plugin add its own; configuration keys:
-    // ConnectionStrings:Postgres, Network (mainnet|testnet|signet|regtest), DataDir, Rates:BTC_<CUR>, Admin:Email, Admin:Password.
+    // ConnectionStrings:Postgres, Network (mainnet|testnet|signet|regtest), DataDir, Rates:BTC_<CUR>, Admin:Email, Admin:Password,
+    // NBXplorer:Url and NBXplorer:CookieFile.
     public static IServiceCollection AddStandInHost(this IServiceCollection services, IConfiguration configuration, params IBTCPayServerPlugin[] plugins)
     {
         var network = configuration["Network"]?.ToLowerInvariant() switch
@@ -65,6 +67,7 @@ public static class StandInHost
         services.AddSingleton<CurrencyNameTable>();
         services.AddSingleton<DisplayFormatter>();
         services.AddSingleton<TransactionLinkProviders>();
+        services.AddSingleton<BTCPayWalletProvider>();
         services.AddSingleton<NotificationSender>();
         services.AddSingleton<ReportService>();
         services.AddSingleton<Safe>();

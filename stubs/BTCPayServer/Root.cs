@@ -131,6 +131,7 @@ public class EventAggregator
 public class DerivationSchemeSettings
 {
     public DerivationStrategyBase? AccountDerivation { get; set; }
+    public string? Label { get; set; }
 }
 
 // Label colours: a stable colour for a text, and a readable text colour on a background.

@@ -53,6 +53,15 @@ public class AutoSweepTests(BarkHostFixture host)
         Assert.True(valid.GetProperty("ok").GetBoolean());
         Assert.Equal(5, valid.GetProperty("preview").GetArrayLength());
         Assert.Equal(3, valid.GetProperty("nextIndex").GetInt32());
+        // The descriptor form the field offers reads as its key's receive line, with the key origin's fingerprint; one cut short is refused.
+        var master = new ExtKey();
+        var descriptor = $"wpkh([{master.GetPublicKey().GetHDFingerPrint()}/84'/1'/0']{master.Derive(new KeyPath("84'/1'/0'")).Neuter().ToString(Network.RegTest)}/0/*)";
+        var (_, read) = await api.SendAsync(HttpMethod.Post, "/validate", new { kind = "xpub", destination = descriptor, startIndex = 0 });
+        Assert.True(read.GetProperty("ok").GetBoolean(), read.ToString());
+        Assert.Equal(master.Derive(new KeyPath("84'/1'/0'/0/0")).GetPublicKey().GetAddress(ScriptPubKeyType.Segwit, Network.RegTest).ToString(), read.GetProperty("preview")[0].GetString());
+        Assert.Equal(master.GetPublicKey().GetHDFingerPrint().ToString(), read.GetProperty("fingerprints")[0].GetString());
+        var (_, cut) = await api.SendAsync(HttpMethod.Post, "/validate", new { kind = "xpub", destination = descriptor[..^1], startIndex = 0 });
+        Assert.False(cut.GetProperty("ok").GetBoolean());
 
         (code, var saved) = await api.SendAsync(HttpMethod.Post, "", Save(xpub, 3, 90_000, 1000, null, 10_000));
         Assert.True(code == HttpStatusCode.OK, saved.ToString());
@@ -64,12 +73,12 @@ public class AutoSweepTests(BarkHostFixture host)
         (code, _) = await api.SendAsync(HttpMethod.Post, "", Save(xpub, 3, 100_000, 1000, version, 10_000));
         Assert.Equal(HttpStatusCode.OK, code);
 
-        foreach (var action in new[] { "pause", "resume", "disable", "enable" })
+        foreach (var action in new[] { "disable", "enable" })
         {
             (code, _) = await api.SendAsync(HttpMethod.Post, "/state", new { action });
             Assert.Equal(HttpStatusCode.OK, code);
             var (_, status) = await api.SendAsync(HttpMethod.Get, "/status");
-            Assert.Equal((action == "pause", action == "disable"), (status.GetProperty("state").GetString() == "paused", status.GetProperty("state").GetString() == "off"));
+            Assert.Equal(action == "disable", status.GetProperty("state").GetString() == "off");
         }
         var (_, below) = await api.SendAsync(HttpMethod.Get, "/status");
         Assert.Equal(60_000, below.GetProperty("spendableSat").GetInt64());
@@ -91,6 +100,22 @@ public class AutoSweepTests(BarkHostFixture host)
         var (_, after) = await api.SendAsync(HttpMethod.Get, "/status");
         Assert.Equal(50_000, after.GetProperty("lastSweep").GetProperty("amountSat").GetInt64());
         Assert.Contains($"Swept 50,000 sats to {Shown(valid.GetProperty("preview")[0].GetString()!)}", after.GetProperty("activity")[0].GetProperty("text").GetString());
+
+        // The start index set back to 3: the next sweep skips the index the first one paid to.
+        (_, options) = await api.SendAsync(HttpMethod.Get, "/options");
+        version = options.GetProperty("options").GetProperty("current").GetProperty("version").GetString();
+        (code, _) = await api.SendAsync(HttpMethod.Post, "", Save(xpub, 3, 100_000, 1000, version, 10_000));
+        Assert.Equal(HttpStatusCode.OK, code);
+        await FundAsync(storeId, 30_000);
+        (_, quote) = await api.SendAsync(HttpMethod.Get, "/sweep-now-quote");
+        (code, swept) = await api.SendAsync(HttpMethod.Post, "/sweep-now", body with
+        {
+            vtxoIds = quote.GetProperty("vtxoIds"), version = quote.GetProperty("version").GetString()!, feeSat = quote.GetProperty("feeSat").GetInt64(),
+            amountSat = quote.GetProperty("amountSat").GetInt64()
+        });
+        Assert.True(code == HttpStatusCode.OK, swept.ToString());
+        (_, after) = await api.SendAsync(HttpMethod.Get, "/status");
+        Assert.Contains($"to {Shown(valid.GetProperty("preview")[1].GetString()!)}", after.GetProperty("activity")[0].GetProperty("text").GetString());
     }
 
     [Fact]

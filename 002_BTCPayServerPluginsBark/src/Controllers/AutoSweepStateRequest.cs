@@ -1,6 +1,6 @@
 namespace BTCPayServer.Plugins.Bark.Controllers;
 
 /// <summary>
-/// Positional record; Action is one of enable, disable, pause or resume, checked by the service.
+/// Positional record; Action is one of enable, disable or resume, checked by the service.
 /// </summary>
 public sealed record AutoSweepStateRequest(string? Action);

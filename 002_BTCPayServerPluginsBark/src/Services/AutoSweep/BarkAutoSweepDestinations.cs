@@ -16,7 +16,7 @@ namespace BTCPayServer.Plugins.Bark.Services.AutoSweep;
 
 /// <summary>
 /// Where sweeps go: the store's BTCPay Server wallet, whose next unused address is reserved for
-/// each sweep, or an xpub whose receive addresses are walked one index per sweep.
+/// each sweep, or an xpub (or its output descriptor) whose receive addresses are walked one index per sweep.
 /// </summary>
 public sealed class BarkAutoSweepDestinations : IBarkAutoSweepDestinations
 {
@@ -40,13 +40,13 @@ public sealed class BarkAutoSweepDestinations : IBarkAutoSweepDestinations
     {
         if (kind == BarkSweepDestinationKinds.BtcpayWallet)
         {
-            var (wallet, derivation, error) = await GetWalletAsync(storeId, network);
+            var (wallet, derivation, label, error) = await GetWalletAsync(storeId, network);
             if (error is not null)
                 return BarkSweepDestinationCheck.Fail(error);
             // Nothing is reserved here: the quote only needs an address of the wallet's type.
             var quoteAddress = AddressAt(derivation!, 0, wallet!.Network.NBitcoinNetwork);
             return new BarkSweepDestinationCheck(true, null, null, Pin(derivation!.ToString()), WalletDisplay,
-                WalletDisplay, Array.Empty<string>(), quoteAddress);
+                WalletDisplay, Array.Empty<string>(), quoteAddress, null, label, Fingerprints(derivation));
         }
         if (kind != BarkSweepDestinationKinds.Xpub)
             return BarkSweepDestinationCheck.Fail("Choose where sweeps go: the store's BTCPay Server wallet or an xpub.");
@@ -55,14 +55,14 @@ public sealed class BarkAutoSweepDestinations : IBarkAutoSweepDestinations
         if (string.IsNullOrWhiteSpace(input))
             return BarkSweepDestinationCheck.Fail("Enter an xpub.");
         if (ParseXpub(input.Trim(), network) is not { } parsed)
-            return BarkSweepDestinationCheck.Fail("This is not an xpub of the Bark wallet's network.");
+            return BarkSweepDestinationCheck.Fail("This is not an xpub or output descriptor of the Bark wallet's network.");
 
         var value = parsed.Strategy.ToString();
         var preview = Enumerable.Range(startIndex, PreviewCount)
             .Select(i => AddressAt(parsed.Strategy, i, parsed.Network))
             .ToList();
         return new BarkSweepDestinationCheck(true, null, value, Pin(value), BarkOffboardOrchestrator.DescribeDestination(value),
-            value, preview, preview[0], startIndex);
+            value, preview, preview[0], startIndex, null, Fingerprints(parsed.Strategy));
     }
 
     public async Task<BarkSweepDestinationCheck> CheckStoredAsync(BarkAutoSweep sweep, string network,
@@ -84,7 +84,7 @@ public sealed class BarkAutoSweepDestinations : IBarkAutoSweepDestinations
     {
         if (sweep.DestinationKind == BarkSweepDestinationKinds.BtcpayWallet)
         {
-            var (wallet, derivation, error) = await GetWalletAsync(sweep.StoreId, network);
+            var (wallet, derivation, _, error) = await GetWalletAsync(sweep.StoreId, network);
             if (error is not null)
                 throw new InvalidOperationException(error);
             var reserved = await wallet!.ReserveAddressAsync(sweep.StoreId, derivation!, "bark-auto-sweep");
@@ -100,26 +100,30 @@ public sealed class BarkAutoSweepDestinations : IBarkAutoSweepDestinations
         var index = Math.Max(0, sweep.XpubNextIndex);
         while (used.Contains(index))
             index++;
-        // The caller saves the sweep, so the next sweep starts one index further.
+        // The caller saves the sweep, so the next sweep starts one index further, and a start index
+        // set back later still skips this one.
         sweep.XpubNextIndex = index + 1;
+        sweep.XpubUsedIndexes = string.Join(',', used.Where(i => i >= 0).Append(index));
         return AddressAt(parsed.Strategy, index, parsed.Network);
     }
 
-    private async Task<(BTCPayWallet? Wallet, DerivationStrategyBase? Derivation, string? Error)> GetWalletAsync(string storeId, string network)
+    private async Task<(BTCPayWallet? Wallet, DerivationStrategyBase? Derivation, string? Label, string? Error)> GetWalletAsync(string storeId, string network)
     {
         var store = await _storeRepository.FindStore(storeId);
-        var derivation = store?.GetDerivationSchemeSettings(_handlers, "BTC")?.AccountDerivation;
-        if (derivation is null)
-            return (null, null, "This store has no BTCPay Server Bitcoin wallet. Set one up, or sweep to an xpub.");
+        var settings = store?.GetDerivationSchemeSettings(_handlers, "BTC");
+        if (settings?.AccountDerivation is not { } derivation)
+            return (null, null, null, "This store has no BTCPay Server Bitcoin wallet. Set one up, or sweep to an xpub.");
         if (_walletProvider?.GetWallet("BTC") is not { } wallet)
-            return (null, null, "The store's BTCPay Server wallet is not available right now.");
+            return (null, null, null, "The store's BTCPay Server wallet is not available right now.");
         if (!BarkNetworks.GetCandidateNetworks(network).Contains(wallet.Network.NBitcoinNetwork))
-            return (null, null, $"The BTCPay Server wallet is on {wallet.Network.NBitcoinNetwork.Name}, which is not the Bark network.");
-        return (wallet, derivation, null);
+            return (null, null, null, $"The BTCPay Server wallet is on {wallet.Network.NBitcoinNetwork.Name}, which is not the Bark network.");
+        return (wallet, derivation, settings.Label, null);
     }
 
     private static (DerivationStrategyBase Strategy, Network Network)? ParseXpub(string input, string network)
     {
+        // A descriptor's receive line, /0/*, is read as the receive half of /<0;1>/*.
+        input = input.Replace("/0/*", "/<0;1>/*", StringComparison.Ordinal);
         foreach (var candidate in BarkNetworks.GetCandidateNetworks(network))
         {
             try
@@ -136,6 +140,13 @@ public sealed class BarkAutoSweepDestinations : IBarkAutoSweepDestinations
 
     private static string AddressAt(DerivationStrategyBase strategy, int index, Network network)
         => strategy.GetLineFor(DerivationFeature.Deposit).Derive((uint)index).ScriptPubKey.GetDestinationAddress(network)!.ToString();
+
+    /// <summary>The master fingerprint of each key: a descriptor's key origin, else the key itself, as its own root.</summary>
+    private static IReadOnlyList<string> Fingerprints(DerivationStrategyBase strategy)
+        => (strategy is PolicyDerivationStrategy policy
+                ? policy.Policy.KeyInformationVector.Select(k => k.RootedKeyPath?.MasterFingerprint ?? k.Key.GetPublicKey().GetHDFingerPrint())
+                : strategy.GetExtPubKeys().Select(k => k.PubKey.GetHDFingerPrint()))
+            .Select(f => f.ToString()).Distinct().ToList();
 
     /// <summary>32 hex characters of the destination's SHA-256: what a later check compares.</summary>
     private static string Pin(string value)

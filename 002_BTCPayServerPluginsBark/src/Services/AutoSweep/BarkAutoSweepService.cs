@@ -96,8 +96,8 @@ public sealed record BarkAutoSweepBandOption(long Ppm, string Percent, bool Reac
 public sealed class BarkAutoSweepService
 {
     internal const int DefaultMaxFeeBps = 100;
-    internal const int MinMaxFeeBps = 1;
-    internal const int MaxMaxFeeBps = 1000;
+    internal const int MinMaxFeeBps = 10;
+    internal const int MaxMaxFeeBps = 2000;
     internal const int MaxConsecutiveFailures = 5;
     private const int ActivityCount = 20;
     private const string InternalSource = "auto-sweep";
@@ -271,8 +271,8 @@ public sealed class BarkAutoSweepService
             var now = DateTimeOffset.UtcNow;
             var sweep = existing ?? new BarkAutoSweep { StoreId = storeId, Enabled = true };
             var previous = existing is null ? null : DisplayFor(existing, existing.Destination);
-            var destinationChanged = existing is not null && (existing.DestinationKind != request.Kind ||
-                existing.DestinationPin != check.Pin || (request.Kind == BarkSweepDestinationKinds.Xpub && existing.XpubNextIndex != request.StartIndex));
+            var destinationChanged = existing is not null && (existing.DestinationKind != request.Kind || existing.DestinationPin != check.Pin);
+            var indexChanged = request.Kind == BarkSweepDestinationKinds.Xpub && existing?.XpubNextIndex != request.StartIndex;
             var rulesChanged = existing is not null && (existing.AmountSat != request.AmountSat || existing.MaxPpm != request.MaxPpm ||
                 existing.MaxFeeBps != request.MaxFeeBps || existing.ReserveSat != request.ReserveSat);
             if (existing is null || destinationChanged)
@@ -280,9 +280,11 @@ public sealed class BarkAutoSweepService
                 sweep.DestinationKind = request.Kind;
                 sweep.Destination = check.Value;
                 sweep.DestinationPin = check.Pin;
-                sweep.XpubNextIndex = check.NextIndex ?? 0;
                 sweep.XpubUsedIndexes = null;
             }
+            // A new start index on the same key keeps the indexes already paid to, which stay skipped.
+            if (existing is null || destinationChanged || indexChanged)
+                sweep.XpubNextIndex = check.NextIndex ?? 0;
             sweep.AmountSat = request.AmountSat;
             sweep.MaxPpm = request.MaxPpm;
             sweep.MaxFeeBps = request.MaxFeeBps;
@@ -321,7 +323,7 @@ public sealed class BarkAutoSweepService
         }
     }
 
-    /// <summary>"on"/"enable", "off"/"disable", "pause" and "resume".</summary>
+    /// <summary>"on"/"enable", "off"/"disable" and "resume".</summary>
     public async Task<BarkAutoSweepResult> SetStateAsync(string storeId, string action, BarkAutoSweepActor actor,
         CancellationToken cancellationToken)
     {
@@ -349,10 +351,6 @@ public sealed class BarkAutoSweepService
                     kind = BarkAutoSweepEventKinds.Disabled;
                     await NotifyAsync(storeId, new() { Kind = BarkAutoSweepNotification.Kinds.Disabled, Actor = actor.Name });
                     break;
-                case "pause":
-                    sweep.PauseReason = "manual";
-                    kind = BarkAutoSweepEventKinds.Paused;
-                    break;
                 case "resume":
                     if (sweep.PauseReason is null)
                         return BarkAutoSweepResult.Success;
@@ -369,7 +367,6 @@ public sealed class BarkAutoSweepService
             await AddEventAsync(storeId, kind, new()
             {
                 Destination = kind == BarkAutoSweepEventKinds.Enabled ? display : null,
-                Reason = kind == BarkAutoSweepEventKinds.Paused ? sweep.PauseReason : null,
                 Actor = actor.Name
             }, actor, cancellationToken);
             return BarkAutoSweepResult.Success;
