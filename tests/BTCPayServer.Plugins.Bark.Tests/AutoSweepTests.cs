@@ -261,8 +261,7 @@ public class AutoSweepTests(BarkHostFixture host)
     /// <summary>The card's JSON calls: the signed-in client, with the Settings page's token in a RequestVerificationToken header.</summary>
     private static async Task<SweepApi> ApiAsync(HostClient client, string storeId)
     {
-        var page = await client.GetStringAsync($"/stores/{storeId}/plugins/bark/settings");
-        var token = Regex.Match(page, "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"").Groups[1].Value;
+        var token = HostClient.Token(await client.GetStringAsync($"/stores/{storeId}/plugins/bark/settings"));
         var http = client.Http;
         return new SweepApi(http, $"/stores/{storeId}/plugins/bark/settings/auto-sweep", token);
     }

@@ -170,10 +170,21 @@ public sealed class HostClient(Uri baseAddress) : IDisposable
     /// <summary>Posts a form from the page at <paramref name="formPage"/>, with that page's antiforgery token.</summary>
     public async Task<HttpResponseMessage> PostFormAsync(string formPage, string url, Dictionary<string, string> fields)
     {
-        var page = await GetStringAsync(formPage);
-        var token = Regex.Match(page, "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"").Groups[1].Value;
+        var token = Token(await GetStringAsync(formPage));
         return await _http.PostAsync(url, new FormUrlEncodedContent(fields.Append(new("__RequestVerificationToken", token))));
     }
+
+    /// <summary>Posts JSON as the pages' scripts do, with the antiforgery token of the page at <paramref name="tokenPage"/> in the header.</summary>
+    public async Task<HttpResponseMessage> PostJsonAsync(string tokenPage, string url, object body)
+    {
+        using var request = new HttpRequestMessage(HttpMethod.Post, url) { Content = System.Net.Http.Json.JsonContent.Create(body) };
+        request.Headers.Add("RequestVerificationToken", Token(await GetStringAsync(tokenPage)));
+        return await _http.SendAsync(request);
+    }
+
+    /// <summary>The antiforgery token a page carries.</summary>
+    public static string Token(string page) =>
+        Regex.Match(page, "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"").Groups[1].Value;
 
     /// <summary>Creates a store through the host's own page and returns its id.</summary>
     public async Task<string> CreateStoreAsync(string name)

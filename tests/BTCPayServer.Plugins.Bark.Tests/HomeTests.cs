@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Http.Json;
 using System.Net.WebSockets;
 using System.Text;
 using System.Text.Json;
@@ -311,11 +310,7 @@ public class HomeTests(BarkHostFixture host)
     private async Task<(HostClient Client, string StoreId)> NewWalletAsync(string name)
     {
         var client = await host.SignInAsync();
-        var storeId = await client.CreateStoreAsync(name);
-        using var response = await client.PostFormAsync($"{Bark(storeId)}/setup", $"{Bark(storeId)}/setup",
-            new() { ["WalletSource"] = "New", ["PaymentsEnabled"] = "true" });
-        Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
-        return (client, storeId);
+        return (client, await BarkSetup.NewWalletAsync(host, client, name));
     }
 
     private static async Task<string> ArkAddressAsync(HostClient client, string storeId) =>
@@ -326,15 +321,8 @@ public class HomeTests(BarkHostFixture host)
         client.Http;
 
     /// <summary>Posts JSON as the pages' scripts do, with the antiforgery token of the settings page in the header.</summary>
-    private static async Task<HttpResponseMessage> SendJsonAsync(HostClient client, string url, object body)
-    {
-        var storeId = Regex.Match(url, "stores/([^/]+)").Groups[1].Value;
-        var page = await client.GetStringAsync($"{Bark(storeId)}/settings");
-        var token = Regex.Match(page, "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"").Groups[1].Value;
-        using var request = new HttpRequestMessage(HttpMethod.Post, url) { Content = JsonContent.Create(body) };
-        request.Headers.Add("RequestVerificationToken", token);
-        return await Http(client).SendAsync(request);
-    }
+    private static Task<HttpResponseMessage> SendJsonAsync(HostClient client, string url, object body) =>
+        client.PostJsonAsync($"{Bark(Regex.Match(url, "stores/([^/]+)").Groups[1].Value)}/settings", url, body);
 
     private static async Task<JsonElement> PostJsonAsync(HostClient client, string url, object body)
     {

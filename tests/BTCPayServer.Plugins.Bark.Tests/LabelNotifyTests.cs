@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Http.Json;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 
@@ -81,14 +80,11 @@ public class LabelNotifyTests(BarkHostFixture host)
 
     private static string Bark(string storeId) => $"/stores/{storeId}/plugins/bark";
 
+    /// <summary>A signed-in client and a new store with its Bark wallet.</summary>
     private async Task<(HostClient Client, string StoreId)> NewWalletAsync(string name)
     {
         var client = await host.SignInAsync();
-        var storeId = await client.CreateStoreAsync(name);
-        using var response = await client.PostFormAsync($"{Bark(storeId)}/setup", $"{Bark(storeId)}/setup",
-            new() { ["WalletSource"] = "New", ["PaymentsEnabled"] = "true" });
-        Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
-        return (client, storeId);
+        return (client, await BarkSetup.NewWalletAsync(host, client, name));
     }
 
     private static async Task<string> AddressAsync(HostClient client, string storeId, string kind)
@@ -105,13 +101,7 @@ public class LabelNotifyTests(BarkHostFixture host)
         return [.. report.GetProperty("data").EnumerateArray().Select(row => row[column].GetString())];
     }
 
-    /// <summary>Posts JSON as the pages' scripts do, with the wallet page's antiforgery token in the header.</summary>
-    private static async Task<HttpResponseMessage> SendJsonAsync(HostClient client, string storeId, string url, object body)
-    {
-        var page = await client.GetStringAsync($"{Bark(storeId)}/settings");
-        var token = Regex.Match(page, "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"").Groups[1].Value;
-        using var request = new HttpRequestMessage(HttpMethod.Post, url) { Content = JsonContent.Create(body) };
-        request.Headers.Add("RequestVerificationToken", token);
-        return await client.Http.SendAsync(request);
-    }
+    /// <summary>Posts JSON as the pages' scripts do, with the settings page's antiforgery token.</summary>
+    private static Task<HttpResponseMessage> SendJsonAsync(HostClient client, string storeId, string url, object body) =>
+        client.PostJsonAsync($"{Bark(storeId)}/settings", url, body);
 }

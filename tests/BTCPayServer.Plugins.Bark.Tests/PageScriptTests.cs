@@ -1,12 +1,11 @@
 using System.Net;
-using System.Net.Http.Json;
 using System.Net.WebSockets;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 
 namespace BTCPayServer.Plugins.Bark.Tests;
 
-/// <summary>Issue 15: the Send, Receive and VTXO pages name the JSON endpoints their scripts call, and each answers the call as the script makes it.</summary>
+/// <summary>The Send, Receive and VTXO pages name the JSON endpoints their scripts call, and each answers the call as the script makes it.</summary>
 [Collection("host")]
 public class PageScriptTests(BarkHostFixture host)
 {
@@ -64,7 +63,7 @@ public class PageScriptTests(BarkHostFixture host)
         var ids = Regex.Matches(page, "name=\"selectedItems\" value=\"([^\"]+)\"").Select(m => m.Groups[1].Value).ToList();
 
         using var request = new HttpRequestMessage(HttpMethod.Post, urls["address"]) { Content = new FormUrlEncodedContent([new("source", "bark")]) };
-        request.Headers.Add("RequestVerificationToken", Token(page));
+        request.Headers.Add("RequestVerificationToken", HostClient.Token(page));
         using var response = await client.Http.SendAsync(request);
         var address = JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement.GetProperty("address").GetString();
 
@@ -80,28 +79,18 @@ public class PageScriptTests(BarkHostFixture host)
     private static Dictionary<string, string> DataUrls(string page) =>
         Regex.Matches(page, "data-([a-z]+)-url=\"([^\"]+)\"").ToDictionary(m => m.Groups[1].Value, m => WebUtility.HtmlDecode(m.Groups[2].Value));
 
-    private static string Token(string page) =>
-        Regex.Match(page, "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"").Groups[1].Value;
-
     private async Task<(HostClient Client, string StoreId)> NewWalletAsync(string name)
     {
         var client = await host.SignInAsync();
-        var storeId = await client.CreateStoreAsync(name);
-        using var response = await client.PostFormAsync($"{Bark(storeId)}/setup", $"{Bark(storeId)}/setup", new() { ["WalletSource"] = "New" });
-        Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
-        return (client, storeId);
+        return (client, await BarkSetup.NewWalletAsync(host, client, name));
     }
 
     private static async Task<JsonElement> GetJsonAsync(HostClient client, string url)
         => JsonDocument.Parse(await client.GetStringAsync(url)).RootElement.Clone();
 
     /// <summary>Posts JSON as the receive page's script does, with the token the receive page carries in the header.</summary>
-    private static async Task<HttpResponseMessage> SendJsonAsync(HostClient client, string storeId, string url, object body)
-    {
-        using var request = new HttpRequestMessage(HttpMethod.Post, url) { Content = JsonContent.Create(body) };
-        request.Headers.Add("RequestVerificationToken", Token(await client.GetStringAsync($"{Bark(storeId)}/receive")));
-        return await client.Http.SendAsync(request);
-    }
+    private static Task<HttpResponseMessage> SendJsonAsync(HostClient client, string storeId, string url, object body) =>
+        client.PostJsonAsync($"{Bark(storeId)}/receive", url, body);
 
     private static async Task<JsonElement> PostJsonAsync(HostClient client, string storeId, string url, object body)
     {

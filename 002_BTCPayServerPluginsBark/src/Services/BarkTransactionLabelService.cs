@@ -160,18 +160,9 @@ public sealed class BarkTransactionLabelService
     private static string SettingName(string storeId) => $"BTCPayServer.Plugins.Bark.TransactionLabels.{storeId}";
 
     private static bool Pays(WalletTxInfo transaction, string address, string? network)
-    {
-        try
-        {
-            return Transaction.Parse(transaction.Tx, Network.Main).Outputs.Any(output =>
-                BarkNetworks.GetCandidateNetworks(network).Any(candidate =>
-                    output.ScriptPubKey.GetDestinationAddress(candidate)?.ToString() == address));
-        }
-        catch (Exception)
-        {
-            return false;
-        }
-    }
+        => Transaction.Parse(transaction.Tx, Network.Main).Outputs.Any(output =>
+            BarkNetworks.GetCandidateNetworks(network).Any(candidate =>
+                output.ScriptPubKey.GetDestinationAddress(candidate)?.ToString() == address));
 
     private static string[] Split(string? labels)
         => labels?.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries) ?? [];
