@@ -181,7 +181,10 @@ public partial class UIBarkController : Controller
         {
             var setupResult = await RequireSetupAsync(storeId, true);
             if (setupResult is not null)
+            {
+                outcome = "not_setup";
                 return setupResult;
+            }
 
             var store = CurrentStore;
             if (store is null)
@@ -261,8 +264,9 @@ public partial class UIBarkController : Controller
                 onchainUtxos: null,
                 RequestAborted);
         }
-        catch
+        catch (Exception ex)
         {
+            _logger.LogWarning(ex, "Could not load Bark wallet data for the settings page of store {StoreId}", storeId);
             onchainSummary = null;
         }
 
