@@ -386,7 +386,11 @@ public partial class UIBarkController : Controller
             };
 
             // Phase 2: kick off background fetch for label averages
-            _ = _dataService.FetchReceiveLabelAveragesAsync(storeId, apis);
+            _ = Task.Run(async () =>
+            {
+                await using var backgroundApis = await _apiFactory.GetApisAsync(storeId);
+                await _dataService.FetchReceiveLabelAveragesAsync(storeId, backgroundApis);
+            });
 
             return View(vm);
         }
