@@ -705,7 +705,7 @@ namespace BTCPayServer.Plugins.Bark.Lightning
             // Only invoices that can still be paid at checkout are given back to the checkout
             // tracker.
             if (invoice.Status is InvoiceStatus.New or InvoiceStatus.Processing)
-                _checkoutTracker.Track(info.Invoice, invoice.Id);
+                _checkoutTracker.Track(info.Invoice, info.PaymentHash);
         }
 
         /// <summary>
