@@ -132,8 +132,9 @@ public sealed class BarkExitStatusService
 		if (display.Kind != BarkExitStateKind.Processing)
 			return display;
 
-		var transactions = ExitTransactions(status.State)
-			?? status.History?.Select(ExitTransactions).LastOrDefault(txs => txs is { Count: > 0 });
+		var transactions = ExitTransactions(status.State) is { Count: > 0 } current
+			? current
+			: status.History?.Select(ExitTransactions).LastOrDefault(txs => txs is { Count: > 0 });
 		if (transactions is not { Count: > 0 })
 			return display;
 
