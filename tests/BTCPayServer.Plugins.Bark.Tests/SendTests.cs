@@ -134,6 +134,7 @@ public class SendTests(BarkHostFixture host)
     [InlineData("bitcoin:bcrt1qw508d6qejxtdg4y5r3zarvary0c5xw7kygt080?ark=tark1qexample&amount=0.00002", null, "onchain", "Onchain", "onchain", null)]
     [InlineData("bitcoin:bcrt1qw508d6qejxtdg4y5r3zarvary0c5xw7kygt080?amount=0.00002", 3_000L, "ark", "Unknown", "ark", "Payment link amount does not match the entered amount")]
     [InlineData("bitcoin:?amount=0.000000001", null, "ark", "Unknown", "ark", "Payment link amount is invalid")]
+    [InlineData("bitcoin:?amount=100000000000000000000000", null, "ark", "Unknown", "ark", "Payment link amount is invalid")]
     [InlineData("bitcoin:?amount=0.00002", null, "ark", "Unknown", "ark", "Payment link does not contain an Ark, Lightning, or on-chain destination")]
     [InlineData("  ", 1_000L, "ark", "Unknown", "ark", "Destination is required")]
     [InlineData("something else", 1_000L, "ark", "Unknown", "ark", null)]

@@ -316,6 +316,8 @@ public static class BarkSendDestinationResolver
         // negative amounts fail.
         if (!decimal.TryParse(amount, NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out var btc) || btc <= 0)
             return false;
+        if (btc > (decimal)long.MaxValue / SatsPerBtc)
+            return false;
         // Only whole satoshis are accepted. For example, 0.00012345 BTC gives 12345 sats, while
         // 0.000000001 BTC gives 0.1 sat and is rejected.
         var satoshis = btc * SatsPerBtc;
