@@ -74,9 +74,12 @@ public sealed class InvoiceRepositoryBarkInvoiceIndex(
         // Confirmed ARK PaymentData rows are final proof that a vtxo/output paid an invoice.
         await using (var ctx = dbContextFactory.CreateContext())
         {
-            var arkRows = await ctx.Payments
-                .Where(p => ArkPaymentMethodIds.Contains(p.PaymentMethodId))
-                .Select(p => new { p.InvoiceDataId, p.Blob2 })
+            var arkRows = await (
+                    from p in ctx.Payments
+                    join i in ctx.Invoices on p.InvoiceDataId equals i.Id
+                    where ArkPaymentMethodIds.Contains(p.PaymentMethodId)
+                          && i.StoreDataId == storeId
+                    select new { p.InvoiceDataId, p.Blob2 })
                 .ToListAsync(cancellationToken);
             foreach (var row in arkRows)
             {
