@@ -328,7 +328,10 @@ public partial class UIBarkController : Controller
         try
         {
             if (await RequireSetupAsync(storeId, allowStoppedWallet: true) is { } errorResult)
+            {
+                outcome = "not_setup";
                 return errorResult;
+            }
 
             var viewModel = await BuildSendViewModelAsync(storeId);
             return View(viewModel);

@@ -17,13 +17,15 @@ public partial class UIBarkController : Controller
     public async Task<IActionResult> ReceiveAddress(string storeId, string? tab = null)
     {
         var sw = Stopwatch.StartNew();
-        // This stays "success" when RequireSetupAsync returns early with its own result.
         var outcome = "success";
         Exception? exception = null;
         try
         {
             if (await RequireSetupAsync(storeId) is { } setupResult)
+            {
+                outcome = "not_setup";
                 return setupResult;
+            }
 
             var cl = await _apiFactory.GetApisAsync(storeId);
             try

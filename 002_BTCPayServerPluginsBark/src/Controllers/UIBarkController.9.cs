@@ -24,8 +24,7 @@ public partial class UIBarkController : Controller
     [HttpGet("tools/vtxos")]
     public async Task<IActionResult> VTXOs(string storeId, int skip = 0, int count = 15)
     {
-        // The finally block logs every path, including the early setup return, which counts as
-        // "success".
+        // The finally block logs every path, including the early setup return.
         var stopwatch = Stopwatch.StartNew();
         var outcome = "success";
         Exception? error = null;
@@ -33,7 +32,10 @@ public partial class UIBarkController : Controller
         {
             var response = await RequireSetupAsync(storeId);
             if (response is not null)
+            {
+                outcome = "not_setup";
                 return response;
+            }
 
             using var apis = await _apiFactory!.GetApisAsync(storeId);
             var storeSettingsTask = _dataService!.GetStoreSettingsAsync(storeId, CancellationToken.None);
