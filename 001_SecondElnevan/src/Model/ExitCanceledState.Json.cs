@@ -48,8 +48,7 @@ namespace Second.Elnevan.Model
                         case "tip_height":
                             // A JSON null is kept as null so the check below can name it. GetInt32
                             // throws on a non-number, a fraction or a value outside int.
-                            int? tipHeightRaw = utf8JsonReader.TokenType == JsonTokenType.Null ? (int?)null : utf8JsonReader.GetInt32();
-                            tipHeight = new Option<int?>(tipHeightRaw);
+                            tipHeight = new Option<int?>(utf8JsonReader.TokenType == JsonTokenType.Null ? (int?)null : utf8JsonReader.GetInt32());
                             break;
                         default:
                             break;

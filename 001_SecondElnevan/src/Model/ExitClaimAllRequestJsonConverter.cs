@@ -53,8 +53,7 @@ namespace Second.Elnevan.Model
                             // A null is kept so absence and null stay distinct. GetInt64 throws on
                             // a fraction or an out-of-range number, and a negative number is
                             // accepted here.
-                            long? feeRateRaw = utf8JsonReader.TokenType == JsonTokenType.Null ? (long?)null : utf8JsonReader.GetInt64();
-                            feeRate = new Option<long?>(feeRateRaw);
+                            feeRate = new Option<long?>(utf8JsonReader.TokenType == JsonTokenType.Null ? (long?)null : utf8JsonReader.GetInt64());
                             break;
                         default:
                             break;

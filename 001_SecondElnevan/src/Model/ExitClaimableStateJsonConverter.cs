@@ -54,8 +54,7 @@ namespace Second.Elnevan.Model
                             claimableSince = new Option<BlockRef?>(JsonSerializer.Deserialize<BlockRef>(ref utf8JsonReader, jsonSerializerOptions));
                             break;
                         case "tip_height":
-                            int? tipHeightRaw = utf8JsonReader.TokenType == JsonTokenType.Null ? (int?)null : utf8JsonReader.GetInt32();
-                            tipHeight = new Option<int?>(tipHeightRaw);
+                            tipHeight = new Option<int?>(utf8JsonReader.TokenType == JsonTokenType.Null ? (int?)null : utf8JsonReader.GetInt32());
                             break;
                         case "last_scanned_block":
                             // Unlike claimable_since, a null here is accepted and kept as an

@@ -52,8 +52,7 @@ namespace Second.Elnevan.Model
                             block = new Option<BlockRef?>(JsonSerializer.Deserialize<BlockRef>(ref utf8JsonReader, jsonSerializerOptions));
                             break;
                         case "tip_height":
-                            int? tipHeightRaw = utf8JsonReader.TokenType == JsonTokenType.Null ? (int?)null : utf8JsonReader.GetInt32();
-                            tipHeight = new Option<int?>(tipHeightRaw);
+                            tipHeight = new Option<int?>(utf8JsonReader.TokenType == JsonTokenType.Null ? (int?)null : utf8JsonReader.GetInt32());
                             break;
                         case "txid":
                             // GetString yields null for a JSON null, and the ! only silences the
