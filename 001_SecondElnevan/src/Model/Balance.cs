@@ -132,47 +132,47 @@ namespace Second.Elnevan.Model
             // Results are produced lazily, one per negative field, so two negative amounts give
             // two results. This is the only place the non-negative rule is enforced; the
             // constructor and the JSON converter accept any long.
-            if (this.ClaimableLightningReceiveSat < (long)0)
+            if (this.ClaimableLightningReceiveSat < 0)
             {
                 yield return new ValidationResult("Invalid value for ClaimableLightningReceiveSat, must be a value greater than or equal to 0.", new [] { "ClaimableLightningReceiveSat" });
             }
 
-            if (this.NeedsRefreshSat < (long)0)
+            if (this.NeedsRefreshSat < 0)
             {
                 yield return new ValidationResult("Invalid value for NeedsRefreshSat, must be a value greater than or equal to 0.", new [] { "NeedsRefreshSat" });
             }
 
-            if (this.PendingArkoorSendSat < (long)0)
+            if (this.PendingArkoorSendSat < 0)
             {
                 yield return new ValidationResult("Invalid value for PendingArkoorSendSat, must be a value greater than or equal to 0.", new [] { "PendingArkoorSendSat" });
             }
 
-            if (this.PendingBoardSat < (long)0)
+            if (this.PendingBoardSat < 0)
             {
                 yield return new ValidationResult("Invalid value for PendingBoardSat, must be a value greater than or equal to 0.", new [] { "PendingBoardSat" });
             }
 
-            if (this.PendingExitSat < (long)0)
+            if (this.PendingExitSat < 0)
             {
                 yield return new ValidationResult("Invalid value for PendingExitSat, must be a value greater than or equal to 0.", new [] { "PendingExitSat" });
             }
 
-            if (this.PendingInRoundSat < (long)0)
+            if (this.PendingInRoundSat < 0)
             {
                 yield return new ValidationResult("Invalid value for PendingInRoundSat, must be a value greater than or equal to 0.", new [] { "PendingInRoundSat" });
             }
 
-            if (this.PendingLightningSendSat < (long)0)
+            if (this.PendingLightningSendSat < 0)
             {
                 yield return new ValidationResult("Invalid value for PendingLightningSendSat, must be a value greater than or equal to 0.", new [] { "PendingLightningSendSat" });
             }
 
-            if (this.PendingOffboardSat < (long)0)
+            if (this.PendingOffboardSat < 0)
             {
                 yield return new ValidationResult("Invalid value for PendingOffboardSat, must be a value greater than or equal to 0.", new [] { "PendingOffboardSat" });
             }
 
-            if (this.SpendableSat < (long)0)
+            if (this.SpendableSat < 0)
             {
                 yield return new ValidationResult("Invalid value for SpendableSat, must be a value greater than or equal to 0.", new [] { "SpendableSat" });
             }

@@ -60,12 +60,12 @@ namespace Second.Elnevan.Model
         /// <returns>Validation Result</returns>
         IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
         {
-            if (this.BaseFeeSat < (long)0)
+            if (this.BaseFeeSat < 0)
             {
                 yield return new ValidationResult("Invalid value for BaseFeeSat, must be a value greater than or equal to 0.", new [] { "BaseFeeSat" });
             }
 
-            if (this.Ppm < (long)0)
+            if (this.Ppm < 0)
             {
                 yield return new ValidationResult("Invalid value for Ppm, must be a value greater than or equal to 0.", new [] { "Ppm" });
             }

@@ -51,7 +51,7 @@ namespace Second.Elnevan.Model
         /// <returns>Validation Result</returns>
         IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
         {
-            if (this.AmountSat < (long)0)
+            if (this.AmountSat < 0)
             {
                 yield return new ValidationResult("Invalid value for AmountSat, must be a value greater than or equal to 0.", new [] { "AmountSat" });
             }

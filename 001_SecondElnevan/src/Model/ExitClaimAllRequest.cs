@@ -72,7 +72,7 @@ namespace Second.Elnevan.Model
         IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
         {
             // FeeRate (long?) minimum
-            if (FeeRateOption.IsSet && FeeRate < (long?)0)
+            if (FeeRateOption.IsSet && FeeRate < 0)
             {
                 // Reported only for a negative rate that was set. A set null passes because a
                 // lifted comparison with null is false, and zero is allowed.

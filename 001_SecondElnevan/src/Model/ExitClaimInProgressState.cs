@@ -71,7 +71,7 @@ namespace Second.Elnevan.Model
         IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
         {
             // TipHeight (int) minimum
-            if (TipHeight < (int)0)
+            if (TipHeight < 0)
             {
                 // Only a negative TipHeight is reported, and zero passes. ClaimTxid and
                 // ClaimableSince are not checked.

@@ -85,7 +85,7 @@ namespace Second.Elnevan.Model
         {
             // Only a set fee rate is checked. Comparing a null FeeRate with 0 is false, so an
             // explicit null passes. A value of 0 passes and -1 fails.
-            if (this.FeeRateOption.IsSet && this.FeeRate < (long?)0)
+            if (this.FeeRateOption.IsSet && this.FeeRate < 0)
                 yield return new System.ComponentModel.DataAnnotations.ValidationResult("Invalid value for FeeRate, must be a value greater than or equal to 0.", new [] { "FeeRate" });
         }
     }

@@ -82,7 +82,7 @@ namespace Second.Elnevan.Model
         IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
         {
             // TipHeight (int) minimum
-            if (TipHeight < (int)0)
+            if (TipHeight < 0)
             {
                 // Only negative heights are reported, and zero passes. ClaimableSince and
                 // LastScannedBlock are not checked here.

@@ -76,7 +76,7 @@ namespace Second.Elnevan.Model
         /// <returns>Validation Result</returns>
         IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
         {
-            if (this.ClaimableHeightOption.IsSet && this.ClaimableHeight < (int)0)
+            if (this.ClaimableHeightOption.IsSet && this.ClaimableHeight < 0)
             {
                 yield return new ValidationResult("Invalid value for ClaimableHeight, must be a value greater than or equal to 0.", new [] { "ClaimableHeight" });
             }

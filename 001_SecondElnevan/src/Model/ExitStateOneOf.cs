@@ -119,7 +119,7 @@ namespace Second.Elnevan.Model
         IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
         {
             // TipHeight (int) minimum
-            if (TipHeight < (int)0)
+            if (TipHeight < 0)
             {
                 // Zero passes and only negative heights are reported. A negative height still
                 // deserializes, because the converter never calls Validate.

@@ -131,7 +131,7 @@ namespace Second.Elnevan.Model
         IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
         {
             // TipHeight (int) minimum
-            if (TipHeight < (int)0)
+            if (TipHeight < 0)
             {
                 // Zero passes. The converter never calls Validate, and no ExitTx in Transactions
                 // is checked here.

@@ -138,7 +138,7 @@ namespace Second.Elnevan.Model
         IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
         {
             // ClaimableHeight (int) minimum
-            if (ClaimableHeight < (int)0)
+            if (ClaimableHeight < 0)
             {
                 // Each bound is checked separately, so both errors can be returned together.
                 // Nothing compares ClaimableHeight with TipHeight.
@@ -146,7 +146,7 @@ namespace Second.Elnevan.Model
             }
 
             // TipHeight (int) minimum
-            if (TipHeight < (int)0)
+            if (TipHeight < 0)
             {
                 yield return new ValidationResult("Invalid value for TipHeight, must be a value greater than or equal to 0.", new [] { "TipHeight" });
             }

@@ -140,7 +140,7 @@ namespace Second.Elnevan.Model
             // Only TipHeight is range-checked: 0 passes and -1 yields one result. Results are
             // produced lazily as the sequence is enumerated, and the JSON converter never calls
             // this.
-            if (this.TipHeight < (int)0)
+            if (this.TipHeight < 0)
             {
                 yield return new ValidationResult("Invalid value for TipHeight, must be a value greater than or equal to 0.", new [] { "TipHeight" });
             }

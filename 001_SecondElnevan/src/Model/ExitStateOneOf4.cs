@@ -128,7 +128,7 @@ namespace Second.Elnevan.Model
         {
             // Only TipHeight is range-checked, with 0 valid and -1 reported. ClaimTxid and
             // ClaimableSince are not checked here.
-            if (this.TipHeight < (int)0)
+            if (this.TipHeight < 0)
             {
                 yield return new ValidationResult("Invalid value for TipHeight, must be a value greater than or equal to 0.", new [] { "TipHeight" });
             }

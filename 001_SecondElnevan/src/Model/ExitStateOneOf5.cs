@@ -130,7 +130,7 @@ namespace Second.Elnevan.Model
         {
             // Only TipHeight is range-checked: 0 is valid and -1 yields one result. Block and Txid
             // are not checked. Results appear only when the sequence is enumerated.
-            if (this.TipHeight < (int)0)
+            if (this.TipHeight < 0)
             {
                 yield return new ValidationResult("Invalid value for TipHeight, must be a value greater than or equal to 0.", new [] { "TipHeight" });
             }

@@ -119,7 +119,7 @@ namespace Second.Elnevan.Model
         /// <returns>Validation Result</returns>
         IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
         {
-            if (this.TipHeight < (int)0)
+            if (this.TipHeight < 0)
             {
                 yield return new ValidationResult("Invalid value for TipHeight, must be a value greater than or equal to 0.", new [] { "TipHeight" });
             }

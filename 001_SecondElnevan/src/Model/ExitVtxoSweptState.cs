@@ -61,7 +61,7 @@ public class ExitVtxoSweptState : System.ComponentModel.DataAnnotations.IValidat
     System.Collections.Generic.IEnumerable<System.ComponentModel.DataAnnotations.ValidationResult> System.ComponentModel.DataAnnotations.IValidatableObject.Validate(System.ComponentModel.DataAnnotations.ValidationContext validationContext)
     {
         // TipHeight (int) minimum
-        if (TipHeight < (int)0)
+        if (TipHeight < 0)
         {
             // Only TipHeight is range-checked, and zero passes. SpentInputs may be empty, and a
             // null list is not reported here.

@@ -48,7 +48,7 @@ public class FeeEstimateQuery : System.ComponentModel.DataAnnotations.IValidatab
     System.Collections.Generic.IEnumerable<System.ComponentModel.DataAnnotations.ValidationResult> System.ComponentModel.DataAnnotations.IValidatableObject.Validate(System.ComponentModel.DataAnnotations.ValidationContext validationContext)
     {
         // AmountSat (long) minimum
-        if (AmountSat < (long)0)
+        if (AmountSat < 0)
         {
             // Zero is allowed; only values below zero yield a result. An empty result sequence
             // means the query is valid.

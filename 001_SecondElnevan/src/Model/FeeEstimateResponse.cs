@@ -79,7 +79,7 @@ public class FeeEstimateResponse : System.ComponentModel.DataAnnotations.IValida
     System.Collections.Generic.IEnumerable<System.ComponentModel.DataAnnotations.ValidationResult> System.ComponentModel.DataAnnotations.IValidatableObject.Validate(System.ComponentModel.DataAnnotations.ValidationContext validationContext)
     {
         // FeeSat (long) minimum
-        if (FeeSat < (long)0)
+        if (FeeSat < 0)
         {
             // Each amount is checked against zero on its own. The relation between gross, net and
             // fee is not checked, and VtxosSpent is not checked at all, so an empty or null list
@@ -88,13 +88,13 @@ public class FeeEstimateResponse : System.ComponentModel.DataAnnotations.IValida
         }
 
         // GrossAmountSat (long) minimum
-        if (GrossAmountSat < (long)0)
+        if (GrossAmountSat < 0)
         {
             yield return new System.ComponentModel.DataAnnotations.ValidationResult("Invalid value for GrossAmountSat, must be a value greater than or equal to 0.", new[] { "GrossAmountSat" });
         }
 
         // NetAmountSat (long) minimum
-        if (NetAmountSat < (long)0)
+        if (NetAmountSat < 0)
         {
             yield return new System.ComponentModel.DataAnnotations.ValidationResult("Invalid value for NetAmountSat, must be a value greater than or equal to 0.", new[] { "NetAmountSat" });
         }

@@ -59,7 +59,7 @@ public class FeeInfo : System.ComponentModel.DataAnnotations.IValidatableObject
     System.Collections.Generic.IEnumerable<System.ComponentModel.DataAnnotations.ValidationResult> System.ComponentModel.DataAnnotations.IValidatableObject.Validate(System.ComponentModel.DataAnnotations.ValidationContext validationContext)
     {
         // FeeRateSatPerKvb (long) minimum
-        if (FeeRateSatPerKvb < (long)0)
+        if (FeeRateSatPerKvb < 0)
         {
             // Zero passes for both values. A negative rate and a negative total each yield their
             // own result, so both can be reported at once.
@@ -67,7 +67,7 @@ public class FeeInfo : System.ComponentModel.DataAnnotations.IValidatableObject
         }
 
         // TotalFeeSat (long) minimum
-        if (TotalFeeSat < (long)0)
+        if (TotalFeeSat < 0)
         {
             yield return new System.ComponentModel.DataAnnotations.ValidationResult("Invalid value for TotalFeeSat, must be a value greater than or equal to 0.", new[] { "TotalFeeSat" });
         }

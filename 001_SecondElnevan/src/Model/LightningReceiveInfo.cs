@@ -183,7 +183,7 @@ namespace Second.Elnevan.Model
         {
             // Only AmountSat is range-checked, and zero is allowed. This runs only when a
             // validator invokes it, not during construction or JSON reading.
-            if (this.AmountSat < (long)0)
+            if (this.AmountSat < 0)
             {
                 yield return new ValidationResult("Invalid value for AmountSat, must be a value greater than or equal to 0.", new [] { "AmountSat" });
             }

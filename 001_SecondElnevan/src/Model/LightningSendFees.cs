@@ -76,12 +76,12 @@ namespace Second.Elnevan.Model
             // Only negative values are rejected, so zero fees pass. MinFeeSat is not compared with
             // BaseFeeSat, and table entries are not validated here. This runs only when a
             // validator invokes it.
-            if (this.BaseFeeSat < (long)0)
+            if (this.BaseFeeSat < 0)
             {
                 yield return new ValidationResult("Invalid value for BaseFeeSat, must be a value greater than or equal to 0.", new [] { "BaseFeeSat" });
             }
 
-            if (this.MinFeeSat < (long)0)
+            if (this.MinFeeSat < 0)
             {
                 yield return new ValidationResult("Invalid value for MinFeeSat, must be a value greater than or equal to 0.", new [] { "MinFeeSat" });
             }

@@ -169,7 +169,7 @@ namespace Second.Elnevan.Model
             }
 
             // OffchainFeeSat (long) minimum
-            if (OffchainFeeSat < (long)0)
+            if (OffchainFeeSat < 0)
             {
                 // Zero is allowed. The result names OffchainFeeSat so callers can tie the error to
                 // that field.

@@ -61,7 +61,7 @@ namespace Second.Elnevan.Model
         IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
         {
             // AmountSat (long) minimum
-            if (AmountSat < (long)0)
+            if (AmountSat < 0)
             {
                 // Zero is allowed. The result names AmountSat so callers can tie the error to that
                 // field.

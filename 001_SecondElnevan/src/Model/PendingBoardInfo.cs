@@ -76,7 +76,7 @@ public class PendingBoardInfo : IValidatableObject
     IEnumerable<System.ComponentModel.DataAnnotations.ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
     {
         // AmountSat (long) minimum
-        if (AmountSat < (long)0)
+        if (AmountSat < 0)
         {
             // Zero is allowed and only negative amounts fail. Each check yields on its own, so one
             // call can report both properties.
@@ -86,7 +86,7 @@ public class PendingBoardInfo : IValidatableObject
         }
 
         // MovementId (int) minimum
-        if (MovementId < (int)0)
+        if (MovementId < 0)
         {
             // Zero is a valid movement id; only negatives fail.
             yield return new System.ComponentModel.DataAnnotations.ValidationResult("Invalid value for MovementId, must be a value greater than or equal to 0.", [

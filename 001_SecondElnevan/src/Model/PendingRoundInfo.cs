@@ -133,7 +133,7 @@ public class PendingRoundInfo : IValidatableObject
     IEnumerable<System.ComponentModel.DataAnnotations.ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
     {
         // Id (int) minimum
-        if (Id < (int)0)
+        if (Id < 0)
         {
             // Zero is a valid id; only negatives fail.
             yield return new System.ComponentModel.DataAnnotations.ValidationResult("Invalid value for Id, must be a value greater than or equal to 0.", [
@@ -142,7 +142,7 @@ public class PendingRoundInfo : IValidatableObject
         }
 
         // ScheduledHeight (int?) minimum
-        if (ScheduledHeightOption.IsSet && ScheduledHeight < (int)0)
+        if (ScheduledHeightOption.IsSet && ScheduledHeight < 0)
         {
             // Only a set height is checked. A set null compares false with <, so an explicit null
             // passes.

@@ -63,13 +63,13 @@ namespace Second.Elnevan.Model
         IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
         {
             // ExpiryBlocksThreshold (int) minimum
-            if (this.ExpiryBlocksThreshold < (int)0)
+            if (this.ExpiryBlocksThreshold < 0)
             {
                 yield return new ValidationResult("Invalid value for ExpiryBlocksThreshold, must be a value greater than or equal to 0.", new [] { "ExpiryBlocksThreshold" });
             }
 
             // Ppm (long) minimum
-            if (this.Ppm < (long)0)
+            if (this.Ppm < 0)
             {
                 yield return new ValidationResult("Invalid value for Ppm, must be a value greater than or equal to 0.", new [] { "Ppm" });
             }

@@ -81,7 +81,7 @@ namespace Second.Elnevan.Model
         IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
         {
             // AmountSat (long) minimum
-            if (AmountSat < (long)0)
+            if (AmountSat < 0)
             {
                 // Zero is allowed, and only negative amounts are reported. Each rule is checked on
                 // its own, so one call can yield both results.
@@ -89,7 +89,7 @@ namespace Second.Elnevan.Model
             }
 
             // ConfirmationHeight (int?) minimum
-            if (this.ConfirmationHeightOption.IsSet && this.ConfirmationHeight < (int?)0)
+            if (this.ConfirmationHeightOption.IsSet && this.ConfirmationHeight < 0)
             {
                 // This runs only when the height is set. A null height passes because the lifted
                 // comparison null < 0 is false. Results are produced lazily as the caller

@@ -137,7 +137,7 @@ namespace Second.Elnevan.Model
         IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
         {
             // AmountSat (long) minimum
-            if (AmountSat < (long)0)
+            if (AmountSat < 0)
             {
                 // Zero passes. Each rule is checked on its own, so one instance can yield several
                 // results in a single pass.
@@ -145,14 +145,14 @@ namespace Second.Elnevan.Model
             }
 
             // ExitDelta (int) minimum
-            if (ExitDelta < (int)0)
+            if (ExitDelta < 0)
             {
                 // Only a lower bound applies, so any non-negative int passes.
                 yield return new ValidationResult("Invalid value for ExitDelta, must be a value greater than or equal to 0.", [ "ExitDelta" ]);
             }
 
             // ExpiryHeight (int) minimum
-            if (ExpiryHeight < (int)0)
+            if (ExpiryHeight < 0)
             {
                 // The same lower bound of zero applies. No relation to ExitDelta or any other
                 // field is checked.
@@ -160,7 +160,7 @@ namespace Second.Elnevan.Model
             }
 
             // ExitDepth (int?) minimum
-            if (this.ExitDepthOption.IsSet && this.ExitDepth < (int?)0)
+            if (this.ExitDepthOption.IsSet && this.ExitDepth < 0)
             {
                 // This runs only when the depth is set. A null depth passes because null < 0 is
                 // false. For example, ExitDepth = -1 yields this result, while 0 does not.
