@@ -856,8 +856,7 @@ namespace Second.Elnevan.Api
             /// </summary>
             public NwcRelaysResponse Ok()
             {
-                int intVar = 0;
-                return intVar switch { 0 => DefaultOk() };
+                return DefaultOk();
             }
             private NwcRelaysResponse? DefaultOk()
             {
@@ -904,8 +903,7 @@ namespace Second.Elnevan.Api
             /// </summary>
             public BadRequestError BadRequest()
             {
-                int intVar = 0;
-                return intVar switch { 0 => DefaultBadRequest() };
+                return DefaultBadRequest();
             }
             private BadRequestError? DefaultBadRequest()
             {
@@ -947,8 +945,7 @@ namespace Second.Elnevan.Api
             /// </summary>
             public NotFoundError NotFound()
             {
-                int intVar = 0;
-                return intVar switch { 0 => DefaultNotFound() };
+                return DefaultNotFound();
             }
             private NotFoundError? DefaultNotFound()
             {
@@ -989,8 +986,7 @@ namespace Second.Elnevan.Api
             /// </summary>
             public InternalServerError InternalServerError()
             {
-                int intVar = 0;
-                return intVar switch { 0 => DefaultInternalServerError() };
+                return DefaultInternalServerError();
             }
             private InternalServerError? DefaultInternalServerError()
             {
@@ -1066,8 +1062,7 @@ namespace Second.Elnevan.Api
             /// </summary>
             public NwcConnectionResponse Ok()
             {
-                int intVar = 0;
-                return intVar switch { 0 => DefaultOk() };
+                return DefaultOk();
             }
             private NwcConnectionResponse? DefaultOk()
             {
@@ -1108,8 +1103,7 @@ namespace Second.Elnevan.Api
             /// </summary>
             public BadRequestError BadRequest()
             {
-                int intVar = 0;
-                return intVar switch { 0 => DefaultBadRequest() };
+                return DefaultBadRequest();
             }
             private BadRequestError? DefaultBadRequest()
             {
@@ -1148,8 +1142,7 @@ namespace Second.Elnevan.Api
             /// </summary>
             public NotFoundError NotFound()
             {
-                int intVar = 0;
-                return intVar switch { 0 => DefaultNotFound() };
+                return DefaultNotFound();
             }
             private NotFoundError? DefaultNotFound()
             {
@@ -1193,8 +1186,7 @@ namespace Second.Elnevan.Api
             /// </summary>
             public InternalServerError InternalServerError()
             {
-                int intVar = 0;
-                return intVar switch { 0 => DefaultInternalServerError() };
+                return DefaultInternalServerError();
             }
             private InternalServerError? DefaultInternalServerError()
             {
@@ -1266,8 +1258,7 @@ namespace Second.Elnevan.Api
             /// </summary>
             public NwcConnectionListResponse Ok()
             {
-                int intVar = 0;
-                return intVar switch { 0 => DefaultOk() };
+                return DefaultOk();
             }
             private NwcConnectionListResponse? DefaultOk()
             {
@@ -1307,8 +1298,7 @@ namespace Second.Elnevan.Api
             /// </summary>
             public NotFoundError NotFound()
             {
-                int intVar = 0;
-                return intVar switch { 0 => DefaultNotFound() };
+                return DefaultNotFound();
             }
             private NotFoundError? DefaultNotFound()
             {
@@ -1347,8 +1337,7 @@ namespace Second.Elnevan.Api
             /// </summary>
             public InternalServerError InternalServerError()
             {
-                int intVar = 0;
-                return intVar switch { 0 => DefaultInternalServerError() };
+                return DefaultInternalServerError();
             }
             private InternalServerError? DefaultInternalServerError()
             {
@@ -1420,8 +1409,7 @@ namespace Second.Elnevan.Api
             /// </summary>
             public NwcRelaysResponse Ok()
             {
-                int intVar = 0;
-                return intVar switch { 0 => DefaultOk() };
+                return DefaultOk();
             }
             /// <summary>
             /// Same parsing rules as the other wrappers: a literal null body gives null, and
@@ -1464,8 +1452,7 @@ namespace Second.Elnevan.Api
             /// </summary>
             public NotFoundError NotFound()
             {
-                int intVar = 0;
-                return intVar switch { 0 => DefaultNotFound() };
+                return DefaultNotFound();
             }
             private NotFoundError? DefaultNotFound()
             {
@@ -1504,8 +1491,7 @@ namespace Second.Elnevan.Api
             /// </summary>
             public InternalServerError InternalServerError()
             {
-                int intVar = 0;
-                return intVar switch { 0 => DefaultInternalServerError() };
+                return DefaultInternalServerError();
             }
             private InternalServerError? DefaultInternalServerError()
             {
@@ -1577,8 +1563,7 @@ namespace Second.Elnevan.Api
             /// </summary>
             public NwcRelaysResponse Ok()
             {
-                int intVar = 0;
-                return intVar switch { 0 => DefaultOk() };
+                return DefaultOk();
             }
             /// <summary>
             /// A 200 from a removal is parsed as the relay list type.
@@ -1620,8 +1605,7 @@ namespace Second.Elnevan.Api
             /// </summary>
             public NotFoundError NotFound()
             {
-                int intVar = 0;
-                return intVar switch { 0 => DefaultNotFound() };
+                return DefaultNotFound();
             }
             private NotFoundError? DefaultNotFound()
             {
@@ -1660,8 +1644,7 @@ namespace Second.Elnevan.Api
             /// </summary>
             public InternalServerError InternalServerError()
             {
-                int intVar = 0;
-                return intVar switch { 0 => DefaultInternalServerError() };
+                return DefaultInternalServerError();
             }
             private InternalServerError? DefaultInternalServerError()
             {
@@ -1738,8 +1721,7 @@ namespace Second.Elnevan.Api
             /// </summary>
             public NotFoundError NotFound()
             {
-                int intVar = 0;
-                return intVar switch { 0 => DefaultNotFound() };
+                return DefaultNotFound();
             }
             private NotFoundError? DefaultNotFound()
             {
@@ -1780,8 +1762,7 @@ namespace Second.Elnevan.Api
             /// </summary>
             public InternalServerError InternalServerError()
             {
-                int intVar = 0;
-                return intVar switch { 0 => DefaultInternalServerError() };
+                return DefaultInternalServerError();
             }
             private InternalServerError? DefaultInternalServerError()
             {
