@@ -448,8 +448,7 @@ namespace Second.Elnevan.Api
                 if (!IsOk)
                     return null;
 
-                var result = JsonSerializer.Deserialize<SignedMessage>(RawContent, _jsonSerializerOptions);
-                return result;
+                return JsonSerializer.Deserialize<SignedMessage>(RawContent, _jsonSerializerOptions);
             }
 
             /// <summary>
@@ -494,8 +493,7 @@ namespace Second.Elnevan.Api
                 if (!IsBadRequest)
                     return null;
 
-                var result = JsonSerializer.Deserialize<BadRequestError>(RawContent, _jsonSerializerOptions);
-                return result;
+                return JsonSerializer.Deserialize<BadRequestError>(RawContent, _jsonSerializerOptions);
             }
 
             /// <summary>
@@ -539,8 +537,7 @@ namespace Second.Elnevan.Api
                 if (!IsInternalServerError)
                     return null;
 
-                var result = JsonSerializer.Deserialize<InternalServerError>(RawContent, _jsonSerializerOptions);
-                return result;
+                return JsonSerializer.Deserialize<InternalServerError>(RawContent, _jsonSerializerOptions);
             }
 
             /// <summary>
@@ -634,8 +631,7 @@ namespace Second.Elnevan.Api
                 if (!IsOk)
                     return null;
 
-                var result = JsonSerializer.Deserialize<MessageVerification>(RawContent, _jsonSerializerOptions);
-                return result;
+                return JsonSerializer.Deserialize<MessageVerification>(RawContent, _jsonSerializerOptions);
             }
 
             /// <summary>
@@ -679,8 +675,7 @@ namespace Second.Elnevan.Api
                 if (!IsBadRequest)
                     return null;
 
-                var result = JsonSerializer.Deserialize<BadRequestError>(RawContent, _jsonSerializerOptions);
-                return result;
+                return JsonSerializer.Deserialize<BadRequestError>(RawContent, _jsonSerializerOptions);
             }
 
             /// <summary>
@@ -723,8 +718,7 @@ namespace Second.Elnevan.Api
                 if (!IsInternalServerError)
                     return null;
 
-                var result = JsonSerializer.Deserialize<InternalServerError>(RawContent, _jsonSerializerOptions);
-                return result;
+                return JsonSerializer.Deserialize<InternalServerError>(RawContent, _jsonSerializerOptions);
             }
 
             /// <summary>

@@ -156,8 +156,7 @@ namespace Second.Elnevan.Api
                 // Any exception from DebugInfoAsync becomes null, including cancellation. It has
                 // already been logged and raised as an error event there. An HTTP error status is
                 // not an exception, so a failed call can still return a non-null response.
-                IDebugInfoApiResponse? result = await DebugInfoAsync(cancellationToken).ConfigureAwait(false);
-                return result;
+                return await DebugInfoAsync(cancellationToken).ConfigureAwait(false);
             }
             catch (Exception)
             {
@@ -268,8 +267,7 @@ namespace Second.Elnevan.Api
             {
                 // Exceptions, including a null id and cancellation, become null after GetVtxoAsync
                 // has logged them. A 404 or other error status still returns a response.
-                IGetVtxoApiResponse? result = await GetVtxoAsync(id, cancellationToken).ConfigureAwait(false);
-                return result;
+                return await GetVtxoAsync(id, cancellationToken).ConfigureAwait(false);
             }
             catch (Exception)
             {
@@ -385,8 +383,7 @@ namespace Second.Elnevan.Api
             {
                 // Exceptions become null after GetVtxoEncodedAsync has logged and raised them.
                 // HTTP error statuses still come back as a response.
-                IGetVtxoEncodedApiResponse? result = await GetVtxoEncodedAsync(id, cancellationToken).ConfigureAwait(false);
-                return result;
+                return await GetVtxoEncodedAsync(id, cancellationToken).ConfigureAwait(false);
             }
             catch (Exception)
             {
@@ -487,8 +484,7 @@ namespace Second.Elnevan.Api
             {
                 // Exceptions become null after HistoryAsync has logged and raised them. HTTP error
                 // statuses still come back as a response.
-                IHistoryApiResponse? result = await HistoryAsync(cancellationToken).ConfigureAwait(false);
-                return result;
+                return await HistoryAsync(cancellationToken).ConfigureAwait(false);
             }
             catch (Exception)
             {
@@ -595,8 +591,7 @@ namespace Second.Elnevan.Api
             {
                 // Exceptions become null, including a null request, after ImportVtxoAsync has
                 // logged and raised them.
-                IImportVtxoApiResponse? result = await ImportVtxoAsync(importVtxoRequest, cancellationToken).ConfigureAwait(false);
-                return result;
+                return await ImportVtxoAsync(importVtxoRequest, cancellationToken).ConfigureAwait(false);
             }
             catch (Exception)
             {
