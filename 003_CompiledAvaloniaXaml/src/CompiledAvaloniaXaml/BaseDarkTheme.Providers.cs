@@ -4,7 +4,7 @@ namespace CompiledAvaloniaXaml
 {
     internal partial class BaseDarkTheme
     {
-        // The builders name these providers; they stand for the tables declared in BaseDarkTheme.2.cs.
+        // The builders name these providers; they stand for the tables declared in BaseDarkTheme.MetroWindowStyles.cs and MetroWindow.axaml.paml.cs.
         public static class EmptyXmlNamespaceProvider
         {
             public static IAvaloniaXamlIlXmlNamespaceInfoProvider Singleton => EmptyXmlNamespaceProvider2.Singleton;
