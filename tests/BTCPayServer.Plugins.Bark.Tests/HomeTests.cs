@@ -14,7 +14,7 @@ using Second.Elnevan.Model;
 
 namespace BTCPayServer.Plugins.Bark.Tests;
 
-/// <summary>Issue 6: the wallet home, its history, receive, histogram, dashboard widgets, receive push and report.</summary>
+/// <summary>The wallet home, its history, receive, histogram, dashboard widgets, receive push and report.</summary>
 [Collection("host")]
 public class HomeTests(BarkHostFixture host)
 {
