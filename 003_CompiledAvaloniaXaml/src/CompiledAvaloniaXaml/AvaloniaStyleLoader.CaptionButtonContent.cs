@@ -35,7 +35,7 @@ namespace CompiledAvaloniaXaml
             return path;
         }
 
-        private class RestoreButtonContent
+        private class MinimiseButtonContent
         {
             public static object Build(System.IServiceProvider serviceProvider)
             {

@@ -125,7 +125,7 @@ namespace CompiledAvaloniaXaml {
             // Button content is a Template, not a single control, so every matching button builds
             // its own panel. One shared control instance could only have one visual parent at a
             // time.
-            minimiseContent.Content = Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV1(BaseDarkTheme.StrokedPanelBuilderOne.Build, context);
+            minimiseContent.Content = Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV1(BaseDarkTheme.MinimisePanelBuilder.Build, context);
             context.PopParent();
             minimiseContentSetter.Value = minimiseContent;
             context.PopParent();
@@ -143,7 +143,7 @@ namespace CompiledAvaloniaXaml {
             restoreContentSetter.Property = Avalonia.Controls.ContentControl.ContentProperty;
             Avalonia.Markup.Xaml.Templates.Template restoreContent = new Avalonia.Markup.Xaml.Templates.Template();
             context.PushParent(restoreContent);
-            restoreContent.Content = Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV1(BaseDarkTheme.StrokedPanelBuilderTwo.Build, context);
+            restoreContent.Content = Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV1(BaseDarkTheme.RestorePanelBuilder.Build, context);
             context.PopParent();
             restoreContentSetter.Value = restoreContent;
             context.PopParent();
@@ -164,7 +164,7 @@ namespace CompiledAvaloniaXaml {
             context.PushParent(maximisedRestoreContent);
             // A different builder from the normal restore icon, so the two states show different
             // glyphs on the same button.
-            maximisedRestoreContent.Content = Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV1(BaseDarkTheme.StrokedPanelBuilderThree.Build, context);
+            maximisedRestoreContent.Content = Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV1(BaseDarkTheme.MaximisedRestorePanelBuilder.Build, context);
             context.PopParent();
             maximisedRestoreContentSetter.Value = maximisedRestoreContent;
             context.PopParent();

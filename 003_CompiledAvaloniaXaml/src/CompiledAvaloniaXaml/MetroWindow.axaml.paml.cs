@@ -7,7 +7,7 @@ namespace CompiledAvaloniaXaml
 #pragma warning disable 1591, 0169
     internal partial class BaseDarkTheme
     {
-        class StrokedPanelBuilderOne
+        class MinimisePanelBuilder
         {
 #pragma warning disable 618, 612
             /// <summary>
@@ -73,7 +73,7 @@ panel.EndInit();
             }
 #pragma warning restore 618, 612
         }
-        class StrokedPanelBuilderTwo
+        class RestorePanelBuilder
         {
 #pragma warning disable 618, 612
             /// <summary>
@@ -121,7 +121,7 @@ panel.EndInit();
             }
 #pragma warning restore 618, 612
         }
-        class StrokedPanelBuilderThree
+        class MaximisedRestorePanelBuilder
         {
 #pragma warning disable 618, 612
             /// <summary>

@@ -105,7 +105,7 @@ namespace CompiledAvaloniaXaml {
             minimiseContentSetter.Property = ContentControl.ContentProperty;
             Template minimiseContent = new Template();
             context.PushParent(minimiseContent);
-            minimiseContent.Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV1(new Func<IServiceProvider, object>(RestoreButtonContent.Build), context);
+            minimiseContent.Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV1(new Func<IServiceProvider, object>(MinimiseButtonContent.Build), context);
             context.PopParent();
             minimiseContentSetter.Value = minimiseContent;
             context.PopParent();
