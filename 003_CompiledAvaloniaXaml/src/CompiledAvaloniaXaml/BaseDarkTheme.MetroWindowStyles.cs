@@ -19,7 +19,7 @@ namespace CompiledAvaloniaXaml {
         /// Builds a single Style and fills it through PopulateResources; no selector or setters are
         /// added here, so the result only carries what that call puts in.
         /// </summary>
-        public static Avalonia.Styling.Style CreateMetroWindowStyle(System.IServiceProvider serviceProvider) {
+        public static Avalonia.Styling.Style CreateResources(System.IServiceProvider serviceProvider) {
             Avalonia.Styling.Style style = new Avalonia.Styling.Style();
             PopulateResources(serviceProvider, style);
             return style;

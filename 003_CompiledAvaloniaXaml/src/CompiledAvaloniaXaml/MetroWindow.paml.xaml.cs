@@ -18,7 +18,7 @@ namespace CompiledAvaloniaXaml {
         /// <summary>
         /// Each call returns a new Style instance.
         /// </summary>
-        public static Style CreateMetroWindowStyle(IServiceProvider serviceProvider) {
+        public static Style CreateResources(IServiceProvider serviceProvider) {
             Style style = new Style();
             eg(serviceProvider, style);
             return style;

@@ -26,7 +26,7 @@ namespace AvalonStudio.Shell
             Styles.Add(new SimpleTheme());
             Styles.Add(new DockFluentTheme());
             var serviceProvider = XamlIlRuntimeHelpers.CreateRootServiceProviderV3(null);
-            Styles.Add(BaseDarkTheme.CreateMetroWindowStyle(serviceProvider));
+            Styles.Add(BaseDarkTheme.CreateResources(serviceProvider));
             Styles.Add(BaseDarkTheme.CreateDarkAccentTheme(serviceProvider));
             Styles.Add(BaseDarkTheme.CreateGlobalStyles(serviceProvider));
             Styles.Add(BaseDarkTheme.CreateMetroWindowStyles(serviceProvider));
