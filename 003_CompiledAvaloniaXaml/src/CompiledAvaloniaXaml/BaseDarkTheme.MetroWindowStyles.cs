@@ -35,7 +35,7 @@ namespace CompiledAvaloniaXaml {
             // The resource URI becomes the context's base location, so relative references met
             // while loading resolve against MetroWindow.paml.
             XamlIlContext.Context<Avalonia.Styling.Styles> context = new XamlIlContext.Context<Avalonia.Styling.Styles>(serviceProvider, new object[] {
-                ((object)(BaseDarkTheme.EmptyXmlNamespaceProvider.Singleton))}, "avares://AvalonStudio.Shell/Controls/MetroWindow.paml");
+                BaseDarkTheme.EmptyXmlNamespaceProvider.Singleton}, "avares://AvalonStudio.Shell/Controls/MetroWindow.paml");
             context.RootObject = styles;
             context.IntermediateRoot = styles;
             // The collection stays at the bottom of the parent stack until the PopParent after the
@@ -47,7 +47,7 @@ namespace CompiledAvaloniaXaml {
             context.PushParent(windowStyle);
             // A null parent selector means the match starts fresh, with no ancestor or class
             // condition, so this hits every MetroWindow.
-            windowStyle.Selector = Avalonia.Styling.Selectors.OfType((Avalonia.Styling.Selector)null, typeof(AvalonStudio.Shell.Controls.MetroWindow));
+            windowStyle.Selector = Avalonia.Styling.Selectors.OfType(null, typeof(AvalonStudio.Shell.Controls.MetroWindow));
             
             Avalonia.Styling.Setter backgroundSetter = new Avalonia.Styling.Setter();
             context.PushParent(backgroundSetter);
@@ -66,7 +66,7 @@ namespace CompiledAvaloniaXaml {
             // is applied.
             backgroundSetter.Value = backgroundBinding;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.SetterBase>)windowStyle.Setters).Add(backgroundSetter);
+            windowStyle.Setters.Add(backgroundSetter);
             
             Avalonia.Styling.Setter borderBrushSetter = new Avalonia.Styling.Setter();
             context.PushParent(borderBrushSetter);
@@ -79,7 +79,7 @@ namespace CompiledAvaloniaXaml {
             context.ProvideTargetProperty = null;
             borderBrushSetter.Value = borderBrushBinding;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.SetterBase>)windowStyle.Setters).Add(borderBrushSetter);
+            windowStyle.Setters.Add(borderBrushSetter);
             
             Avalonia.Styling.Setter fontSizeSetter = new Avalonia.Styling.Setter();
             context.PushParent(fontSizeSetter);
@@ -92,7 +92,7 @@ namespace CompiledAvaloniaXaml {
             context.ProvideTargetProperty = null;
             fontSizeSetter.Value = fontSizeBinding;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.SetterBase>)windowStyle.Setters).Add(fontSizeSetter);
+            windowStyle.Setters.Add(fontSizeSetter);
             
             Avalonia.Styling.Setter templateSetter = new Avalonia.Styling.Setter();
             context.PushParent(templateSetter);
@@ -107,7 +107,7 @@ namespace CompiledAvaloniaXaml {
             context.PopParent();
             templateSetter.Value = windowTemplate;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.SetterBase>)windowStyle.Setters).Add(templateSetter);
+            windowStyle.Setters.Add(templateSetter);
             context.PopParent();
             styles.Add(windowStyle);
             
@@ -116,7 +116,7 @@ namespace CompiledAvaloniaXaml {
             // The selector reads from the inside out: a MetroWindow, then into its template, then
             // a Button named minimiseButton. Only a template part with exactly that name gets this
             // content, so renaming the part in the window template silently drops the icon.
-            minimiseStyle.Selector = Avalonia.Styling.Selectors.Name(Avalonia.Styling.Selectors.OfType(Avalonia.Styling.Selectors.Template(Avalonia.Styling.Selectors.OfType((Avalonia.Styling.Selector)null, typeof(AvalonStudio.Shell.Controls.MetroWindow))), typeof(Avalonia.Controls.Button)), "minimiseButton");
+            minimiseStyle.Selector = Avalonia.Styling.Selectors.Name(Avalonia.Styling.Selectors.OfType(Avalonia.Styling.Selectors.Template(Avalonia.Styling.Selectors.OfType(null, typeof(AvalonStudio.Shell.Controls.MetroWindow))), typeof(Avalonia.Controls.Button)), "minimiseButton");
             Avalonia.Styling.Setter minimiseContentSetter = new Avalonia.Styling.Setter();
             context.PushParent(minimiseContentSetter);
             minimiseContentSetter.Property = Avalonia.Controls.ContentControl.ContentProperty;
@@ -129,7 +129,7 @@ namespace CompiledAvaloniaXaml {
             context.PopParent();
             minimiseContentSetter.Value = minimiseContent;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.SetterBase>)minimiseStyle.Setters).Add(minimiseContentSetter);
+            minimiseStyle.Setters.Add(minimiseContentSetter);
             context.PopParent();
             styles.Add(minimiseStyle);
             
@@ -137,7 +137,7 @@ namespace CompiledAvaloniaXaml {
             context.PushParent(restoreStyle);
             // This gives restoreButton its normal-state content. The :maximised style below
             // replaces it while the window is maximised.
-            restoreStyle.Selector = Avalonia.Styling.Selectors.Name(Avalonia.Styling.Selectors.OfType(Avalonia.Styling.Selectors.Template(Avalonia.Styling.Selectors.OfType((Avalonia.Styling.Selector)null, typeof(AvalonStudio.Shell.Controls.MetroWindow))), typeof(Avalonia.Controls.Button)), "restoreButton");
+            restoreStyle.Selector = Avalonia.Styling.Selectors.Name(Avalonia.Styling.Selectors.OfType(Avalonia.Styling.Selectors.Template(Avalonia.Styling.Selectors.OfType(null, typeof(AvalonStudio.Shell.Controls.MetroWindow))), typeof(Avalonia.Controls.Button)), "restoreButton");
             Avalonia.Styling.Setter restoreContentSetter = new Avalonia.Styling.Setter();
             context.PushParent(restoreContentSetter);
             restoreContentSetter.Property = Avalonia.Controls.ContentControl.ContentProperty;
@@ -147,7 +147,7 @@ namespace CompiledAvaloniaXaml {
             context.PopParent();
             restoreContentSetter.Value = restoreContent;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.SetterBase>)restoreStyle.Setters).Add(restoreContentSetter);
+            restoreStyle.Setters.Add(restoreContentSetter);
             context.PopParent();
             styles.Add(restoreStyle);
             
@@ -156,7 +156,7 @@ namespace CompiledAvaloniaXaml {
             // The :maximised class is matched on the window, outside the template step, so the
             // button's content follows the window's state. This selector is more specific than the
             // plain restoreButton one above, and that is what lets it win while the class is set.
-            maximisedRestoreStyle.Selector = Avalonia.Styling.Selectors.Name(Avalonia.Styling.Selectors.OfType(Avalonia.Styling.Selectors.Template(Avalonia.Styling.Selectors.Class(Avalonia.Styling.Selectors.OfType((Avalonia.Styling.Selector)null, typeof(AvalonStudio.Shell.Controls.MetroWindow)), ":maximised")), typeof(Avalonia.Controls.Button)), "restoreButton");
+            maximisedRestoreStyle.Selector = Avalonia.Styling.Selectors.Name(Avalonia.Styling.Selectors.OfType(Avalonia.Styling.Selectors.Template(Avalonia.Styling.Selectors.Class(Avalonia.Styling.Selectors.OfType(null, typeof(AvalonStudio.Shell.Controls.MetroWindow)), ":maximised")), typeof(Avalonia.Controls.Button)), "restoreButton");
             Avalonia.Styling.Setter maximisedRestoreContentSetter = new Avalonia.Styling.Setter();
             context.PushParent(maximisedRestoreContentSetter);
             maximisedRestoreContentSetter.Property = Avalonia.Controls.ContentControl.ContentProperty;
@@ -168,7 +168,7 @@ namespace CompiledAvaloniaXaml {
             context.PopParent();
             maximisedRestoreContentSetter.Value = maximisedRestoreContent;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.SetterBase>)maximisedRestoreStyle.Setters).Add(maximisedRestoreContentSetter);
+            maximisedRestoreStyle.Setters.Add(maximisedRestoreContentSetter);
             context.PopParent();
             styles.Add(maximisedRestoreStyle);
             
@@ -176,7 +176,7 @@ namespace CompiledAvaloniaXaml {
             context.PushParent(closeStyle);
             // Same template-part lookup as the other caption buttons; the part must be named
             // closeButton.
-            closeStyle.Selector = Avalonia.Styling.Selectors.Name(Avalonia.Styling.Selectors.OfType(Avalonia.Styling.Selectors.Template(Avalonia.Styling.Selectors.OfType((Avalonia.Styling.Selector)null, typeof(AvalonStudio.Shell.Controls.MetroWindow))), typeof(Avalonia.Controls.Button)), "closeButton");
+            closeStyle.Selector = Avalonia.Styling.Selectors.Name(Avalonia.Styling.Selectors.OfType(Avalonia.Styling.Selectors.Template(Avalonia.Styling.Selectors.OfType(null, typeof(AvalonStudio.Shell.Controls.MetroWindow))), typeof(Avalonia.Controls.Button)), "closeButton");
             Avalonia.Styling.Setter closeContentSetter = new Avalonia.Styling.Setter();
             context.PushParent(closeContentSetter);
             closeContentSetter.Property = Avalonia.Controls.ContentControl.ContentProperty;
@@ -186,16 +186,16 @@ namespace CompiledAvaloniaXaml {
             context.PopParent();
             closeContentSetter.Value = closeContent;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.SetterBase>)closeStyle.Setters).Add(closeContentSetter);
+            closeStyle.Setters.Add(closeContentSetter);
             context.PopParent();
             styles.Add(closeStyle);
             
             // This style only applies while the window has the :maximised class, and then sets a
             // zero border.
             Avalonia.Styling.Style maximisedStyle = new Avalonia.Styling.Style() {
-                Selector = Avalonia.Styling.Selectors.Class(Avalonia.Styling.Selectors.OfType((Avalonia.Styling.Selector)null, typeof(AvalonStudio.Shell.Controls.MetroWindow)), ":maximised"),
+                Selector = Avalonia.Styling.Selectors.Class(Avalonia.Styling.Selectors.OfType(null, typeof(AvalonStudio.Shell.Controls.MetroWindow)), ":maximised"),
             };
-            ((ICollection<Avalonia.Styling.SetterBase>)maximisedStyle.Setters).Add(new Avalonia.Styling.Setter() {
+            maximisedStyle.Setters.Add(new Avalonia.Styling.Setter() {
                 Property = Avalonia.Controls.Primitives.TemplatedControl.BorderThicknessProperty,
                 Value = Avalonia.Thickness.Parse("0"),
             });
@@ -205,9 +205,9 @@ namespace CompiledAvaloniaXaml {
             // applies in every state. Both this style and the maximised one set BorderThickness on
             // the same property.
             Avalonia.Styling.Style borderStyle = new Avalonia.Styling.Style() {
-                Selector = Avalonia.Styling.Selectors.OfType((Avalonia.Styling.Selector)null, typeof(AvalonStudio.Shell.Controls.MetroWindow)),
+                Selector = Avalonia.Styling.Selectors.OfType(null, typeof(AvalonStudio.Shell.Controls.MetroWindow)),
             };
-            ((ICollection<Avalonia.Styling.SetterBase>)borderStyle.Setters).Add(new Avalonia.Styling.Setter() {
+            borderStyle.Setters.Add(new Avalonia.Styling.Setter() {
                 Property = Avalonia.Controls.Primitives.TemplatedControl.BorderThicknessProperty,
                 Value = Avalonia.Thickness.Parse("1"),
             });
@@ -243,15 +243,15 @@ namespace CompiledAvaloniaXaml {
             // Uses a different namespace provider and base URI from the window styles, so relative
             // references here resolve against MetroWindowControlsTheme.paml.
             XamlIlContext.Context<Avalonia.Styling.Styles> context = new XamlIlContext.Context<Avalonia.Styling.Styles>(serviceProvider, new object[] {
-                ((object)(BaseDarkTheme.DefaultXmlNamespaceProvider2.Singleton))}, "avares://AvalonStudio.Shell/Controls/MetroWindowControlsTheme.paml");
+                BaseDarkTheme.DefaultXmlNamespaceProvider2.Singleton}, "avares://AvalonStudio.Shell/Controls/MetroWindowControlsTheme.paml");
             context.RootObject = styles;
             context.IntermediateRoot = styles;
             context.PushParent(styles);
             
             Avalonia.Styling.Style buttonStyle = new Avalonia.Styling.Style();
             context.PushParent(buttonStyle);
-            buttonStyle.Selector = Avalonia.Styling.Selectors.OfType((Avalonia.Styling.Selector)null, typeof(Avalonia.Controls.Button));
-            ((ICollection<Avalonia.Styling.SetterBase>)buttonStyle.Setters).Add(new Avalonia.Styling.Setter() {
+            buttonStyle.Selector = Avalonia.Styling.Selectors.OfType(null, typeof(Avalonia.Controls.Button));
+            buttonStyle.Setters.Add(new Avalonia.Styling.Setter() {
                 Property = Avalonia.Controls.Primitives.TemplatedControl.BorderThicknessProperty,
                 Value = Avalonia.Thickness.Parse("0"),
             });
@@ -264,8 +264,8 @@ namespace CompiledAvaloniaXaml {
             Avalonia.Media.IBrush transparentBrush = (Avalonia.Media.IBrush)new Avalonia.Media.BrushConverter().ConvertFrom(context, global::System.Globalization.CultureInfo.InvariantCulture, "Transparent");
             buttonBackgroundSetter.Value = transparentBrush;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.SetterBase>)buttonStyle.Setters).Add(buttonBackgroundSetter);
-            ((ICollection<Avalonia.Styling.SetterBase>)buttonStyle.Setters).Add(new Avalonia.Styling.Setter() {
+            buttonStyle.Setters.Add(buttonBackgroundSetter);
+            buttonStyle.Setters.Add(new Avalonia.Styling.Setter() {
                 Property = Avalonia.Controls.Primitives.TemplatedControl.FontWeightProperty,
                 Value = Avalonia.Media.FontWeight.SemiBold,
             });
@@ -277,7 +277,7 @@ namespace CompiledAvaloniaXaml {
             // Hover targets the ContentPresenter inside the Button's template, not the Button.
             // That leaves the transparent Button background from the style above untouched, so the
             // hover colour only shows through the presenter.
-            pointerOverStyle.Selector = Avalonia.Styling.Selectors.OfType(Avalonia.Styling.Selectors.Template(Avalonia.Styling.Selectors.Class(Avalonia.Styling.Selectors.OfType((Avalonia.Styling.Selector)null, typeof(Avalonia.Controls.Button)), ":pointerover")), typeof(Avalonia.Controls.Presenters.ContentPresenter));
+            pointerOverStyle.Selector = Avalonia.Styling.Selectors.OfType(Avalonia.Styling.Selectors.Template(Avalonia.Styling.Selectors.Class(Avalonia.Styling.Selectors.OfType(null, typeof(Avalonia.Controls.Button)), ":pointerover")), typeof(Avalonia.Controls.Presenters.ContentPresenter));
             Avalonia.Styling.Setter pointerOverBackgroundSetter = new Avalonia.Styling.Setter();
             context.PushParent(pointerOverBackgroundSetter);
             pointerOverBackgroundSetter.Property = Avalonia.Controls.Presenters.ContentPresenter.BackgroundProperty;
@@ -289,8 +289,8 @@ namespace CompiledAvaloniaXaml {
             context.ProvideTargetProperty = null;
             pointerOverBackgroundSetter.Value = pointerOverBinding;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.SetterBase>)pointerOverStyle.Setters).Add(pointerOverBackgroundSetter);
-            ((ICollection<Avalonia.Styling.SetterBase>)pointerOverStyle.Setters).Add(new Avalonia.Styling.Setter() {
+            pointerOverStyle.Setters.Add(pointerOverBackgroundSetter);
+            pointerOverStyle.Setters.Add(new Avalonia.Styling.Setter() {
                 Property = Avalonia.Controls.Presenters.ContentPresenter.BorderThicknessProperty,
                 Value = Avalonia.Thickness.Parse("0"),
             });
@@ -301,7 +301,7 @@ namespace CompiledAvaloniaXaml {
             context.PushParent(pressedStyle);
             // Added after the pointer-over style with the same specificity. When a button is both
             // hovered and pressed, the pressed background is the one that shows.
-            pressedStyle.Selector = Avalonia.Styling.Selectors.OfType(Avalonia.Styling.Selectors.Template(Avalonia.Styling.Selectors.Class(Avalonia.Styling.Selectors.OfType((Avalonia.Styling.Selector)null, typeof(Avalonia.Controls.Button)), ":pressed")), typeof(Avalonia.Controls.Presenters.ContentPresenter));
+            pressedStyle.Selector = Avalonia.Styling.Selectors.OfType(Avalonia.Styling.Selectors.Template(Avalonia.Styling.Selectors.Class(Avalonia.Styling.Selectors.OfType(null, typeof(Avalonia.Controls.Button)), ":pressed")), typeof(Avalonia.Controls.Presenters.ContentPresenter));
             Avalonia.Styling.Setter pressedBackgroundSetter = new Avalonia.Styling.Setter();
             context.PushParent(pressedBackgroundSetter);
             pressedBackgroundSetter.Property = Avalonia.Controls.Presenters.ContentPresenter.BackgroundProperty;
@@ -312,8 +312,8 @@ namespace CompiledAvaloniaXaml {
             context.ProvideTargetProperty = null;
             pressedBackgroundSetter.Value = pressedBinding;
             context.PopParent();
-            ((ICollection<Avalonia.Styling.SetterBase>)pressedStyle.Setters).Add(pressedBackgroundSetter);
-            ((ICollection<Avalonia.Styling.SetterBase>)pressedStyle.Setters).Add(new Avalonia.Styling.Setter() {
+            pressedStyle.Setters.Add(pressedBackgroundSetter);
+            pressedStyle.Setters.Add(new Avalonia.Styling.Setter() {
                 Property = Avalonia.Controls.Presenters.ContentPresenter.BorderThicknessProperty,
                 Value = Avalonia.Thickness.Parse("0"),
             });
@@ -341,7 +341,7 @@ namespace CompiledAvaloniaXaml {
         /// </summary>
         public static void PopulateMetroWindowTheme(System.IServiceProvider serviceProvider, Avalonia.Styling.Styles styles) {
             XamlIlContext.Context<Avalonia.Styling.Styles> context = new XamlIlContext.Context<Avalonia.Styling.Styles>(serviceProvider, new object[] {
-                ((object)(BaseDarkTheme.EmptyXmlNamespaceProvider2.Singleton))}, "avares://AvalonStudio.Shell/Controls/MetroWindowTheme.paml");
+                BaseDarkTheme.EmptyXmlNamespaceProvider2.Singleton}, "avares://AvalonStudio.Shell/Controls/MetroWindowTheme.paml");
             context.RootObject = styles;
             context.IntermediateRoot = styles;
             context.PushParent(styles);
