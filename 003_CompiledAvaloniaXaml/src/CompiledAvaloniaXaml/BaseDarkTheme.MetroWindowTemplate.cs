@@ -189,11 +189,11 @@ namespace CompiledAvaloniaXaml
                 // grid, so they style the three buttons without reaching the rest of the window.
                 var captionStyles = new Styles();
                 context.PushParent(captionStyles);
-                var controlsTheme = new StyleInclude((IServiceProvider)context);
+                var controlsTheme = new StyleInclude(context);
                 context.PushParent(controlsTheme);
                 // The style source is converted with the invariant culture through the context, so
                 // the avares URI resolves the same way on every locale.
-                controlsTheme.Source = (Uri)new AvaloniaUriTypeConverter().ConvertFrom((ITypeDescriptorContext)context, CultureInfo.InvariantCulture, "avares://AvalonStudio.Shell/Controls/MetroWindowControlsTheme.paml");
+                controlsTheme.Source = (Uri)new AvaloniaUriTypeConverter().ConvertFrom(context, CultureInfo.InvariantCulture, "avares://AvalonStudio.Shell/Controls/MetroWindowControlsTheme.paml");
                 context.PopParent();
                 captionStyles.Add(BaseDarkTheme.CreateMetroWindowControlsTheme(Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.CreateRootServiceProviderV3(null)));
                 context.PopParent();
@@ -351,7 +351,7 @@ namespace CompiledAvaloniaXaml
             /// </summary>
             private static IBrush ParseBrush(XamlIlContext.Context<Styles> context, string value)
             {
-                return (IBrush)new BrushConverter().ConvertFrom((ITypeDescriptorContext)context, CultureInfo.InvariantCulture, value);
+                return (IBrush)new BrushConverter().ConvertFrom(context, CultureInfo.InvariantCulture, value);
             }
 
             private static void RegisterName(XamlIlContext.Context<Styles> context, StyledElement element, string name)
