@@ -18,7 +18,7 @@ namespace CompiledAvaloniaXaml {
         /// <summary>
         /// Each call returns a new Style instance.
         /// </summary>
-        public static Style CreateMetroWindowStyle(IServiceProvider serviceProvider) {
+        public static Style CreateResources(IServiceProvider serviceProvider) {
             Style style = new Style();
             eg(serviceProvider, style);
             return style;
@@ -105,7 +105,7 @@ namespace CompiledAvaloniaXaml {
             minimiseContentSetter.Property = ContentControl.ContentProperty;
             Template minimiseContent = new Template();
             context.PushParent(minimiseContent);
-            minimiseContent.Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV1(new Func<IServiceProvider, object>(RestoreButtonContent.Build), context);
+            minimiseContent.Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV1(new Func<IServiceProvider, object>(MinimiseButtonContent.Build), context);
             context.PopParent();
             minimiseContentSetter.Value = minimiseContent;
             context.PopParent();
