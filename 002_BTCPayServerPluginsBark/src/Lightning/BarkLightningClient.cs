@@ -215,11 +215,11 @@ namespace BTCPayServer.Plugins.Bark.Lightning
             payParams ??= new PayInvoiceParams();
 
             // SendTimeout is how long this call waits for the outcome, bounded by MaxSendTimeout.
-            // Past it the payment is reported as pending (issue 135).
+            // Past it the payment is reported as pending.
             var timeout = payParams.SendTimeout > TimeSpan.Zero
                 ? TimeSpan.FromTicks(Math.Min(payParams.SendTimeout.Value.Ticks, MaxSendTimeout.Ticks))
                 : DefaultSendTimeout;
-            // With an explicit timeout, elnevan retries the payment for as long (issue 128).
+            // With an explicit timeout, elnevan retries the payment for as long.
             var retryForSecs = payParams.SendTimeout > TimeSpan.Zero
                 ? (long?)Math.Ceiling(timeout.TotalSeconds)
                 : null;
@@ -260,7 +260,7 @@ namespace BTCPayServer.Plugins.Bark.Lightning
                     apis = await GetApisAsync(cancellation);
 
                     // The hash is the payment's identity, so a payment already in flight for it
-                    // must be awaited rather than sent again (issue 135).
+                    // must be awaited rather than sent again.
                     (existing, lastMovementId) = await FindPaymentAsync(apis, paymentHash.ToString(), null, cancellation);
                 }
                 catch (Exception ex)
@@ -284,8 +284,7 @@ namespace BTCPayServer.Plugins.Bark.Lightning
                 if (failure is not null)
                 {
                     // The call itself failed, but bark can still have spent the payment. The
-                    // failure is reported only when the wallet holds no payment that may land
-                    // (issue 135, issue 128).
+                    // failure is reported only when the wallet holds no payment that may land.
                     if (!callFailed)
                         return failure;
 
@@ -315,7 +314,7 @@ namespace BTCPayServer.Plugins.Bark.Lightning
 
         /// <summary>
         /// Sends the payment and reports why not. A failure of the call itself is flagged, since
-        /// bark may still spend the payment afterwards (issue 128).
+        /// bark may still spend the payment afterwards.
         /// </summary>
         private static async Task<(PayResponse Failure, bool CallFailed)> SendAsync(
             ElnevanApis apis,
@@ -355,7 +354,7 @@ namespace BTCPayServer.Plugins.Bark.Lightning
 
         /// <summary>
         /// Waits, up to the timeout, for the payment to complete or fail; past it the payment
-        /// is reported as pending (issue 135).
+        /// is reported as pending.
         /// </summary>
         private async Task<PayResponse> AwaitPaymentAsync(
             ElnevanApis apis,
@@ -435,7 +434,7 @@ namespace BTCPayServer.Plugins.Bark.Lightning
         /// Looks for a send with this payment hash among those recorded after the given
         /// movement id, read from elnevan's send status and wallet history. The boundary keeps
         /// an older payment of the same invoice from being reported as the outcome of a new
-        /// send (issue 135).
+        /// send.
         /// </summary>
         private static async Task<(LightningPayment Payment, int? LastMovementId)> FindPaymentAsync(
             ElnevanApis apis,
@@ -527,7 +526,7 @@ namespace BTCPayServer.Plugins.Bark.Lightning
         }
 
         /// <summary>
-        /// Lists the inbound payments elnevan knows of (issue 93), from its wallet history and
+        /// Lists the inbound payments elnevan knows of, from its wallet history and
         /// its list of Lightning receive statuses.
         /// </summary>
         public async Task<LightningInvoice[]> ListInvoices(ListInvoicesParams request, CancellationToken cancellation = default)
@@ -557,7 +556,7 @@ namespace BTCPayServer.Plugins.Bark.Lightning
         }
 
         /// <summary>
-        /// Lists the payments from elnevan's wallet history (issue 93).
+        /// Lists the payments from elnevan's wallet history.
         /// </summary>
         public async Task<LightningPayment[]> ListPayments(ListPaymentsParams request, CancellationToken cancellation = default)
         {
@@ -686,7 +685,7 @@ namespace BTCPayServer.Plugins.Bark.Lightning
 
         /// <summary>
         /// Re-hydrates the pending tracker and the checkout-address resolver for an unsettled
-        /// receive this process is not tracking, such as after a restart (issue 109).
+        /// receive this process is not tracking, such as after a restart.
         /// </summary>
         private async Task RestoreTrackingAsync(LightningReceiveInfo info, CancellationToken cancellation)
         {
@@ -737,7 +736,7 @@ namespace BTCPayServer.Plugins.Bark.Lightning
             Ignored,
         }
 
-        // Send defaults (issue 135): how long a pay call waits for the outcome, at most,
+        // Send defaults: how long a pay call waits for the outcome, at most,
         // and how often it checks the payment's status meanwhile.
         private static readonly TimeSpan DefaultSendTimeout = TimeSpan.FromSeconds(30);
         private static readonly TimeSpan MaxSendTimeout = TimeSpan.FromMinutes(10);
