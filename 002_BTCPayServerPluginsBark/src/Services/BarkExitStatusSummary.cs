@@ -17,7 +17,7 @@ public sealed class BarkExitStatusSummary
 	/// <summary>
 	/// With no estimate, 1000 sat is required, matching MinimumOnchainBalanceSat.
 	/// </summary>
-	public long RequiredOnchainSat => ExitFeeEstimate?.ExitBroadcastFeeSat ?? 1000;
+	public long RequiredOnchainSat => ExitFeeEstimate?.ExitBroadcastFeeSat ?? BarkExitStatusService.MinimumOnchainBalanceSat;
 
 	public long ConfirmedOnchainSat { get; init; }
 

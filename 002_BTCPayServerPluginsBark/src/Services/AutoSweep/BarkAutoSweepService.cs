@@ -45,7 +45,7 @@ public sealed record BarkAutoSweepStatusView
     /// <summary>
     /// Neither factory sets this, so every view built by them reports five.
     /// </summary>
-    public int MaxConsecutiveFailures { get; init; } = 5;
+    public int MaxConsecutiveFailures { get; init; } = BarkAutoSweepService.MaxConsecutiveFailures;
     public BarkAutoSweepLastSweep? LastSweep { get; init; }
     /// <summary>
     /// Empty rather than null when no activity is supplied.
