@@ -261,7 +261,7 @@ public static class BarkFormatting
 	public static string FormatBtc(long sats)
 	{
 		// 150,000 sats gives "0.00150000". The invariant culture keeps the point as '.'.
-		return ((decimal)sats / 100_000_000m).ToString("0.00000000", CultureInfo.InvariantCulture);
+		return (sats / 100_000_000m).ToString("0.00000000", CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>
@@ -465,6 +465,6 @@ public static class BarkFormatting
 	{
 		// The sign is dropped and midpoints go to even. For example, 150,000 sats at a rate of
 		// 60,000 gives 90.00, and 0.125 rounds to 0.12.
-		return Math.Round((decimal)Math.Abs(amountSat) / 100_000_000m * rate, divisibility, MidpointRounding.ToEven);
+		return Math.Round(Math.Abs(amountSat) / 100_000_000m * rate, divisibility, MidpointRounding.ToEven);
 	}
 }

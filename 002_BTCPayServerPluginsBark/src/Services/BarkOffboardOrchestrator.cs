@@ -146,7 +146,7 @@ public sealed class BarkOffboardOrchestrator
             await RecordInternalAsync(storeId, result!.OffboardTxid, internalSource, cancellationToken);
             _logger.LogInformation("[bark] {EventName} store_id={StoreId} outcome={Outcome} duration_ms={DurationMs} amount_sat={AmountSat} movement_id={MovementId}",
                 SendOnchainEvent, storeId, "success", sw.ElapsedMilliseconds, amountSat, result.MovementId);
-            return new BarkOffboardOutcome(Ok: true, Parked: false, Txid: result.OffboardTxid, MovementId: (int?)result.MovementId, Error: null, StatusCode: 200);
+            return new BarkOffboardOutcome(Ok: true, Parked: false, Txid: result.OffboardTxid, MovementId: result.MovementId, Error: null, StatusCode: 200);
         }
         catch (Exception ex) when (ex is not OperationCanceledException || !cancellationToken.IsCancellationRequested)
         {

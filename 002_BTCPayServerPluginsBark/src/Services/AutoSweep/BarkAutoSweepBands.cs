@@ -153,9 +153,9 @@ namespace BTCPayServer.Plugins.Bark.Services.AutoSweep
         {
             // Vbytes times sat/kvB divided by 1000 gives sats, rounded up. Example: (100+43) vB at
             // 2000 sat/kvB gives 286 sat.
-            long serviceVb = (long)System.Math.Ceiling((decimal)((schedule.FixedAdditionalVb + outputVb) * schedule.FeerateSatPerKvb) / 1000m);
+            long serviceVb = (long)System.Math.Ceiling(((schedule.FixedAdditionalVb + outputVb) * schedule.FeerateSatPerKvb) / 1000m);
             // Rounded up, so any nonzero ppm on a nonzero amount costs at least 1 sat.
-            long ppmSat = (long)System.Math.Ceiling((decimal)(amountSat * ppm) / 1_000_000m);
+            long ppmSat = (long)System.Math.Ceiling((amountSat * ppm) / 1_000_000m);
             return schedule.BaseFeeSat + serviceVb + ppmSat;
         }
 

@@ -146,6 +146,6 @@ public sealed class BarkBalanceSnapshot
 			// The currency and rate in effect at this sample are kept with it.
 			FiatCurrency = fiatCurrency,
 			BtcFiatRate = btcFiatRate,
-			TotalFiat = btcFiatRate is null ? null : (decimal)totals.TotalSat / 100_000_000m * btcFiatRate.Value
+			TotalFiat = btcFiatRate is null ? null : totals.TotalSat / 100_000_000m * btcFiatRate.Value
 		};
 }

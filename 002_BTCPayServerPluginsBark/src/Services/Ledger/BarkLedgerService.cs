@@ -48,7 +48,7 @@ public sealed class BarkLedgerService
         _cache = memoryCache;
         _invoiceIndex = invoiceIndex;
         _transactionLabels = transactionLabels;
-        _logger = (ILogger?)logger ?? Microsoft.Extensions.Logging.Abstractions.NullLogger<BarkLedgerService>.Instance;
+        _logger = logger ?? Microsoft.Extensions.Logging.Abstractions.NullLogger<BarkLedgerService>.Instance;
     }
 
     /// <summary>
