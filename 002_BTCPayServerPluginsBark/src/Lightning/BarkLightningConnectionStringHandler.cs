@@ -32,10 +32,9 @@ public sealed class BarkLightningConnectionStringHandler : ILightningConnectionS
             capabilityService,
             () =>
             {
-                var httpContext = RequestContext.HttpContext;
                 // Outside a request, or when the request has no store, this yields null, and
                 // Create then skips the store match.
-                return httpContext?.GetStoreDataOrNull()?.Id;
+                return RequestContext.HttpContext?.GetStoreDataOrNull()?.Id;
             })
     {
     }

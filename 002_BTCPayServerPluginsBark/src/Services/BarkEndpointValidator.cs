@@ -237,8 +237,7 @@ public sealed class BarkEndpointValidator : IBarkEndpointValidator
     private static bool IsRedirect(HttpStatusCode? statusCode)
     {
         // A null status is never treated as a redirect.
-        var status = (int?)statusCode;
-        return status is >= 300 and < 400;
+        return (int?)statusCode is >= 300 and < 400;
     }
 
     private static bool IsNonPublicAddressFailure(Exception exception)

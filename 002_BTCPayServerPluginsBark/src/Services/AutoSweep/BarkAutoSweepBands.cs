@@ -162,8 +162,7 @@ namespace BTCPayServer.Plugins.Bark.Services.AutoSweep
         internal static bool IsMainnet(string? network)
         {
             // Null or any other name counts as non-mainnet and gets the shorter refresh.
-            var n = network?.Trim().ToLowerInvariant();
-            return n is "mainnet" or "bitcoin" or "btc";
+            return network?.Trim().ToLowerInvariant() is "mainnet" or "bitcoin" or "btc";
         }
     }
 }

@@ -45,8 +45,7 @@ public sealed record BarkAutoSweepEventDetails
         if (string.IsNullOrWhiteSpace(json)) return new();
         try
         {
-            var parsed = JsonSerializer.Deserialize<BarkAutoSweepEventDetails>(json, Json);
-            return parsed ?? new();
+            return JsonSerializer.Deserialize<BarkAutoSweepEventDetails>(json, Json) ?? new();
         }
         catch (JsonException)
         {

@@ -36,8 +36,7 @@ public sealed class BarkAutoSweepStore : IBarkAutoSweepStore
         await using var db = await _dbFactory.CreateDbContextAsync(cancellationToken);
         // The existence check picks Update or Add. Update marks every column modified, so all
         // fields of the passed sweep overwrite the stored row.
-        var existing = await db.AutoSweeps.AnyAsync(s => s.StoreId == sweep.StoreId, cancellationToken);
-        if (existing)
+        if (await db.AutoSweeps.AnyAsync(s => s.StoreId == sweep.StoreId, cancellationToken))
             db.AutoSweeps.Update(sweep);
         else
             db.AutoSweeps.Add(sweep);

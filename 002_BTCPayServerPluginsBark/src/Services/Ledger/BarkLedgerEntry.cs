@@ -39,12 +39,11 @@ public sealed record BarkLedgerEntry(Movement? Movement, IReadOnlyList<BarkLedge
                 .Select(row => row.Txid)
                 .OfType<string>()
                 .Distinct(StringComparer.Ordinal));
-            IReadOnlyList<string> txids = all;
             // The movement's own txids are used only when no row carries a txid and the movement
             // is on-chain.
-            if (txids.Count == 0 && Movement is { } movement && BarkLedger.KindOf(movement) is BarkLedgerKind.Refresh or BarkLedgerKind.Board or BarkLedgerKind.Offboard or BarkLedgerKind.SendOnchain or BarkLedgerKind.Exit)
+            if (all.Count == 0 && Movement is { } movement && BarkLedger.KindOf(movement) is BarkLedgerKind.Refresh or BarkLedgerKind.Board or BarkLedgerKind.Offboard or BarkLedgerKind.SendOnchain or BarkLedgerKind.Exit)
                 return BarkLedger.TxidsOf(movement);
-            return txids;
+            return all;
         }
     }
 
