@@ -407,13 +407,13 @@ private static string? TxidOf(string? outpoint)
                 // Without wallet transactions the row carries only movement
                 // information: elnevan's request fee plus the on-chain fee
                 // recorded in the movement's metadata.
-                var rewardSat = long.TryParse(
+                var onchainFeeSat = long.TryParse(
                         BarkLedger.Metadata(movement, "onchain_fee_sat"),
-                        NumberStyles.Integer, CultureInfo.InvariantCulture, out var reward)
-                    ? reward : 0;
+                        NumberStyles.Integer, CultureInfo.InvariantCulture, out var onchainFee)
+                    ? onchainFee : 0;
                 return MovementRow(
                     movement, BarkLedgerKind.Board,
-                    -(feeSat + rewardSat), feeSat + rewardSat, txid);
+                    -(feeSat + onchainFeeSat), feeSat + onchainFeeSat, txid);
             }
 
             var merged = TryMerge(txid);
@@ -442,7 +442,7 @@ private static string? TxidOf(string? outpoint)
             // VTXOs has a claim transaction that is not in the wallet
             // snapshot; once the claim is there, the claim row carries the
             // balance and the movement row would double-count it.
-            var claimTxid = _walletTxs is not null && BarkLedger.ExitVtxoIds(movement).Any(vtxoId =>
+            var amountSat = _walletTxs is not null && BarkLedger.ExitVtxoIds(movement).Any(vtxoId =>
                     {
                         var claim = _exitStatuses.GetValueOrDefault(vtxoId)?
                             .State?.ExitStateOneOf5?.Txid;
@@ -451,7 +451,7 @@ private static string? TxidOf(string? outpoint)
                     })
                 ? BarkFormatting.DisplayBalanceSat(movement)
                 : 0;
-            return MovementRow(movement, BarkLedgerKind.Exit, claimTxid, feeSat,
+            return MovementRow(movement, BarkLedgerKind.Exit, amountSat, feeSat,
                 BarkLedger.TxidsOf(movement).FirstOrDefault());
         }
 
