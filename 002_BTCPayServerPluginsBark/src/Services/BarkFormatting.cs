@@ -448,11 +448,11 @@ public static class BarkFormatting
 	}
 
 	// Resolved labels carry their own color.
-	public static (string label, string color, string textColor)[] BuildUserLabels((string value, string)[] labels) =>
+	public static (string label, string color, string textColor)[] BuildUserLabels((string Text, string Color)[] labels) =>
 		labels.Select(label =>
 		{
-			var color = label.Item2;
-			return (label.Item1, color, ColorPalette.Default.TextColor(color));
+			var color = label.Color;
+			return (label.Text, color, ColorPalette.Default.TextColor(color));
 		}).ToArray();
 
 	private static (string label, string color, string textColor) BuildUserLabel(string label)

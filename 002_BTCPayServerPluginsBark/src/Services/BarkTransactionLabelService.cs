@@ -101,18 +101,18 @@ public sealed class BarkTransactionLabelService
     }
 
     /// <summary>The labels of the movements, by movement key.</summary>
-    public Task<Dictionary<string, (string Reference, string Label)[]>> GetAsync(string storeId,
+    public Task<Dictionary<string, (string Text, string Color)[]>> GetAsync(string storeId,
         IReadOnlyList<Movement> movements, CancellationToken cancellationToken = default)
         => GetAsync(storeId, movements.Select(BarkLedger.MovementKey).ToList(), cancellationToken);
 
     /// <summary>
     /// Each label of each key that has any, with its color. Keys without labels get no entry.
     /// </summary>
-    public async Task<Dictionary<string, (string Reference, string Label)[]>> GetAsync(string storeId,
+    public async Task<Dictionary<string, (string Text, string Color)[]>> GetAsync(string storeId,
         IReadOnlyCollection<string> keys, CancellationToken cancellationToken = default)
     {
         var stored = await LoadAsync(storeId);
-        var result = new Dictionary<string, (string Reference, string Label)[]>(StringComparer.Ordinal);
+        var result = new Dictionary<string, (string Text, string Color)[]>(StringComparer.Ordinal);
         foreach (var key in keys)
         {
             if (stored.TryGetValue(key, out var labels) && labels.Length > 0)

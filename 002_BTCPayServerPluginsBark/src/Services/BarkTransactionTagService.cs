@@ -180,7 +180,7 @@ public sealed class BarkTransactionTagService
         return result;
     }
 
-    private async Task<Dictionary<string, (string Type, string Value, string Display)[]>> LoadUserLabelsAsync(
+    private async Task<Dictionary<string, (string Label, string Color, string TextColor)[]>> LoadUserLabelsAsync(
         string storeId,
         IReadOnlyList<Movement> movements,
         CancellationToken cancellationToken)

@@ -125,10 +125,10 @@ public sealed class BarkLedgerService
 
         await Task.WhenAll(movements, vtxos, onchain, exits, tip, recordedInternal, firstSeen);
 
-        var sweeps = await movements;
+        var history = await movements;
         // Unlike the other sources, missing movement history fails the whole call rather than
         // showing as unknown. Payment hashes and label keys are derived from it.
-        if (sweeps is null)
+        if (history is null)
         {
             throw new InvalidOperationException($"elnevan did not return the movement history of store {storeId}.");
         }
@@ -138,13 +138,13 @@ public sealed class BarkLedgerService
         {
             // Migration needs the movement list and must finish before the label lookup reads
             // stored labels.
-            await _transactionLabels.EnsureMigratedAsync(storeId, sweeps, await onchain, cancellationToken);
+            await _transactionLabels.EnsureMigratedAsync(storeId, history, await onchain, cancellationToken);
         }
 
         // Only Lightning receives carry an invoice link. Movements without a payment hash are
         // dropped, and duplicates collapse under ordinal comparison so each hash is looked up
         // once.
-        var paymentHashes = sweeps
+        var paymentHashes = history
             .Where(movement => BarkLedger.KindOf(movement) == BarkLedgerKind.LightningReceive)
             .Select(movement => BarkLedger.PaymentHashOf(movement, true))
             .OfType<string>()
@@ -162,16 +162,16 @@ public sealed class BarkLedgerService
         var userLabels = attributed && _transactionLabels is not null
             ? _transactionLabels.GetAsync(storeId,
                 [
-                    ..sweeps.Select(BarkLedger.MovementKey),
+                    ..history.Select(BarkLedger.MovementKey),
                     .. (await onchain)?.Select(tx => BarkLedger.TransactionKey(tx.Txid)) ?? []
                 ], cancellationToken)
-            : Task.FromResult(new Dictionary<string, (string Reference, string Label)[]>());
+            : Task.FromResult(new Dictionary<string, (string Text, string Color)[]>());
 
         await Task.WhenAll(invoices, userLabels);
 
         return new BarkLedgerSources
         {
-            Movements = sweeps,
+            Movements = history,
             AllVtxos = await vtxos,
             OnchainTransactions = await onchain,
             ExitStatuses = await exits,

@@ -35,8 +35,8 @@ public sealed record BarkLedgerSources
 	/// <summary>Invoice ids known for the wallet's payments.</summary>
 	public BarkPaymentInvoiceIds Invoices { get; init; } = BarkPaymentInvoiceIds.Empty;
 
-	/// <summary>Authored labels keyed by row key, each carrying its text and its lane.</summary>
-	public IReadOnlyDictionary<string, (string Text, string ConflictLane)[]> UserLabels { get; init; } = new Dictionary<string, (string Text, string ConflictLane)[]>();
+	/// <summary>Authored labels keyed by row key, each carrying its text and its color.</summary>
+	public IReadOnlyDictionary<string, (string Text, string Color)[]> UserLabels { get; init; } = new Dictionary<string, (string Text, string Color)[]>();
 
 	/// <summary>When the wallet was read.</summary>
 	public required DateTimeOffset Now { get; init; }
