@@ -214,10 +214,10 @@ public class AutoSweepTests(BarkHostFixture host)
 
         // The reserve splits the round: 100,000 less 30,000 leaves 70,000 of the 80,000 ready.
         var split = BarkAutoSweepPlanner.Plan([V("a", 50_000, 200), V("b", 30_000, 250), V("c", 20_000, 400)], new(20_000, 500, 30_000), bands, 50, 0);
-        Assert.Equal((true, true, 70_000L, 70_000L), (split.Due, split.Sweep, split.ReadySat, split.SplitSat));
+        Assert.Equal((true, true, 70_000L, 70_000L), (split.Due, split.Split, split.ReadySat, split.SplitSat));
         // With two inputs the split is capped by the two soonest-expiring coins, d and a.
         var capped = BarkAutoSweepPlanner.Plan([V("a", 50_000, 200), V("b", 30_000, 250), V("c", 20_000, 400), V("d", 5_000, 150)], new(20_000, 500, 30_000), bands, 50, 2);
-        Assert.Equal((true, 55_000L), (capped.Sweep, capped.SplitSat));
+        Assert.Equal((true, 55_000L), (capped.Split, capped.SplitSat));
 
         var now = BarkAutoSweepPlanner.SweepNow([V("a", 50_000, 200), V("b", 30_000, 10), V("c", 20_000, 0)], 0, 1);
         Assert.Equal(["a"], now.Batch.Select(v => v.Id));

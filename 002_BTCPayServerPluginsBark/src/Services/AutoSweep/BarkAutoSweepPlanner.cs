@@ -14,7 +14,7 @@ public sealed record BarkSweepNowPlan(IReadOnlyList<BarkSweepVtxo> Batch, long? 
 
 public sealed record BarkSweepPlan(
     bool Due,
-    bool Sweep,
+    bool Split,
     bool AtDeadline,
     BarkSweepWait Wait,
     long SpendableSat,
@@ -53,7 +53,7 @@ public static class BarkAutoSweepPlanner
         var batch = due ? Batch(aboveFee, maxInputs, deadlineBlocks) : [];
 
         // The batch would eat into the reserve, so the round is split down to SplitSat.
-        var sweep = due && batch.Sum(v => v.AmountSat) > above;
+        var split = due && batch.Sum(v => v.AmountSat) > above;
         var wait = !amountMet ? BarkSweepWait.BelowAmount :
                    affordable == 0 ? BarkSweepWait.WaitingForBand :
                    !due ? BarkSweepWait.Collecting :
@@ -89,16 +89,16 @@ public static class BarkAutoSweepPlanner
         // soonest-expiring coins hold.
         return new BarkSweepPlan(
             due,
-            sweep,
+            split,
             atDeadline,
             wait,
             totalSpendable,
             affordable,
-            sweep ? Batch(aboveFee, 0, deadlineBlocks) : batch,
+            split ? Batch(aboveFee, 0, deadlineBlocks) : batch,
             blocksUntilNextQualifies,
             nextQualifiesSat,
             blocksUntilDeadline,
-            sweep ? Math.Min(affordable, SplitCapacity(aboveFee, maxInputs)) : null);
+            split ? Math.Min(affordable, SplitCapacity(aboveFee, maxInputs)) : null);
     }
 
     public static BarkSweepNowPlan SweepNow(IEnumerable<BarkSweepVtxo> spendable, long reserveSat, int maxInputs)
