@@ -49,16 +49,16 @@ internal sealed class BarkLegacyPaymentMethodIdFilter : IActionFilter
         {
             // This works in both directions: ARK falls back to the legacy id, and the legacy id
             // falls back to ARK.
-            var latestPaymentMethod = requestedPaymentMethod == BarkPlugin.ArkPaymentMethodId
+            var otherPaymentMethod = requestedPaymentMethod == BarkPlugin.ArkPaymentMethodId
                 ? BarkPlugin.LegacyPaymentMethodId
                 : BarkPlugin.ArkPaymentMethodId;
 
             // If neither id has a prompt, the argument is left as requested, and the controller's
             // own failure applies.
-            if (invoiceForFilter.GetPaymentPrompt(latestPaymentMethod) is not null)
+            if (invoiceForFilter.GetPaymentPrompt(otherPaymentMethod) is not null)
             {
                 // The argument arrived as a string, so it is written back as a string.
-                context.ActionArguments["paymentMethod"] = latestPaymentMethod.ToString();
+                context.ActionArguments["paymentMethod"] = otherPaymentMethod.ToString();
             }
         }
 
