@@ -6,7 +6,7 @@ namespace BTCPayServer.Plugins.Bark.Services.Data;
 
 /// <summary>
 /// One row in the store's balance time-series: the wallet's balance, by category, at the moment
-/// <c>BalanceTimeSeriesBackgroundService</c> sampled it. Only a change of balance produces a row - see
+/// <c>BarkBalanceRecorderService</c> sampled it. Only a change of balance produces a row - see
 /// that service for why.
 ///
 /// Every category is stored even though the chart only graphs a whole wallet or its Ark slice: the
