@@ -6,7 +6,7 @@ namespace BTCPayServer.Plugins.Bark.Services.Data;
 
 /// <summary>
 /// One row in the store's balance time-series: the wallet's balance, by category, at the moment
-/// <c>BalanceTimeSeriesBackgroundService</c> sampled it. Only a change of balance produces a row - see
+/// <c>BarkBalanceRecorderService</c> sampled it. Only a change of balance produces a row - see
 /// that service for why.
 ///
 /// Every category is stored even though the chart only graphs a whole wallet or its Ark slice: the
@@ -146,6 +146,6 @@ public sealed class BarkBalanceSnapshot
 			// The currency and rate in effect at this sample are kept with it.
 			FiatCurrency = fiatCurrency,
 			BtcFiatRate = btcFiatRate,
-			TotalFiat = btcFiatRate is null ? null : (decimal)totals.TotalSat / 100_000_000m * btcFiatRate.Value
+			TotalFiat = btcFiatRate is null ? null : totals.TotalSat / 100_000_000m * btcFiatRate.Value
 		};
 }
