@@ -27,13 +27,13 @@ public partial class UIBarkController : Controller
                 return setupResult;
             }
 
-            var cl = await _apiFactory.GetApisAsync(storeId);
+            var apis = await _apiFactory.GetApisAsync(storeId);
             try
             {
                 // These calls use CancellationToken.None, so a client abort does not cancel them.
                 // Only the fiat rate lookup receives RequestAborted.
-                var arkTask = cl.Wallet.AddressAsync(CancellationToken.None);
-                var onchainTask = cl.Onchain.OnchainAddressAsync(CancellationToken.None);
+                var arkTask = apis.Wallet.AddressAsync(CancellationToken.None);
+                var onchainTask = apis.Onchain.OnchainAddressAsync(CancellationToken.None);
                 var labelsTask = _dataService.GetDistinctSendLabelsAsync(storeId, CancellationToken.None);
                 var fiatTask = _fiatFormatter.FetchFiatRateAsync(storeId, CurrentStore, RequestAborted);
                 // The four lookups run concurrently. If any of them throws, the exception reaches
@@ -68,7 +68,7 @@ public partial class UIBarkController : Controller
             }
             finally
             {
-                (cl as IDisposable)?.Dispose();
+                apis.Dispose();
             }
         }
         catch (Exception ex)
