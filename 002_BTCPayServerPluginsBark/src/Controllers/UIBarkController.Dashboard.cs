@@ -26,12 +26,12 @@ public partial class UIBarkController : Controller
         int skip = 0,
         int count = 20)
     {
-        const string T = "Bark.Dashboard";
+        const string operationName = "Bark.Dashboard";
 
         var sw = new Stopwatch();
         sw.Start();
         string? err = null;
-        Exception? inner = null;
+        Exception? fault = null;
 
         try
         {
@@ -128,7 +128,7 @@ public partial class UIBarkController : Controller
             // The exception is kept so the finally block can log it. A bare throw preserves the
             // original stack trace.
             err = ex.ToString();
-            inner = ex;
+            fault = ex;
             throw;
         }
         finally
@@ -141,8 +141,8 @@ public partial class UIBarkController : Controller
             // also failed, and the error text is passed along.
             bool slow = totalMs > cap * 0.75;
 
-            var info = slow ? _log.LogSlowRequest(T, totalMs, cap, err, inner)
-                : inner != null ? _log.LogError(T, totalMs, err, inner) : _log.LogSuccess(T, totalMs);
+            var info = slow ? _log.LogSlowRequest(operationName, totalMs, cap, err, fault)
+                : fault != null ? _log.LogError(operationName, totalMs, err, fault) : _log.LogSuccess(operationName, totalMs);
             _diag.Record(info);
         }
 
@@ -199,7 +199,7 @@ public partial class UIBarkController : Controller
         [FromQuery(Name = "vtxoId")] string[]? vtxoIdsQuery,
         CancellationToken cancellationToken)
     {
-        const string T = "Bark.ExitStart";
+        const string operationName = "Bark.ExitStart";
         const string contentType = "text/event-stream";
 
         // Headers must be set before the first event is written, because they cannot change once
@@ -212,7 +212,7 @@ public partial class UIBarkController : Controller
         var sw = new Stopwatch();
         sw.Start();
         string? err = null;
-        Exception? inner = null;
+        Exception? fault = null;
         int eventCount = 0;
         var vtxoIds = vtxoIdsQuery?.Where(s => !string.IsNullOrWhiteSpace(s)).ToList() ?? [];
 
@@ -266,7 +266,7 @@ public partial class UIBarkController : Controller
         catch (Exception ex)
         {
             err = ex.ToString();
-            inner = ex;
+            fault = ex;
 
             try
             {
@@ -289,8 +289,8 @@ public partial class UIBarkController : Controller
             double cap = _config.OperationRequestTimeoutSeconds() * 1000.0;
             bool slow = totalMs > cap * 0.75;
 
-            var info = slow ? _log.LogSlowRequest(T, totalMs, cap, err, inner)
-                : inner != null ? _log.LogError(T, totalMs, err, inner) : _log.LogSuccess(T, totalMs);
+            var info = slow ? _log.LogSlowRequest(operationName, totalMs, cap, err, fault)
+                : fault != null ? _log.LogError(operationName, totalMs, err, fault) : _log.LogSuccess(operationName, totalMs);
             _diag.Record(info);
 
             try
@@ -364,12 +364,12 @@ public partial class UIBarkController : Controller
     [HttpGet("lightning/receive")]
     public async Task<IActionResult> LightningReceive(string storeId)
     {
-        const string T = "Bark.ReceivePage";
+        const string operationName = "Bark.ReceivePage";
 
         var sw = new Stopwatch();
         sw.Start();
         string? err = null;
-        Exception? inner = null;
+        Exception? fault = null;
 
         try
         {
@@ -397,7 +397,7 @@ public partial class UIBarkController : Controller
         catch (Exception ex)
         {
             err = ex.ToString();
-            inner = ex;
+            fault = ex;
             throw;
         }
         finally
@@ -409,8 +409,8 @@ public partial class UIBarkController : Controller
             double cap = _config.ReceiveApprovePhaseTimeoutSeconds() * 1000.0;
             bool slow = totalMs > cap * 0.75;
 
-            var info = slow ? _log.LogSlowRequest(T, totalMs, cap, err, inner)
-                : inner != null ? _log.LogError(T, totalMs, err, inner) : _log.LogSuccess(T, totalMs);
+            var info = slow ? _log.LogSlowRequest(operationName, totalMs, cap, err, fault)
+                : fault != null ? _log.LogError(operationName, totalMs, err, fault) : _log.LogSuccess(operationName, totalMs);
             _diag.Record(info);
         }
     }
@@ -421,12 +421,12 @@ public partial class UIBarkController : Controller
         long amountSat,
         [FromQuery(Name = "label")] IEnumerable<string>? labels)
     {
-        const string T = "Bark.EstimationPage";
+        const string operationName = "Bark.EstimationPage";
 
         var sw = new Stopwatch();
         sw.Start();
         string? err = null;
-        Exception? inner = null;
+        Exception? fault = null;
 
         try
         {
@@ -443,7 +443,7 @@ public partial class UIBarkController : Controller
         catch (Exception ex)
         {
             err = ex.ToString();
-            inner = ex;
+            fault = ex;
             throw;
         }
         finally
@@ -453,8 +453,8 @@ public partial class UIBarkController : Controller
             double cap = _config.ReceiveApprovePhaseTimeoutSeconds() * 1000.0;
             bool slow = totalMs > cap * 0.75;
 
-            var info = slow ? _log.LogSlowRequest(T, totalMs, cap, err, inner)
-                : inner != null ? _log.LogError(T, totalMs, err, inner) : _log.LogSuccess(T, totalMs);
+            var info = slow ? _log.LogSlowRequest(operationName, totalMs, cap, err, fault)
+                : fault != null ? _log.LogError(operationName, totalMs, err, fault) : _log.LogSuccess(operationName, totalMs);
             _diag.Record(info);
         }
     }
@@ -467,7 +467,7 @@ public partial class UIBarkController : Controller
         string network = "Bitcoin",
         CancellationToken cancellationToken = default)
     {
-        const string T = "Bark.ReceiveApproveFire";
+        const string operationName = "Bark.ReceiveApproveFire";
 
         // The action's own token is used when it can be cancelled. Otherwise this falls back to
         // the request-abort token, or to None when there is no HttpContext.
@@ -478,7 +478,7 @@ public partial class UIBarkController : Controller
         var sw = new Stopwatch();
         sw.Start();
         string? err = null;
-        Exception? inner = null;
+        Exception? fault = null;
 
         try
         {
@@ -497,7 +497,7 @@ public partial class UIBarkController : Controller
         catch (Exception ex)
         {
             err = ex.ToString();
-            inner = ex;
+            fault = ex;
             throw;
         }
         finally
@@ -507,8 +507,8 @@ public partial class UIBarkController : Controller
             double cap = _config.ReceiveApprovePhaseTimeoutSeconds() * 1000.0;
             bool slow = totalMs > cap * 0.75;
 
-            var info = slow ? _log.LogSlowRequest(T, totalMs, cap, err, inner)
-                : inner != null ? _log.LogError(T, totalMs, err, inner) : _log.LogSuccess(T, totalMs);
+            var info = slow ? _log.LogSlowRequest(operationName, totalMs, cap, err, fault)
+                : fault != null ? _log.LogError(operationName, totalMs, err, fault) : _log.LogSuccess(operationName, totalMs);
             _diag.Record(info);
         }
     }
@@ -648,7 +648,7 @@ public partial class UIBarkController : Controller
     [HttpGet("send-v2")]
     public async Task<IActionResult> SendV2(string storeId, string tab = "ark", string? invoice = null)
     {
-        const string T = "Bark.SendV2";
+        const string operationName = "Bark.SendV2";
 
         var sw = new Stopwatch();
         sw.Start();
@@ -712,8 +712,8 @@ public partial class UIBarkController : Controller
             sw.Stop();
             // This action has no slow threshold. It is logged only as success or error.
             var info = err != null
-                ? _log.LogError(T, sw.Elapsed.TotalMilliseconds, err)
-                : _log.LogSuccess(T, sw.Elapsed.TotalMilliseconds);
+                ? _log.LogError(operationName, sw.Elapsed.TotalMilliseconds, err)
+                : _log.LogSuccess(operationName, sw.Elapsed.TotalMilliseconds);
             _diag.Record(info);
         }
     }
