@@ -89,7 +89,7 @@ public partial class UIBarkController : Controller
             var onchainTask = request.ArkOnly ? null : elnevan.Onchain.OnchainAddressAsync();
             var arkAddressResponse = await arkAddressTask;
             var arkAddress = arkAddressResponse.IsOk
-                ? ((IOk<ArkAddressResponse>)arkAddressResponse).Ok()?.Address
+                ? arkAddressResponse.Ok()?.Address
                 : null;
 
             string? onchainAddress = null;
@@ -97,7 +97,7 @@ public partial class UIBarkController : Controller
             {
                 var onchainAddressResponse = await onchainTask;
                 onchainAddress = onchainAddressResponse.IsOk
-                    ? ((IOk<Address>)onchainAddressResponse).Ok()?.VarAddress
+                    ? onchainAddressResponse.Ok()?.VarAddress
                     : null;
             }
 
@@ -116,7 +116,7 @@ public partial class UIBarkController : Controller
             {
                 var invoiceResponse = await elnevan.Lightning.GenerateInvoiceAsync(new LightningInvoiceRequest(request.AmountSat));
                 if (invoiceResponse.IsOk)
-                    bolt11 = ((IOk<InvoiceInfo>)invoiceResponse).Ok()?.Invoice;
+                    bolt11 = invoiceResponse.Ok()?.Invoice;
             }
 
             // The amount is converted from sats to BTC, so 150_000 sat becomes 0.0015. A zero
@@ -124,7 +124,7 @@ public partial class UIBarkController : Controller
             var bip21 = BarkBip21Builder.Create()
                 .WithOnchainAddress(onchainAddress)
                 .WithArkAddress(arkAddress)
-                .WithAmount(request.AmountSat is > 0 ? (decimal)request.AmountSat / 100_000_000m : null)
+                .WithAmount(request.AmountSat is > 0 ? request.AmountSat / 100_000_000m : null)
                 .WithLightning(bolt11)
                 .TryBuild();
 
@@ -522,7 +522,7 @@ public partial class UIBarkController : Controller
         try
         {
             var balanceResponse = await apis.Onchain.OnchainBalanceAsync(cancellationToken);
-            return ((IOk<OnchainBalance>)balanceResponse).Ok()?.TrustedSpendableSat ?? 0L;
+            return balanceResponse.Ok()?.TrustedSpendableSat ?? 0L;
         }
         catch (Exception ex) when (ex is not OperationCanceledException || !cancellationToken.IsCancellationRequested)
         {
@@ -539,7 +539,7 @@ public partial class UIBarkController : Controller
             // response is treated like a missing movement.
             var response = await apis.History.ListAsync(new Option<string>("bitcoin"), new Option<string>(address), CancellationToken.None);
             var movement = response.IsOk
-                ? ((IOk<List<Movement>>)response).Ok()?.FirstOrDefault(m => m.Id == movementId)
+                ? response.Ok()?.FirstOrDefault(m => m.Id == movementId)
                 : null;
 
             if (movement is null)
