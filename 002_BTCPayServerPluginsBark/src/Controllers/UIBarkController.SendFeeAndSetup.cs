@@ -60,8 +60,7 @@ public partial class UIBarkController : Controller
                 return BadRequest(new { error = resolved.ValidationError ?? "Enter a destination and an amount to see the fee." });
             }
 
-            // AmountSat is known to be positive here, so the unsigned cast keeps its value.
-            var amount = (ulong)resolved.AmountSat!.Value;
+            var amount = resolved.AmountSat!.Value;
             var kind = resolved.Kind.ToString();
 
             using var apis = await _apiFactory.GetApisAsync(storeId);
@@ -80,8 +79,8 @@ public partial class UIBarkController : Controller
                 {
                     kind,
                     feeSat = 0L,
-                    grossAmountSat = (long)amount,
-                    willSelfSpendRound = balance.SpendableSat >= (long)amount
+                    grossAmountSat = amount,
+                    willSelfSpendRound = balance.SpendableSat >= amount
                 });
             }
 
@@ -96,7 +95,7 @@ public partial class UIBarkController : Controller
                     return BadRequest(new { error = addressError ?? "Destination address is required." });
                 }
 
-                var feeApiResponse = await apis.Fees.SendOnchainFeeAsync((long)amount, address, RequestAborted);
+                var feeApiResponse = await apis.Fees.SendOnchainFeeAsync(amount, address, RequestAborted);
                 FeeEstimateResponse? est = null;
                 string? apiErr = null;
                 // Only BadRequest and InternalServerError responses supply a message; any other
@@ -126,7 +125,7 @@ public partial class UIBarkController : Controller
             }
 
             // Any kind other than Ark or Onchain is priced as a Lightning send.
-            var lnFeeApiResponse = await apis.Fees.LightningSendFeeAsync((long)amount, RequestAborted);
+            var lnFeeApiResponse = await apis.Fees.LightningSendFeeAsync(amount, RequestAborted);
             FeeEstimateResponse? lnEst = null;
             string? lnApiErr = null;
             if (lnFeeApiResponse.TryOk(out lnEst) == false)
