@@ -111,8 +111,7 @@ public partial class UIBarkController : Controller
         // handles it.
         await Task.WhenAll(balanceTask, onchainBalanceTask);
 
-        var balanceResponse = await balanceTask;
-        var balance = ResolveBalance(balanceResponse);
+        var balance = ResolveBalance(await balanceTask);
         var onchainResponse = await onchainBalanceTask;
         // Both balances must succeed, so a half-fetched live point is never appended.
         var onchainBalance = balance is not null && onchainResponse.IsOk
