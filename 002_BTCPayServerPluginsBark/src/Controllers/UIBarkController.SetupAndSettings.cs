@@ -277,7 +277,7 @@ public partial class UIBarkController : Controller
         model.SetupComplete = settings?.SetupComplete == true;
         model.OnchainBalanceSat = onchainSummary?.Totals.OnchainTotalSat ?? 0;
         model.OnchainSpendableSat = onchainSummary?.ConfirmedOnchainSat ?? 0;
-        model.MinimumEmergencyExitOnchainBalanceSat = onchainSummary?.RequiredOnchainSat ?? 1000;
+        model.MinimumEmergencyExitOnchainBalanceSat = onchainSummary?.RequiredOnchainSat ?? BarkExitStatusService.MinimumOnchainBalanceSat;
         model.HasSufficientEmergencyExitBalance = onchainSummary?.HasSufficientOnchainBalance ?? false;
         model.EmergencyExitFeeEstimate = onchainSummary?.ExitFeeEstimate;
         model.HasSpendableVtxos = hasSpendableVtxos;

@@ -112,5 +112,5 @@ public sealed class BarkSettingsViewModel : BarkBaseViewModel
     /// when no live estimate is available.
     /// </summary>
     [BindNever]
-    public long MinimumEmergencyExitOnchainBalanceSat { get; set; } = 1000;
+    public long MinimumEmergencyExitOnchainBalanceSat { get; set; } = BarkExitStatusService.MinimumOnchainBalanceSat;
 }
