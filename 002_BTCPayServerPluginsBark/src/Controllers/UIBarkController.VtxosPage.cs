@@ -75,14 +75,14 @@ public partial class UIBarkController : Controller
             var fiatCurrency = (await fiatTask).Item2;
             var latestSnapshot = await lastKnownTask;
             var resolvedBalance = ResolveBalance(balance);
-            var vtxoInfoById = vtxos.IsOk ? vtxos.Ok() ?? new List<WalletVtxoInfo>() : new List<WalletVtxoInfo>();
+            var spendableVtxoInfos = vtxos.IsOk ? vtxos.Ok() ?? new List<WalletVtxoInfo>() : new List<WalletVtxoInfo>();
             // If this fetch fails, the summary falls back to the unset-option list instead of an
             // empty one.
-            var tableVtxoInfoById = allVtxos.IsOk ? allVtxos.Ok() ?? new List<WalletVtxoInfo>() : vtxoInfoById;
+            var allVtxoInfos = allVtxos.IsOk ? allVtxos.Ok() ?? new List<WalletVtxoInfo>() : spendableVtxoInfos;
             var summary = await _exitStatusService!.GetSummaryAsync(
                 apis,
                 resolvedBalance,
-                tableVtxoInfoById,
+                allVtxoInfos,
                 estimateExitFee: false,
                 exitVtxoIds: null,
                 onchainTransactions: onchainTxs,
@@ -101,10 +101,10 @@ public partial class UIBarkController : Controller
             var exitRowsById = summary.ExitRows
                 .Where(row => !row.IsEnded)
                 .ToDictionary(row => row.VtxoId, StringComparer.Ordinal);
-            var vtxoInfoByIdMap = tableVtxoInfoById.ToDictionary(v => v.Id, StringComparer.Ordinal);
+            var allVtxoInfoById = allVtxoInfos.ToDictionary(v => v.Id, StringComparer.Ordinal);
 
             List<BarkVtxo> tableVtxos = vtxos.IsOk
-                ? vtxoInfoById.Select(v => ToBarkVtxo(v, vtxoLabels, exitRowsById)).ToList()
+                ? spendableVtxoInfos.Select(v => ToBarkVtxo(v, vtxoLabels, exitRowsById)).ToList()
                 : new List<BarkVtxo>();
 
             // The filter runs lazily inside the loop, so each exit row is checked against a list
@@ -112,7 +112,7 @@ public partial class UIBarkController : Controller
             var exitVtxos = summary.ExitRows.Where(row => IsExitOnlyRow(row, tableVtxos));
             foreach (var exitRow in exitVtxos)
             {
-                vtxoInfoByIdMap.TryGetValue(exitRow.VtxoId, out var vtxo);
+                allVtxoInfoById.TryGetValue(exitRow.VtxoId, out var vtxo);
                 tableVtxos.Add(new BarkVtxo
                 {
                     Id = exitRow.VtxoId,
