@@ -1,19 +1,17 @@
+using System;
 using System.Collections.Generic;
-using BTCPayServer.Plugins.Bark.Services;
 
 namespace BTCPayServer.Plugins.Bark.ViewModels;
 
-/// <summary>
-/// Amounts are satoshis. The widget reads each label as a date for the matching Series point.
-/// </summary>
-public record BarkBalanceDashboardWidgetViewModel(
-    string StoreId,
-    string FiatCurrency,
-    int FiatDivisibility,
-    long BalanceSat,
-    long ArkBalanceSat,
-    long ChainBalanceSat,
-    List<long>? Series,
-    List<long>? ArkSeries,
-    List<long>? ChainSeries,
-    List<string>? Labels);
+public sealed class BarkBalanceDashboardWidgetViewModel
+{
+    public required string StoreId { get; init; }
+    public long BalanceSat { get; init; }
+    /// <summary>
+    /// Defaults to USD with two fiat decimal places unless the caller sets them.
+    /// </summary>
+    public string FiatCurrency { get; init; } = "USD";
+    public int FiatDivisibility { get; init; } = 2;
+    public IReadOnlyList<decimal> Series { get; init; } = Array.Empty<decimal>();
+    public IReadOnlyList<string> Labels { get; init; } = Array.Empty<string>();
+}
