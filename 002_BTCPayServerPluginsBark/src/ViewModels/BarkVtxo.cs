@@ -10,7 +10,7 @@ public sealed class BarkVtxo
     /// Defaults to an empty array so a row built without labels enumerates as empty instead of
     /// throwing on null.
     /// </summary>
-    public (string Scope, string Label, string Payload)[] UserLabels { get; init; } = Array.Empty<(string, string, string)>();
+    public (string Label, string Color, string TextColor)[] UserLabels { get; init; } = Array.Empty<(string, string, string)>();
     public long AmountSat { get; init; }
     public string? ExitStatus { get; init; }
     public string? ExitDetail { get; init; }
