@@ -167,11 +167,11 @@ public partial class UIBarkController : Controller
 
         var vtxoResponse = await apis.Wallet.VtxosAsync();
         var vtxoList = vtxoResponse.Ok()?.Vtxos ?? new List<WalletVtxoInfo>();
-        // Only the first wallet Vtxo whose id is in the selection is exited, even when several are
-        // ticked. Selected ids that are not in the wallet's current list are ignored, and if none
-        // match the user gets a warning.
-        var vtxo = vtxoList.FirstOrDefault(v => selectedIds.Contains(v.Id));
-        if (vtxo == null)
+        // Every wallet Vtxo whose id is in the selection is exited in one call. Selected ids that
+        // are not in the wallet's current list are ignored, and if none match the user gets a
+        // warning.
+        var vtxoIds = vtxoList.Where(v => selectedIds.Contains(v.Id)).Select(v => v.Id).ToList();
+        if (vtxoIds.Count == 0)
         {
             SetPageState(status: "warning", message: "No matching VTXO found for exit");
             return RedirectToAction(nameof(Dashboard), new { storeId });
@@ -180,7 +180,7 @@ public partial class UIBarkController : Controller
         string note;
         try
         {
-            await _exitOrchestrator.ExitVtxoAsync(storeId, [vtxo.Id]);
+            await _exitOrchestrator.ExitVtxoAsync(storeId, vtxoIds);
             note = "Exit request submitted";
         }
         catch (Exception ex)
